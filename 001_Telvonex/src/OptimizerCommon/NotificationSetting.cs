@@ -1,0 +1,7 @@
+namespace Telvonex.OptimizerCommon
+{
+    /// <summary>
+    /// NotSet is the default value and differs from both explicit choices.
+    /// </summary>
+    internal enum NotificationSetting { NotSet, Enable, Disable }
+}

@@ -1,0 +1,31 @@
+using System.Xml.Serialization;
+
+namespace Telvonex.EventExplorer.Client {
+    /// <summary>
+    /// Per-user settings, serialized to XML.
+    /// </summary>
+    public class LPRConfigUserSpecific {
+
+        public LPRConfigUserSpecific () {
+        }
+
+        [XmlAttribute("EnableLprPlugin")]
+        public bool EnableLprPlugin { get; set; }
+
+        /// <summary>
+        /// The XML attribute name differs from the property name. Renaming the attribute stops
+        /// existing saved values from being read.
+        /// </summary>
+        [XmlAttribute("FirstTime")]
+        public bool ShowWellcomeScreen { get; set; }
+
+        /// <summary>
+        /// These have no attribute mapping, so they serialize as elements named after the property.
+        /// </summary>
+        public bool ShowSpeedSearch { get; set; }
+        public bool IncludePluginsInExports
+        {
+            get; set;
+        }
+    }
+}

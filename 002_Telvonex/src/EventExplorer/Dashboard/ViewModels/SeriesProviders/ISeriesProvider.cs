@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Data;
+using LiveChartsCore;
+using LiveChartsCore.SkiaSharpView;
+
+namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
+{
+    /// <summary>
+    /// Provides axes and series based on a data set.
+    /// </summary>
+    internal interface ISeriesProvider
+    {
+        /// <summary>
+        /// Method for extracting data for the x telvonex and return it in a data structure suitable for painting.
+        /// </summary>
+        /// <returns>Telvonex object containing telvonex specific information for painting.</returns>
+        LiveChartsCore.SkiaSharpView.Telvonex GetXTelvonex();
+        
+        /// <summary>
+        /// Method for extracting data for the y telvonex and return it in a data structure suitable for painting.
+        /// </summary>
+        /// <returns>Telvonex object containing telvonex specific information for painting.</returns>
+        LiveChartsCore.SkiaSharpView.Telvonex GetYTelvonex();
+
+
+        /// <summary>
+        /// Method for extracting a series corresponding to x and y telvonex.
+        /// </summary>
+        /// <param name="rows">Datarows</param>
+        /// <returns>ISeries object containing series specific information for painting.</returns>
+        ISeries GetSeries(IEnumerable<DataRow> rows);
+    }
+}

@@ -1,0 +1,21 @@
+using VideoOS.Platform;
+
+namespace Telvonex.OptimizerCommon.Metadata.EventSearch.Acap
+{
+    /// <summary>
+    /// An event held back together with its device and cookie.
+    /// </summary>
+    internal class EventQueueItem
+    {
+        public EventQueueItem(SimpleEvent simpleEvent, Item device, object cookie)
+        {
+            SimpleEvent = simpleEvent;
+            Device = device;
+            Cookie = cookie;
+        }
+
+        public SimpleEvent SimpleEvent { get; }
+        public Item Device { get; }
+        public object Cookie { get; }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Telvonex.OptimizerCommon.Metadata.Source
+{
+    /// <summary>
+    /// Reads metadata and raises OnMetadata for each entry found.
+    /// </summary>
+    internal interface IMetadataReader
+    {
+        event EventHandler<MetadataEventArgs> OnMetadata;
+
+        /// <summary>
+        /// Completes with the time ranges actually searched, which may be fewer than requested if
+        /// cancelled.
+        /// </summary>
+        Task<SearchedRangeCollection> StartAsync(SearchParameters searchParameters, CancellationToken ct = default(CancellationToken));
+    }
+}

@@ -57,5 +57,9 @@ namespace Telvonex.OptimizerCommon
 
         public static bool VehicleColor => registryService.ReadBool("VehicleColor", false);
 
+        public static bool SdCardHealth => registryService.ReadBool("SdCardHealth", false);
+
+        public static bool DwellTimeChart => registryService.ReadBool("DwellTimeChart", false);
+
     }
 }

@@ -6,6 +6,7 @@ using Telvonex.OptimizerCommon.Util;
 using System;
 using System.Runtime.Serialization;
 using System.ComponentModel;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata
 {

@@ -1,6 +1,7 @@
 using Telvonex.OptimizerCommon.Util;
 using System;
 using VideoOS.Platform;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata
 {

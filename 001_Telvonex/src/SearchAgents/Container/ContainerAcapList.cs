@@ -31,7 +31,7 @@ namespace Telvonex.SearchAgents.Container
 
             return new List<AcapDefinition>
             {
-                new AcapDefinition(AcapType.PelrarixContainer, "tnsaxis:CameraApplicationPlatform/Analysis/Container", new List<IAcapFilterDefinition>
+                new AcapDefinition(AcapType.VaxtorContainer, "tnsaxis:CameraApplicationPlatform/Analysis/Container", new List<IAcapFilterDefinition>
                 {
                     new ExtendedAcapFilterDefinition(SearchFilterType.ContainerCode, KeyContainerCode),
                     new ExtendedAcapFilterDefinition(SearchFilterType.Owner, "Owner"),

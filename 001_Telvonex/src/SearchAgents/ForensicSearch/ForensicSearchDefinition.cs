@@ -12,6 +12,7 @@ using Telvonex.OptimizerCommon.Metadata.VideoObjectSearch;
 using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.OptimizerCommon.UI.Elements;
 using Telvonex.OptimizerCommon.Util;
+using Telvonex.OptimizerCommon.Util.Data;
 using Telvonex.SearchAgents.Filters;
 using Telvonex.SearchAgents.Properties;
 using VideoOS.Platform;

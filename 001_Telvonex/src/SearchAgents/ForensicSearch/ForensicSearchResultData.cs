@@ -46,7 +46,7 @@ namespace Telvonex.SearchAgents.ForensicSearch
 		{
 			this.videoObject = videoObject;
 
-		    if (videoObject.ObjectClassType != ObjectClassType.NONE)
+		    if (videoObject.ObjectClassType != ObjectClassType.Unknown)
 			{
                 Title = ObjectClassTypeDescription.AsDisplayString(videoObject.ObjectClassType);
 			}
@@ -74,7 +74,7 @@ namespace Telvonex.SearchAgents.ForensicSearch
 			List<ResultProperty> properties = new List<ResultProperty>();
 			try
 			{
-				string objectType = videoObject.ObjectClassType != ObjectClassType.NONE
+				string objectType = videoObject.ObjectClassType != ObjectClassType.Unknown
 					? ObjectClassTypeDescription.AsDisplayString(videoObject.ObjectClassType) : NoValueText;
 				properties.Add(new ResultProperty(Resources.FsResultPropClassification, objectType));
 

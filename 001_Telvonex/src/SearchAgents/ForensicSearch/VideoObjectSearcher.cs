@@ -9,10 +9,10 @@ using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.VideoObjectSearch;
 using Telvonex.OptimizerCommon.Metadata.Source;
 using Telvonex.OptimizerCommon.Util;
+using Telvonex.OptimizerCommon.Util.Data;
 using Telvonex.SearchAgents.Filters;
 using VideoOS.Platform.Search;
 using VideoOS.Platform.Search.FilterValues;
-using Telvonex.OptimizerCommon.Localization;
 
 namespace Telvonex.SearchAgents.ForensicSearch
 {

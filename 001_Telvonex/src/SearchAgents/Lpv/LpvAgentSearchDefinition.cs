@@ -7,6 +7,7 @@ using Telvonex.OptimizerCommon.Metadata.Source;
 using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.OptimizerCommon.UI.Elements;
 using Telvonex.OptimizerCommon.Util;
+using Telvonex.OptimizerCommon.Util.Data;
 using Telvonex.SearchAgents.Filters;
 using Telvonex.SearchAgents.Metadata;
 using Telvonex.SearchAgents.Properties;

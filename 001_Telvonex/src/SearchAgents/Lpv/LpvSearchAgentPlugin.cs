@@ -52,7 +52,7 @@ namespace Telvonex.SearchAgents.Lpv
             try {
                 // Tracking is set up first so that the filter setup below can report exceptions. A
                 // failure here is logged, and the agent still loads.
-                Tracker.Init("LPV", telemetryEnabled: true);
+                Tracker.Init("LPV");
             }
             catch (Exception ex) {
                 Log.Error("Failed to init application tracking", ex);

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.SearchAgents.Properties;
 using VideoOS.Platform;
@@ -61,7 +62,7 @@ namespace Telvonex.SearchAgents.SpeedSearch
 			{
 				// Reading FilterList here triggers its one-time numbering.
 				var filterDefinitions = ZoneSpeedSearchData.FilterList;
-				this.searchFilterCategory = new OtherSearchFilterCategory(Resources.SpeedSearchAgentDisplayName, Resources.Optimizer, filterDefinitions);
+				this.searchFilterCategory = new OtherSearchFilterCategory(Resources.SpeedSearchAgentDisplayName, Resources.Optimizer, filterDefinitions.ToArray());
 			}		
 			catch (Exception ex)
 			{

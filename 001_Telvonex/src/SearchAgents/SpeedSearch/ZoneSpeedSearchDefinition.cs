@@ -7,6 +7,7 @@ using Telvonex.OptimizerCommon.Metadata.Source;
 using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.OptimizerCommon.UI.Elements;
 using Telvonex.OptimizerCommon.Util;
+using Telvonex.OptimizerCommon.Util.Data;
 using Telvonex.SearchAgents.Filters;
 using Telvonex.SearchAgents.Metadata;
 using Telvonex.SearchAgents.Properties;
@@ -208,8 +209,8 @@ namespace Telvonex.SearchAgents.SpeedSearch
                         conditions.Add(new StringCondition(
                             metadataKey,
                             filterStringValues,
-                            invert: true,
-                            upperCaseValue: true));
+                            partialMatch: true,
+                            ignoreCase: true));
                 }
             }
 

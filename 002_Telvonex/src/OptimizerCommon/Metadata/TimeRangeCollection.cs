@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 
-namespace Telvonex.OptimizerCommon.Metadata
+namespace Telvonex.OptimizerCommon.Util.Data
 {
     /// <summary>
     /// Collection of <see cref="TimeRange"/> objects, sorted in ascending order by <see cref="TimeRange.From"/>.
@@ -40,6 +40,10 @@ namespace Telvonex.OptimizerCommon.Metadata
         }
 
         public TimeRangeCollection(DateTime from, DateTime to) : this(new TimeRange(from, to))
+        {
+        }
+
+        public TimeRangeCollection(TimeRangeCollection other) : this(other.Items)
         {
         }
 
@@ -102,6 +106,21 @@ namespace Telvonex.OptimizerCommon.Metadata
         /// collection reports Unspecified.
         /// </summary>
         public DateTimeKind Kind => IsEmpty ? DateTimeKind.Unspecified : timeRanges.First().Kind;
+
+        /// <summary>
+        /// Start of the first range; default(DateTime) when empty.
+        /// </summary>
+        public DateTime From => IsEmpty ? default(DateTime) : timeRanges.Min.From;
+
+        /// <summary>
+        /// End of the last range; default(DateTime) when empty.
+        /// </summary>
+        public DateTime To => IsEmpty ? default(DateTime) : timeRanges.Max.To;
+
+        /// <summary>
+        /// The range from From to To, gaps included.
+        /// </summary>
+        public TimeRange Total => IsEmpty ? TimeRange.Empty : new TimeRange(From, To);
 
 
         /// <summary>
@@ -228,10 +247,9 @@ namespace Telvonex.OptimizerCommon.Metadata
         /// <summary>
         /// Returns the parts of this collection that are also covered by <paramref name="b"/>. </summary>
         /// 
-        public TimeRangeCollection Union(TimeRangeCollection b)
+        public TimeRangeCollection Intersection(TimeRangeCollection b)
         {
-            // Despite the name, this returns the intersection, so an empty operand gives an empty
-            // result.
+            // An empty operand gives an empty result.
             if (IsEmpty || b.IsEmpty)
             {
                 return new TimeRangeCollection();

@@ -62,19 +62,4 @@ namespace Telvonex.OptimizerCommon.Metadata.Analytics
         [XmlAttribute(AttributeName = "elevation")]
         public double Elevation { get; set; }
     }
-
-    public class Polygon
-    {
-        [XmlElement("Point")]
-        public List<Vector> PointList { get; set; }
-    }
-
-    public class Shape
-    {
-        public Rectangle BoundingBox { get; set; }
-
-        public Vector CenterOfGravity { get; set; }
-
-        public Polygon Polygon { get; set; }
-    }
 }

@@ -3,6 +3,7 @@ using Telvonex.OptimizerCommon.Persistence.Json;
 using Newtonsoft.Json;
 using System.ComponentModel;
 using System.Runtime.Serialization;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 {

@@ -1,5 +1,4 @@
 using Telvonex.LoggerRegistryConfig;
-using Telvonex.OptimizerCommon.Metadata.ConnectionParams;
 using Telvonex.OptimizerCommon.SystemControl.Communication;
 using Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage;
 using Telvonex.OptimizerCommon.Util;
@@ -10,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using VideoOS.Platform;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 {
@@ -103,7 +103,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 
                 if (deviceReport != null)
                 {
-                    var availableTimeRanges = targetDeviceParameters.TimeRanges.Union(deviceReport.DataRanges);
+                    var availableTimeRanges = targetDeviceParameters.TimeRanges.Intersection(deviceReport.DataRanges);
                     availableDeviceParametersList.Add(new DeviceParameters(targetDeviceParameters.Device, availableTimeRanges));
                 }
             }
@@ -322,9 +322,9 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
             motionTimeLine.Add(time.AddMilliseconds(1123), new Rectangle(0.3, 0.33, 0.5899, 0.5987));
 
             var trackingInfo = new ObjectTrackingInfo(
-                            boundingBox: r,
-                            motionFactor: 0.5,
-                            motionPolygons: motionTimeLine);
+                            habitat: r,
+                            travelDistance: 0.5,
+                            boundingBoxSequence: motionTimeLine);
 
             // Object numbers come from a static counter shared by all instances, so ids stay
             // unique across the whole process.

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using VideoOS.Platform;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 {
@@ -190,26 +191,26 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
             DateTime toTime = isAscendingOrder ? objectFrames.Last().VmsUtcTime : objectFrames.First().VmsUtcTime;
 
             // set first rectangle
-            Sequence<Metadata.Analytics.Rectangle> rectangles = new Sequence<Metadata.Analytics.Rectangle>(fromTime);
+            Sequence<Rectangle> rectangles = new Sequence<Rectangle>(fromTime);
             double distance = 0.0;
             double maxSize = 0;
             DateTime bestViewTime = new DateTime();
 
             // The first frame's transformation is applied to every frame of the object.
             Metadata.Analytics.Transformation transforms = objectFrames.First().Transformation;
-            Metadata.Analytics.Rectangle firstFrameBbox = CreateRectangleFromBoundingBox(objectFrames.First().Appearance.Shape.BoundingBox, transforms);
-            Metadata.Analytics.Rectangle traces = new Metadata.Analytics.Rectangle();
+            Rectangle firstFrameBbox = CreateRectangleFromBoundingBox(objectFrames.First().Appearance.Shape.BoundingBox, transforms);
+            Rectangle traces = new Rectangle();
             // The trace box starts as a single point at the first centre and grows to the bounding
             // extent of all centres.
             traces.Left = traces.Right = firstFrameBbox.CenterOfGravity.X;
             traces.Top = traces.Bottom = firstFrameBbox.CenterOfGravity.Y;
 
-            Metadata.Analytics.Point lastCog = null;
+            Point lastCog = null;
 
             foreach (Metadata.Analytics.FrameObject objectFrame in objectFrames)
             {
                 // Bounding Box
-                Metadata.Analytics.Rectangle bBox = CreateRectangleFromBoundingBox(objectFrame.Appearance.Shape.BoundingBox, transforms);
+                Rectangle bBox = CreateRectangleFromBoundingBox(objectFrame.Appearance.Shape.BoundingBox, transforms);
 
                 // object type
                 Metadata.Analytics.Class c = objectFrame.Appearance?.Class;
@@ -283,13 +284,13 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
                 objectClass = GetObjectClassTypeFromVehicleTypeCollection(vehicleTypeCollection);
             }
             // The class-candidate collection is used only when no known object type was seen.
-            if (objecTypeCollection.Any(t => t != ObjectType.Unknown))
+            if (objecTypeCollection.Any(t => t != ObjectType.None))
             {
                 objectAttributes |= ObjectAttribute.ObjectType;
                 if (objectClass == 0)
                     objectClass = GetObjectClassTypeFromObjectTypeCollection(objecTypeCollection);
             }
-            else if (classTypeCollection.Any(t => t != ClassType.Unknown))
+            else if (classTypeCollection.Any(t => t != ClassType.None))
             {
                 objectAttributes |= ObjectAttribute.ObjectType;
                 if (objectClass == 0)
@@ -391,7 +392,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
             }
         }
 
-        private Metadata.Analytics.Rectangle CreateRectangleFromBoundingBox(Metadata.Analytics.Rectangle boundingBox, Metadata.Analytics.Transformation transformation = null)
+        private Rectangle CreateRectangleFromBoundingBox(Metadata.Analytics.Rectangle boundingBox, Metadata.Analytics.Transformation transformation = null)
         {
             if (transformation != null)
             {
@@ -406,14 +407,14 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
             }
             // Maps coordinates from -1..1, with y pointing up, to 0..1 with y pointing down. For
             // example, x = -1 becomes 0, x = 1 becomes 1, y = 1 becomes 0 and y = -1 becomes 1.
-            return new Metadata.Analytics.Rectangle((boundingBox.Left + 1) / 2, (boundingBox.Top - 1) / -2, (boundingBox.Right + 1) / 2, (boundingBox.Bottom - 1) / -2);
+            return new Rectangle((boundingBox.Left + 1) / 2, (boundingBox.Top - 1) / -2, (boundingBox.Right + 1) / 2, (boundingBox.Bottom - 1) / -2);
         }
 
         /// <summary>
         /// Euclidean distance between two centres in the normalised 0..1 space. The sum of these
         /// distances gives the path length.
         /// </summary>
-        private double CalculateDistance(Metadata.Analytics.Point p1, Metadata.Analytics.Point p2)
+        private double CalculateDistance(Point p1, Point p2)
         {
             Metadata.Analytics.Vector vector = new Metadata.Analytics.Vector(p2.X - p1.X, p2.Y - p1.Y);
             return Math.Sqrt(vector.X * vector.X + vector.Y * vector.Y);

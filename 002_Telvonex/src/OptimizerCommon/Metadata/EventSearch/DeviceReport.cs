@@ -1,3 +1,5 @@
+using Telvonex.OptimizerCommon.Util.Data;
+
 namespace Telvonex.OptimizerCommon.Metadata.EventSearch
 {
     [System.ComponentModel.Localizable(false)]

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using VideoOS.Platform;
 using VideoOS.Platform.Live;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata.Source
 {

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using VideoOS.Platform;
 using VideoOS.Platform.Data;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata.Source
 {

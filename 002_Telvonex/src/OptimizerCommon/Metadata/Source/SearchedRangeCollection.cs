@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using VideoOS.Platform;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata.Source
 {

@@ -1,0 +1,37 @@
+// Stand-in for the video management host's client SDK: only the members this plug-in calls.
+using System.Windows.Forms;
+
+namespace VideoOS.Platform.Client
+{
+    /// <summary>
+    /// A view item's WinForms control. The host calls Init after creating it and Close before
+    /// dropping it.
+    /// </summary>
+    public class ViewItemUserControl : UserControl
+    {
+        public WindowInformation WindowInformation { get; } = new WindowInformation();
+
+        public bool Maximized { get; set; }
+
+        public virtual bool ShowToolbar => true;
+
+        public virtual void Init()
+        {
+        }
+
+        public virtual void Close()
+        {
+        }
+
+        /// <summary>
+        /// Tells the host the view item was clicked; the stand-in does nothing with it.
+        /// </summary>
+        public void FireClickEvent()
+        {
+        }
+
+        public void FireDoubleClickEvent()
+        {
+        }
+    }
+}

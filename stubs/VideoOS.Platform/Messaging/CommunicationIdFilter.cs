@@ -1,0 +1,21 @@
+// Stand-in for the video management host's client SDK: only the members this plug-in calls.
+namespace VideoOS.Platform.Messaging
+{
+    /// <summary>
+    /// Chooses the messages a receiver registered with MessageCommunication gets.
+    /// </summary>
+    public class CommunicationIdFilter
+    {
+        public CommunicationIdFilter(string messageId)
+        {
+            MessageId = messageId;
+        }
+
+        internal string MessageId { get; }
+    }
+
+    public enum EndPointType
+    {
+        Any
+    }
+}

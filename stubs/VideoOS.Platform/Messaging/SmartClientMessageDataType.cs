@@ -1,0 +1,13 @@
+// Stand-in for the video management host's client SDK: only the members this plug-in calls.
+namespace VideoOS.Platform.Messaging
+{
+    public enum SmartClientMessageDataType
+    {
+        Info,
+        Warning,
+        Error,
+        Alert,
+        InfoAlertId,
+        ErrorAlertId
+    }
+}

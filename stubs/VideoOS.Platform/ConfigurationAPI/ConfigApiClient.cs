@@ -17,6 +17,8 @@ namespace VideoOS.ConfigurationAPI
     /// Hardware[camera id]/CameraFolder            the hardware's devices of that kind
     /// Camera[id] (and Microphone[id], ...)        a device; its Properties hold "Id"; its one child
     ///                                             is its settings ("Settings")
+    /// /RoleFolder                                 the roles; Properties hold "Name"
+    /// Role[name]/UserFolder                       the role's users; Properties hold "Identity"
     /// </code>
     /// </summary>
     public class ConfigApiClient
@@ -72,6 +74,14 @@ namespace VideoOS.ConfigurationAPI
             {
                 var kind = KindOf(folder.Replace("Folder", ""));
                 return Devices(devices.Where(d => d.FQID.Kind == kind));
+            }
+            if (path == "/RoleFolder")
+            {
+                return site.Roles.Keys.Select(r => new ConfigurationItem("Role[" + r + "]", "Role", new Property("Name", r))).ToArray();
+            }
+            if (type == "Role" && site.Roles.TryGetValue(id, out var identities))
+            {
+                return identities.Select(i => new ConfigurationItem(path + "/User[" + i + "]", "User", new Property("Identity", i))).ToArray();
             }
             if (deviceTypes.Contains(type) && folder == string.Empty)
             {

@@ -25,7 +25,7 @@ namespace VideoOS.Platform.StandIn
     ///   "views":       [ { "id", "name", "children": [ ...groups or views... ] }     (a view group)
     ///                    { "id", "name", "items": [ "camera id", { "key": "value" } ] } ], (a view)
     ///   "windows":     [ { "id", "name", "view" } ],
-    ///   "users":       [ { "name", "fullName", "identity" } ],
+    ///   "users":       [ { "name", "fullName", "identity", "roles": [ "role name" ] } ],
     ///   "alarms":      [ { "time", "source", "name", "priority", "state", "category",
     ///                      "assignedTo", "location", "modified" } ],
     ///   "events":      [ { "time", "source", "name", "message", "type" } ]
@@ -78,6 +78,9 @@ namespace VideoOS.Platform.StandIn
         public List<Item> Windows { get; } = new List<Item>();
 
         public List<LoginSettings> LoginSettings { get; } = new List<LoginSettings>();
+
+        // The identities of the users in each role, by role name.
+        public Dictionary<string, List<string>> Roles { get; } = new Dictionary<string, List<string>>();
 
         public List<AlarmLine> Alarms { get; } = new List<AlarmLine>();
 
@@ -271,6 +274,10 @@ namespace VideoOS.Platform.StandIn
                     FullyQualifiedUserName = (string)user["fullName"] ?? name,
                     UserIdentity = (string)user["identity"] ?? NameGuid("user/" + name).ToString()
                 });
+            }
+            foreach (var role in (user["roles"] as JArray ?? new JArray()).Select(r => (string)r))
+            {
+                Roles[role] = LoginSettings.Select(l => l.UserIdentity).Distinct().ToList();
             }
         }
 

@@ -145,10 +145,11 @@ namespace Telvonex.SearchAgents.Lpv
                         var metadataKey = filterService.GetAcapFilterDefinition(acapDefinition, filter.FilterType).MetadataKey;
                         var filterValues = filterService.GetFilterStringValues(SearchCriteria, filter, acapDefinition.AcapType);
                         // Filters that give no values for this ACAP type add no condition, which
-                        // leaves that trait unrestricted.
+                        // leaves that trait unrestricted. A direction matches whole, so that "1"
+                        // does not also match "-1".
                         if (filterValues.Any())
                         {
-                            conditions.Add(new StringCondition(metadataKey, filterValues, true, true));
+                            conditions.Add(new StringCondition(metadataKey, filterValues, filter.FilterType != SearchFilterType.Direction, true));
                         }
                     }
                     eventRules.Add(new EventRule(eventName, acapDefinition.EventTopic, null, conditions));

@@ -7,6 +7,9 @@ namespace Telvonex.EventExplorer.Client {
     public class LPRConfigUserSpecific {
 
         public LPRConfigUserSpecific () {
+            // Until the user changes them: the tab is shown, with the welcome screen first.
+            EnableLprPlugin = true;
+            ShowWellcomeScreen = true;
         }
 
         [XmlAttribute("EnableLprPlugin")]

@@ -42,7 +42,7 @@ namespace Telvonex.OptimizerCommon.Util.Reports
                     notesTextBox.Text, 
                     DateTime.UtcNow,
                     LoginSettingsCache.LoginSettings?.FirstOrDefault()?.FullyQualifiedUserName,
-                    new ReportSettings(loadPrimaryStreamWhenPlayingBackward: true), 
+                    new ReportSettings(useFrontPage: true), 
                     this.videoSearchItems);
 
         public CreateVideoSearchReportWizard(List<VideoSearchItem> videoSearchItems)
@@ -98,7 +98,7 @@ namespace Telvonex.OptimizerCommon.Util.Reports
                 this.videoSearchItemIndex = index;
                 var videoSearchItem = this.videoSearchItems[this.videoSearchItemIndex];
 
-                var fullHeader = string.Format(ResourcesCommon.VideoSearchItemHeaderText, this.videoSearchItemIndex + 1, this.videoSearchItems.Count);
+                var fullHeader = string.Format("{0} / {1}", this.videoSearchItemIndex + 1, this.videoSearchItems.Count);
                 this.videoSearchItemTitle.Text = string.Format("{0}: {1}", fullHeader, videoSearchItem.Title);
                 this.cameraNameLabel.Text = videoSearchItem.Camera.Name;
                 this.timestampLabel.Text = videoSearchItem.Timestamp.ToLocalTime().ToString();

@@ -1,6 +1,6 @@
-using Telvonex.OptimizerCommon.Util.Tools;
 using PdfSharp.Drawing;
 using PdfSharp.Drawing.Layout;
+using PdfSharp.Fonts;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
 using System;
@@ -23,12 +23,17 @@ namespace Telvonex.OptimizerCommon.Util.Reports
 		private const string DateTimeFormat = @"yyyy'-'MM'-'dd' 'HH':'mm':'ss K";
 
 		private readonly XVector margins = new XVector(50, 36);
-		private XFont titleFont = new XFont("Verdana", 32.0, XFontStyle.Bold);
-		private XFont subTitleFont = new XFont("Verdana", 20.0, XFontStyle.Bold);
-		private XFont resultTitleFont = new XFont("Verdana", 16.0, XFontStyle.Bold);
-		private XFont fieldTitleFont = new XFont("Verdana", 10.0, XFontStyle.Bold);
-		private XFont fieldContentFont = new XFont("Verdana", 12.0, XFontStyle.Regular);
-		private XFont footerFont = new XFont("Verdana", 10.0, XFontStyle.Bold);
+		private XFont titleFont = new XFont("Verdana", 32.0, XFontStyleEx.Bold);
+		private XFont subTitleFont = new XFont("Verdana", 20.0, XFontStyleEx.Bold);
+		private XFont resultTitleFont = new XFont("Verdana", 16.0, XFontStyleEx.Bold);
+		private XFont fieldTitleFont = new XFont("Verdana", 10.0, XFontStyleEx.Bold);
+		private XFont fieldContentFont = new XFont("Verdana", 12.0, XFontStyleEx.Regular);
+		private XFont footerFont = new XFont("Verdana", 10.0, XFontStyleEx.Bold);
+
+		static PdfSearchReportService()
+		{
+			GlobalFontSettings.FontResolver ??= new DejaVuFontResolver();
+		}
 
 		public Task CreateAsync(VideoSearchReport videoSearchReport, Stream outputStream, IProgress<double> progress = null)
 		{
@@ -147,7 +152,7 @@ namespace Telvonex.OptimizerCommon.Util.Reports
 
 			var tf = new XTextFormatter(gfx);
 			tf.DrawString(text, font, brush ?? XBrushes.Black, rect, format);
-			return AddSpace(rect, font.GetHeight(gfx));
+			return AddSpace(rect, font.GetHeight());
 		}
 
 		/// <summary>
@@ -157,7 +162,9 @@ namespace Telvonex.OptimizerCommon.Util.Reports
 		/// </summary>
 		private XRect DrawImageUnstreteched(XGraphics gfx, PdfPage page, Image image, XRect rect, double maxHeight = 0)
 		{
-			XImage xImage = XImage.FromGdiPlusImage(image);
+			var png = new MemoryStream();
+			image.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+			XImage xImage = XImage.FromStream(png);
 			double aspectRatio = xImage.PointWidth / xImage.PointHeight;
 			double targetRatio = rect.Width / rect.Height;
 			XRect newRect;

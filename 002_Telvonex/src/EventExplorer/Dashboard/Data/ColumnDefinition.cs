@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Telvonex.EventExplorer.Dashboard.Data.Transforms;
-using VideoOS.Platform.ConfigurationItems;
-using Telvonex.EventExplorer.Core.Data;
 
 namespace Telvonex.EventExplorer.Dashboard.Data
 {

@@ -146,7 +146,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data
 				typedScale = ScaleType.Temporal;
 			}
 			else if (type == typeof(string) ||
-			         typeof(Dashboard.DataSources.IDataSource).IsAssignableFrom(type))
+			         typeof(DataSources.IDataSource).IsAssignableFrom(type))
 			{
 				// Strings and data sources are treated as categories.
 				// 

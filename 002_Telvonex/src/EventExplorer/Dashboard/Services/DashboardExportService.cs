@@ -11,6 +11,7 @@ using System.Windows.Media.Imaging;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.LoggerRegistryConfig;
+using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.OptimizerCommon.UI.Elements;
 using Microsoft.Win32;
 using VideoOS.Platform.Messaging;

@@ -198,10 +198,10 @@ namespace Telvonex.EventExplorer.Dashboard.Services
             string title = chartDescription.Title ?? chartTemplate.CreateDefaultTitle(defaultFilterOption) ?? string.Empty;
             string infoText = chartDescription.InfoText ?? chartTemplate.DefaultInfoText ?? string.Empty;
 
-            // A stored Default size defers to the template's size.
+            // A stored Undefined size defers to the template's size.
             ChartSizeKind size = chartDescription.Size.Kind;
 
-            if (size == ChartSizeKind.Default && chartTemplate != null)
+            if (size == ChartSizeKind.Undefined && chartTemplate != null)
             {
                 size = chartTemplate.SizeKind;
             }

@@ -88,9 +88,9 @@ namespace Telvonex.EventExplorer.Dashboard.Services
 			//
 			if (!collection.OwnerIdentities.Contains(DashboardDescription.CurrentOwnerIdentity))
 			{
-				// Passing addToStore false keeps the defaults out of the store here, so they reach
-				// it only through the single Save below.
-				var dashboards = new DefaultDashboards().GetDefaultDashboards(addToStore: false);
+				// Passing isStatic false gives this user's defaults new ids of their own; they reach
+				// the store through the single Save below.
+				var dashboards = new DefaultDashboards().GetDefaultDashboards(isStatic: false);
 				collection.Dashboards.AddRange(dashboards);
 				// Recording the owner means the defaults are created once per user. Dashboards the
 				// user later deletes are not brought back.

@@ -24,8 +24,8 @@ namespace Telvonex.EventExplorer.Dashboard.Templates
         {
         }
 
-        public ChartDescription(Guid id = default(Guid), Guid templateId = default(Guid), Guid filterTemplateId = default(Guid),
-            string title = null, string subtitle = null, string infoText = null, ChartSizeDescription size = default(ChartSizeDescription),
+        public ChartDescription(Guid id = default(Guid), Guid templateId = default(Guid), Guid filterId = default(Guid),
+            string customTitle = null, string subtitle = null, string customInfTip = null, ChartSizeDescription size = default(ChartSizeDescription),
             TimeRangeDescriptionCollection timeRanges = null, DataSourceCollection dataSourceCollection = null)
             : this()
         {
@@ -36,11 +36,11 @@ namespace Telvonex.EventExplorer.Dashboard.Templates
             }
 
             this.templateId = templateId;
-            this.filterTemplateId = filterTemplateId;
+            this.filterTemplateId = filterId;
 
-            this.title = title;
+            this.title = customTitle;
             this.subtitle = subtitle;
-            this.infoText = infoText;
+            this.infoText = customInfTip;
 
             this.size = size;
 

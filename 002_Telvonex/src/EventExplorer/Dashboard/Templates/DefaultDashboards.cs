@@ -1,5 +1,4 @@
 using Telvonex.EventExplorer.Dashboard.Templates.Collections;
-using Telvonex.EventExplorer.Dashboard.Templates.References;
 using Telvonex.OptimizerCommon;
 using System;
 using System.Collections.Generic;

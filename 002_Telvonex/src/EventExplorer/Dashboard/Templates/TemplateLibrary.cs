@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Telvonex.EventExplorer.Dashboard.Templates.Collections;
 
 namespace Telvonex.EventExplorer.Dashboard.Templates
 {
@@ -10,15 +11,28 @@ namespace Telvonex.EventExplorer.Dashboard.Templates
 	internal class TemplateLibrary
 	{
 		/// <summary>
-		/// Builds every concrete ITemplateCollection in this assembly through its parameterless
-		/// constructor; a collection without one, or whose constructor throws, makes this
-		/// constructor throw.
+		/// Builds every concrete ITemplateCollection in this assembly's collections namespace through
+		/// its parameterless constructor; a collection without one, or whose constructor throws,
+		/// makes this constructor throw.
 		/// </summary>
 		public TemplateLibrary()
 		{
+			// Where WPF is missing (Mono) the assembly's WPF types cannot load, so only the types
+			// that load are scanned, and only those of the collections namespace are inspected.
+			Type[] types;
+			try
+			{
+				types = System.Reflection.Assembly.GetExecutingAssembly().GetTypes();
+			}
+			catch (System.Reflection.ReflectionTypeLoadException ex)
+			{
+				types = ex.Types.Where(t => t != null).ToArray();
+			}
+
 			// generate a TemplateCollection per type that implements ITemplateCollection
-			var collections = System.Reflection.Assembly.GetExecutingAssembly().GetTypes().Where(
-				a => typeof(ITemplateCollection).IsAssignableFrom(a)
+			var collections = types.Where(
+				a => a.Namespace == typeof(ITemplateCollection).Namespace
+					&& typeof(ITemplateCollection).IsAssignableFrom(a)
 					&& !a.IsInterface
 					&& !a.IsAbstract)
 				.Select(a => (ITemplateCollection)Activator.CreateInstance(a)).ToList();

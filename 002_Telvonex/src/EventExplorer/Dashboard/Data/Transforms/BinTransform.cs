@@ -23,13 +23,13 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
 		public override string KeySuffix => "_bin";
 
 		/// <summary>
-		/// Does what base class does, but instantiates a new class type, so we can properly mark it as a 'category' type.
+		/// Does what base class does, but instantiates a new class type, so we can properly mark it as a 'binned' type.
 		/// </summary>
 		/// <param name="input"></param>
 		/// <returns></returns>
 		public override ColumnDefinition Project(ColumnDefinition input)
 		{
-			// A new definition is built so the result is marked categorical. Key and name come
+			// A new definition is built so the result is marked binned. Key and name come
 			// from the base projection, with the "_bin" suffix added.
 			var baseProjection = base.Project(input);
 			return new ColumnDefinition(
@@ -37,7 +37,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
 				baseProjection.Type,
 				baseProjection.Name,
 				baseProjection.KnownValues.ToList(),
-				baseProjection.Properties.With(isCategorical: true));
+				baseProjection.Properties.With(isBinned: true));
 		}
 
         public override string GetOperationClause(string subject) => subject;

@@ -194,7 +194,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
             new RollingFunction(Resources.DashboardTransformFunctionCumSumName, Resources.DashboardTransformFunctionCumSumDisplayName,
                 values => values.Cast<double>().Sum(),
                 p => p.IsNumeric,
-                p => p.With(isMonotonic: true, isExtensive: true)
+                p => p.With(requiresSortedData: true)
                 );
 
         public RollingWindow Window { get; }

@@ -24,6 +24,12 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
             (d) => new DateTime(d.Year, d.Month, d.Day, d.Hour, 0, 0, d.Kind), //GetOffset
             TimeRangeKind.Hours1); //PeriodKind
 
+        public static TimeBin Minutes5 => new TimeBin(
+            TimeSpan.FromMinutes(5),  //Span
+            (d) => d.Minute / 5,  //GetBin
+            (d) => new DateTime(d.Year, d.Month, d.Day, d.Hour, 0, 0, d.Kind), //GetOffset
+            TimeRangeKind.Hours1); //PeriodKind
+
         public static TimeBin Hour => new TimeBin(
             TimeSpan.FromHours(1),  //Span
             (d) => d.Hour, //GetBin
@@ -39,6 +45,12 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
             (d) => d.Day, //GetBin
             (d) => new DateTime(d.Year, d.Month, 1, 0, 0, 0, d.Kind), //GetOffset
             TimeRangeKind.Month); //PeriodKind
+
+        public static TimeBin DayOfWeek => new TimeBin(
+            TimeSpan.FromDays(1),  //Span
+            (d) => (int)d.DayOfWeek, //GetBin
+            (d) => new DateTime(d.Year, d.Month, d.Day, 0, 0, 0, d.Kind).AddDays(-(int)d.DayOfWeek), //GetOffset
+            TimeRangeKind.Week); //PeriodKind
 
         public TimeSpan Span { get; }
 

@@ -79,10 +79,10 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                             Data.Charts.VisualizationType.Line
                         )
                     },
-                    filterPlaceholder: ChartTemplate.FilterPlaceholder,
+                    defaultTitle: ChartTemplate.FilterPlaceholder,
                     adminNotes: Properties.Resources.DashboardAdminNotesAirQuality,
                     filterOptions: GetFilterOptions(),
-                    templateTags: [TemplateTag.AirQuality]
+                    tags: [TemplateTag.AirQuality]
                 ));
 
             // The big number has to run on transformChain, because LastMetricMaxColumn only
@@ -98,14 +98,14 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                                             (
                                                 LastMetricMaxColumn,
                                                 Data.Charts.ChartPlacement.Primary,
-                                                datapasses: transformChain
+                                                transformPasses: transformChain
                                             )
                                         },
-                                        filterPlaceholder: ChartTemplate.FilterPlaceholder,
-                                        infoText: Properties.Resources.DashboardChartInfoTextAirQualityLatest,
+                                        defaultTitle: ChartTemplate.FilterPlaceholder,
+                                        defaultInfoText: Properties.Resources.DashboardChartInfoTextAirQualityLatest,
                                         adminNotes: Properties.Resources.DashboardAdminNotesAirQuality,
                                         filterOptions: GetFilterOptions(),
-                                        templateTags: [TemplateTag.AirQuality]
+                                        tags: [TemplateTag.AirQuality]
                                     ));
 
             return templates;

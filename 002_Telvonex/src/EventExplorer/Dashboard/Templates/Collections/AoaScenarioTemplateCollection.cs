@@ -4,7 +4,6 @@ using Telvonex.EventExplorer.Dashboard.Data.Filters;
 using Telvonex.EventExplorer.Dashboard.Data.Transforms;
 using Telvonex.EventExplorer.Dashboard.DataProviders;
 using Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aoa;
-using Telvonex.EventExplorer.Dashboard.Util.DataContextVariable;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.OptimizerCommon.Metadata.VideoObjectSearch;
 using System;
@@ -55,7 +54,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
         /// </summary>
         private static readonly TimeRangeFilter[] PrevLast5MinutesFilter =
         {
-            new TimeRangeFilter(toRelativeDuration: TimeSpan.FromMinutes(Minutes5TrendThreshold))
+            new TimeRangeFilter(timeSpanTo: TimeSpan.FromMinutes(Minutes5TrendThreshold))
         };
 
         #endregion
@@ -124,9 +123,9 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
             var chartComponents = new List<ChartComponent>
             {
                 new StackedCartesianChart(Minutes5Column, minute5SummaryColumn, ObjectTypeColumn,
-                    isPrimaryTelvonexAtBottom: false,
+                    VisualizationType.Line,
                     placement: ChartPlacement.Primary,
-                    transformedColumns: transformPasses
+                    transformPasses: transformPasses
                 ),
             };
 
@@ -176,10 +175,10 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
             // with that earlier total as an absolute difference.
             var chartComponents = new List<FilteredChartComponent>
             {
-                new FilteredChartComponent(new BigNumber(totalCountColumn, measureTransformPasses: transformPasses)),
-                new FilteredChartComponent(new TrendComparison(totalCountColumn, TrendFunction.Absolute, Minutes5TrendThreshold, measureTransformPasses: transformPasses), 
+                new FilteredChartComponent(new BigNumber(totalCountColumn, transformPasses: transformPasses)),
+                new FilteredChartComponent(new TrendComparison(totalCountColumn, TrendFunction.Absolute, Minutes5TrendThreshold, transformPasses: transformPasses), 
                     PrevLast5MinutesFilter),
-                new FilteredChartComponent(new ListChart(totalCountColumn, ChartPlacement.People, Resources.DashboardChartTooltipPreviousCountAoa, transformPasses), 
+                new FilteredChartComponent(new ListChart(totalCountColumn, ChartPlacement.TooltipPrimary, Resources.DashboardChartTooltipPreviousCountAoa, transformPasses), 
                     PrevLast5MinutesFilter),
             };
 

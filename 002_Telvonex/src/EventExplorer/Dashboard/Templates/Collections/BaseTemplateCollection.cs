@@ -35,7 +35,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
 		protected TransformedColumn NormalizedCountColumn =>
 			new(BaseDataProvider.IndexColumn, new List<ITransform>
 			{
-				new SummaryTransform(SummaryFunction.Count, normalized: true),
+				new SummaryTransform(SummaryFunction.Count, normalize: true),
 			});
 
 		protected TransformedColumn Minutes5Column => new(BaseDataProvider.TimestampColumn, new List<ITransform>
@@ -53,7 +53,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
 		/// </summary>
 		protected TransformedColumn HoursInADayColumn => new(BaseDataProvider.TimestampColumn, new List<ITransform>
 		{
-			new TimeBinTransform(TimeBin.Hour, inADay: true),
+			new TimeBinTransform(TimeBin.Hour, isPeriodic: true),
 		});
 	}
 }

@@ -67,8 +67,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         new BigNumber(
                             CountColumn,
                             ChartPlacement.Primary,
-                            trackingMetric: TrackingMetricOfflineCameras,
-                            units: null),
+                            metricTrackingName: TrackingMetricOfflineCameras),
                         new List<IFilter>
                         {
                             statusFilter,
@@ -77,17 +76,16 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         new ListChart(
                             new TransformedColumn(BaseDataProvider.SourceColumn),
                             ChartPlacement.TooltipPrimary | ChartPlacement.CsvExport,
-                            Ax.Resources.DashboardChartTitleOfflineCameras,
-                            chartLayout: null),
+                            Ax.Resources.DashboardChartTitleOfflineCameras),
                         new List<IFilter>
                         {
                             statusFilter,
                         }),
                 },
-                infoText: Ax.Resources.DashboardChartInfoTextOfflineCameras,
+                defaultInfoText: Ax.Resources.DashboardChartInfoTextOfflineCameras,
                 sizeKind: ChartSizeKind.Undefined,
-                availableInLoadedDashboards: true,
-                requiredTags: new[] { TemplateTag.DeviceInfo }));
+                userCanAddToDashboard: true,
+                tags: new[] { TemplateTag.DeviceInfo }));
 
             // Only one template here; it is offered only when the device info tag is present.
             return templates;

@@ -33,7 +33,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                     {
                         new FilteredChartComponent(new ErrorChart(ChartErrorKind.ChartTemplateNotFound)),
                     }.ToList(),
-                    templateTags: [])
+                    tags: [])
                 ,
                 new ChartTemplate
                 (
@@ -44,7 +44,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                     {
                         new FilteredChartComponent(new ErrorChart(ChartErrorKind.FilterTemplateNotFound)),
                     }.ToList(),
-                    templateTags: [])
+                    tags: [])
             };
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.Data.Charts;
-using Telvonex.EventExplorer.Dashboard.Data.Aggregation;
 using Telvonex.EventExplorer.Dashboard.Data.Filters;
 using Telvonex.EventExplorer.Dashboard.Data.Transforms;
 using Telvonex.EventExplorer.Dashboard.DataProviders.Device;
@@ -51,11 +50,11 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                     new(new BigNumber(CountColumn), imageHealthFilters),
                     new(new ListChart(SourceColumn, ChartPlacement.TooltipPrimary | ChartPlacement.CsvExport, Resources.DashboardChartMetricHeaderImageHealthSensors), imageHealthFilters)
                 },
-                description: string.Format(Resources.DashboardChartDefaultTitleImageHealthSensorCount, ChartTemplate.FilterPlaceholderInline),
-                infoText: Resources.DashboardChartInfoTextImageHealthSensorCount,
+                defaultTitle: string.Format(Resources.DashboardChartDefaultTitleImageHealthSensorCount, ChartTemplate.FilterPlaceholderInline),
+                defaultInfoText: Resources.DashboardChartInfoTextImageHealthSensorCount,
                 filterOptions: GetAcapStatusFilterOptions(),
                 tags: new List<TemplateTag> { TemplateTag.ImageHealth },
-                naturalSize: ChartSizeKind.S));
+                sizeKind: ChartSizeKind.S));
 
             // The Guid literals below identify templates once saved; changing one leaves stored
             // dashboards unable to find their template.
@@ -68,12 +67,12 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                     new BigNumber(CountColumn),
                     new TableChart(EventTypeColumn, CountColumn, placement: ChartPlacement.TooltipPrimary | ChartPlacement.CsvExport)
                 },
-                description: string.Format(Resources.DashboardChartTitleImageHealthEventCountDefaultTitle, ChartTemplate.FilterPlaceholderInline),
-                infoText: Resources.DashboardChartInfoTextImageHealthEventCount,
-                adminNote: Resources.DashboardAdminNotesImageHealthAnalytics,
+                defaultTitle: string.Format(Resources.DashboardChartTitleImageHealthEventCountDefaultTitle, ChartTemplate.FilterPlaceholderInline),
+                defaultInfoText: Resources.DashboardChartInfoTextImageHealthEventCount,
+                adminNotes: Resources.DashboardAdminNotesImageHealthAnalytics,
                 filterOptions: GetEventTypeFilterOptions(),
                 tags: new List<TemplateTag> { TemplateTag.ImageHealth },
-                naturalSize: ChartSizeKind.M));
+                sizeKind: ChartSizeKind.M));
 
             // Limits the pie to known event types, so rows with an unknown type are left out of
             // the slices.
@@ -87,7 +86,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         new PieChart(EventTypeColumn, CountColumn),
                         GetAllEventTypesFilter())
                 },
-                adminNote: Resources.DashboardAdminNotesImageHealthAnalytics,
+                adminNotes: Resources.DashboardAdminNotesImageHealthAnalytics,
                 tags: new List<TemplateTag>() { TemplateTag.ImageHealth }));
 
             // Plots a normalized count per hour of day, stacked by event type, to show a daily
@@ -105,8 +104,8 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         VisualizationType.Area
                         )
                 },
-                description: Resources.DashboardChartTitleImageHealthPatternsDefaultTitle,
-                adminNote: Resources.DashboardAdminNotesImageHealthAnalytics,
+                defaultTitle: Resources.DashboardChartTitleImageHealthPatternsDefaultTitle,
+                adminNotes: Resources.DashboardAdminNotesImageHealthAnalytics,
                 filterOptions: GetEventTypeFilterOptions(),
                 tags: new List<TemplateTag> { TemplateTag.ImageHealth }));
 
@@ -124,7 +123,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         VisualizationType.Area
                         )
                 },
-                adminNote: Resources.DashboardAdminNotesImageHealthAnalytics,
+                adminNotes: Resources.DashboardAdminNotesImageHealthAnalytics,
                 filterOptions: GetEventTypeFilterOptions(),
                 tags: new List<TemplateTag> { TemplateTag.ImageHealth }));
 
@@ -148,7 +147,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                     KnownFilterIds.AihaStoppedFilterId,
                     new List<IFilter>
                     {
-                        new EqualsFilter(AcapInfoProvider.AcapStatusColumn, acapInstalled, isNot: true),
+                        new EqualsFilter(AcapInfoProvider.AcapStatusColumn, acapInstalled, invert: true),
                     }),
                 new(Resources.AihaFilterRunning,
                     KnownFilterIds.AihaRunningFilterId,

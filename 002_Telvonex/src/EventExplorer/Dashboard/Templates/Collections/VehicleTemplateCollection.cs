@@ -45,7 +45,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                 Resources.DashboardChartDescriptionIdentifiedVehicles,
                 null,
                 Resources.DashboardChartDescriptionIdentifiedVehicles,
-                naturalSize: ChartSizeKind.Undefined,
+                sizeKind: ChartSizeKind.Undefined,
                 tags: new TemplateTag[] { TemplateTag.Vehicles }));
 
             return templates;

@@ -41,7 +41,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
             VideoAnalyticsReportProvider.CoveragePercentColumn,
             new List<ITransform>
             {
-                new SummaryTransform(SummaryFunction.Average, isCategorical: false),
+                new SummaryTransform(SummaryFunction.Average),
             });
 
         /// <inheritdoc cref="BaseTemplateCollection.GetTemplates"/>
@@ -53,7 +53,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                 BaseDataProvider.SourceColumn,
                 new List<ITransform>
                 {
-                    new SummaryTransform(SummaryFunction.DistinctCount, isCategorical: false),
+                    new SummaryTransform(SummaryFunction.DistinctCount),
                 });
 
             // Applied before the charts aggregate, so only rows with detected object attributes
@@ -82,23 +82,21 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         new BigNumber(
                             metric,
                             ChartPlacement.Primary,
-                            trackingMetric: TrackingMetricSceneAnalysisCameras,
-                            units: null),
+                            metricTrackingName: TrackingMetricSceneAnalysisCameras),
                         filters),
                     new FilteredChartComponent(
                         new TableChart(
                             SourceColumn,
                             CoverageColumn,
-                            color: null,
+                            null,
                             Ax.Resources.DashboardChartMetricHeaderVideoAnalyticsCoverage,
-                            ChartPlacement.TooltipPrimary | ChartPlacement.CsvExport,
-                            chartLayout: null),
+                            ChartPlacement.TooltipPrimary | ChartPlacement.CsvExport),
                         filters),
                 },
-                infoText: Ax.Resources.DashboardChartInfoTextSceneAnalysisCameras,
+                defaultInfoText: Ax.Resources.DashboardChartInfoTextSceneAnalysisCameras,
                 sizeKind: ChartSizeKind.Undefined,
-                availableInLoadedDashboards: true,
-                requiredTags: tags));
+                userCanAddToDashboard: true,
+                tags: tags));
 
             // This template has no filter, so every camera the provider returns is listed with its
             // coverage, including those the count tile leaves out.
@@ -111,15 +109,14 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                     new TableChart(
                         SourceColumn,
                         CoverageColumn,
-                        color: null,
+                        null,
                         Ax.Resources.DashboardChartMetricHeaderVideoAnalyticsCoverage,
-                        ChartPlacement.Primary,
-                        chartLayout: null),
+                        ChartPlacement.Primary),
                 },
-                infoText: Ax.Resources.DashboardChartInfoTextVideoAnalyticsCoverage,
+                defaultInfoText: Ax.Resources.DashboardChartInfoTextVideoAnalyticsCoverage,
                 sizeKind: ChartSizeKind.Undefined,
-                availableInLoadedDashboards: true,
-                requiredTags: tags));
+                userCanAddToDashboard: true,
+                tags: tags));
 
             return templates;
         }

@@ -74,7 +74,7 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
             // The peak-hour chart runs in two steps. First, rows are grouped by hour and counted.
             // For example, if the counts are 12, 30 and 7, the big number shows 30.
             var firstTransformPass = new TransformPass(
-                groupByColumns: new[] { HoursColumn },
+                groupColumns: new[] { HoursColumn },
                 summaryColumns: new[] { objectCountColumn });
             // This second pass takes the maximum over the hourly counts from the first pass. The
             // tooltip list depends on running the first pass before it, so keep the two in this
@@ -102,11 +102,11 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                     KnownChartTemplateIds.VideoAnalyticsObjectCountId,
                     DataProviderId,
                     new List<ChartComponent> { new BigNumber(CountColumn) },
-                    info: Resources.DashboardChartInfoTextTotalCount,
-                    objectTypeFilter: Resources.ChartFilterObjectType,
+                    defaultInfoText: Resources.DashboardChartInfoTextTotalCount,
+                    filterOptionsTitle: Resources.ChartFilterObjectType,
                     filterOptions: objectTypeTemplates,
                     tags: telvonexSceneMetadata,
-                    enableUserDeletion: true),
+                    userCanAddToDashboard: true),
 
                 new ChartTemplate(
                     Resources.DashboardChartTitleObjectCountLast,
@@ -118,11 +118,11 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         new FilteredChartComponent(new TrendComparison(CountColumn, null), trendComparisonTimeRangeFilters),
                         new FilteredChartComponent(new ListChart(CountColumn, ChartPlacement.TooltipPrimary, Resources.DashboardChartTooltipPreviousCount), trendComparisonTimeRangeFilters)
                     },
-                    info: Resources.DashboardChartInfoTextObjectCountLast,
-                    objectTypeFilter: Resources.ChartFilterObjectType,
+                    defaultInfoText: Resources.DashboardChartInfoTextObjectCountLast,
+                    filterOptionsTitle: Resources.ChartFilterObjectType,
                     filterOptions: objectTypeTemplates,
                     tags: telvonexSceneMetadata,
-                    enableUserDeletion: true),
+                    userCanAddToDashboard: true),
 
                 new ChartTemplate(Resources.DashboardChartTitleObjectCountPeak,
                     KnownChartTemplateIds.VideoAnalyticsObjectCountMaxHourId,
@@ -132,11 +132,11 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         new BigNumber(objectCountColumnMax, transformPasses: new List<TransformPass>() { firstTransformPass }),
                         new ListChart(HoursColumn, ChartPlacement.TooltipPrimary, Resources.DashboardChartTooltipPeakHour, transformPasses: new List<TransformPass>() { firstTransformPass, secondTransformPass })
                     },
-                    info: Resources.DashboardChartInfoTextObjectCountPeak,
-                    objectTypeFilter: Resources.ChartFilterObjectType,
+                    defaultInfoText: Resources.DashboardChartInfoTextObjectCountPeak,
+                    filterOptionsTitle: Resources.ChartFilterObjectType,
                     filterOptions: objectTypeTemplates,
                     tags: telvonexSceneMetadata,
-                    enableUserDeletion: true)
+                    userCanAddToDashboard: true)
             };
 
             #region DailyActivityPatterns
@@ -153,12 +153,12 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         ObjectTypeColumn,
                         VisualizationType.Line)
                 },
-                description: Resources.DashboardChartDescriptionDailyActivityPatterns,
-                advancedUserInfo: Resources.DashboardChartDescriptionDailyActivityPatterns,
-                objectTypeFilter: Resources.ChartFilterObjectType,
+                templateDescription: Resources.DashboardChartDescriptionDailyActivityPatterns,
+                defaultInfoText: Resources.DashboardChartDescriptionDailyActivityPatterns,
+                filterOptionsTitle: Resources.ChartFilterObjectType,
                 filterOptions: objectTypeTemplates,
                 tags: telvonexSceneMetadata,
-                enableUserDeletion: true));
+                userCanAddToDashboard: true));
             #endregion
 
             // Plots the raw count for each 5-minute bucket, with one line per object type.
@@ -174,12 +174,12 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         ObjectTypeColumn,
                         VisualizationType.Line),
                 },
-                description: Resources.DashboardChartDescriptionActivityHistory,
-                advancedUserInfo: Resources.DashboardChartDescriptionActivityHistory,
-                objectTypeFilter: Resources.ChartFilterObjectType,
+                templateDescription: Resources.DashboardChartDescriptionActivityHistory,
+                defaultInfoText: Resources.DashboardChartDescriptionActivityHistory,
+                filterOptionsTitle: Resources.ChartFilterObjectType,
                 filterOptions: objectTypeTemplates,
                 tags: telvonexSceneMetadata,
-                enableUserDeletion: true));
+                userCanAddToDashboard: true));
 
             templates.Add(new ChartTemplate(
                 Resources.DashboardChartTitleDetectedObjectsByType,
@@ -189,12 +189,12 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                 {
                     new PieChart(ObjectTypeColumn, CountColumn)
                 },
-                description: Resources.DashboardChartDescriptionDetectedObjectsByType,
-                advancedUserInfo: Resources.DashboardChartDescriptionDetectedObjectsByType,
-                objectTypeFilter: Resources.ChartFilterObjectType,
+                templateDescription: Resources.DashboardChartDescriptionDetectedObjectsByType,
+                defaultInfoText: Resources.DashboardChartDescriptionDetectedObjectsByType,
+                filterOptionsTitle: Resources.ChartFilterObjectType,
                 filterOptions: objectTypeTemplates,
                 tags: telvonexSceneMetadata,
-                enableUserDeletion: true));
+                userCanAddToDashboard: true));
 
             templates.Add(new ChartTemplate(
                 Resources.DashboardChartTitleDetectedObjectsByCamera,
@@ -204,12 +204,12 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                 {
                     new PieChart(SourceColumn, CountColumn)
                 },
-                description: Resources.DashboardChartDescriptionDetectedObjectsByCamera,
-                advancedUserInfo: Resources.DashboardChartDescriptionDetectedObjectsByCamera,
-                objectTypeFilter: Resources.ChartFilterObjectType,
+                templateDescription: Resources.DashboardChartDescriptionDetectedObjectsByCamera,
+                defaultInfoText: Resources.DashboardChartDescriptionDetectedObjectsByCamera,
+                filterOptionsTitle: Resources.ChartFilterObjectType,
                 filterOptions: objectTypeTemplates,
                 tags: telvonexSceneMetadata,
-                enableUserDeletion: true));
+                userCanAddToDashboard: true));
 
             // This chart has no object type filter and no filter options. The NotEmptyFilter
             // removes rows without an upper-body colour before the pie is built, so there is no
@@ -224,10 +224,10 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         new PieChart(UpperClothingColorColumn, CountColumn),
                         new List<IFilter>{new NotEmptyFilter(VideoAnalyticsProvider.UpperBodyColorColumn)})
                 },
-                description: Resources.DashboardChartDescriptionDetectedPeopleByColor,
-                advancedUserInfo: Resources.DashboardChartDescriptionDetectedPeopleByColor,
+                templateDescription: Resources.DashboardChartDescriptionDetectedPeopleByColor,
+                defaultInfoText: Resources.DashboardChartDescriptionDetectedPeopleByColor,
                 tags: telvonexSceneMetadata,
-                enableUserDeletion: true));
+                userCanAddToDashboard: true));
 
             // The speed charts use the vehicle subcategory filters instead of the object type
             // filters. They also drop rows with no absolute speed, so objects without a speed
@@ -252,12 +252,12 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                             true),
                         new List<IFilter> { new NotEmptyFilter(VideoAnalyticsProvider.AbsoluteSpeedColumn) })
                 },
-                extraInfo: Resources.DashboardAdminNotesSpeed,
+                adminNotes: Resources.DashboardAdminNotesSpeed,
                 filterOptions: vehicleSubcategories,
                 tags: telvonexSceneMetadata
                     .Concat(new[] { TemplateTag.Speed, TemplateTag.RadarFusion })
                     .ToList(),
-                enableUserDeletion: true));
+                userCanAddToDashboard: true));
 
             templates.Add(new ChartTemplate(
                 Resources.DashboardChartTitleDailyMaxSpeedPatterns,
@@ -269,17 +269,17 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                         new CartesianChart(
                             HoursInADayColumn,
                             MaxObjectSpeedColumn,
-                            showMajorityBin: true),
+                            VisualizationType.Line),
                         new List<IFilter> { new NotEmptyFilter(VideoAnalyticsProvider.AbsoluteSpeedColumn) })
                 },
-                description: Resources.DashboardChartDescriptionDailyMaxSpeedPatterns,
-                advancedUserInfo: Resources.DashboardChartDescriptionDailyMaxSpeedPatterns,
-                extraInfo: Resources.DashboardAdminNotesSpeed,
+                templateDescription: Resources.DashboardChartDescriptionDailyMaxSpeedPatterns,
+                defaultInfoText: Resources.DashboardChartDescriptionDailyMaxSpeedPatterns,
+                adminNotes: Resources.DashboardAdminNotesSpeed,
                 filterOptions: vehicleSubcategories,
                 tags: telvonexSceneMetadata
                     .Concat(new[] { TemplateTag.Speed, TemplateTag.RadarFusion })
                     .ToList(),
-                enableUserDeletion: true));
+                userCanAddToDashboard: true));
 
             templates.Add(new ChartTemplate(
                 Resources.DashboardChartTitleObjectSpeedHistory,
@@ -292,18 +292,17 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                             Minutes5Column,
                             AvgObjectSpeedColumn,
                             ObjectTypeColumn,
-                            VisualizationType.Line,
-                            showMajorityBin: true),
+                            VisualizationType.Line),
                         new List<IFilter> { new NotEmptyFilter(VideoAnalyticsProvider.AbsoluteSpeedColumn) })
                 },
-                description: Resources.DashboardChartDescriptionObjectSpeedHistory,
-                advancedUserInfo: Resources.DashboardChartDescriptionObjectSpeedHistory,
-                extraInfo: Resources.DashboardAdminNotesSpeed,
+                templateDescription: Resources.DashboardChartDescriptionObjectSpeedHistory,
+                defaultInfoText: Resources.DashboardChartDescriptionObjectSpeedHistory,
+                adminNotes: Resources.DashboardAdminNotesSpeed,
                 filterOptions: vehicleSubcategories,
                 tags: telvonexSceneMetadata
                     .Concat(new[] { TemplateTag.Speed, TemplateTag.RadarFusion })
                     .ToList(),
-                enableUserDeletion: true));
+                userCanAddToDashboard: true));
 
             #region DWELL TIME DASHBOARD
             // When this flag is off, the dwell-time template is left out of the returned list
@@ -321,13 +320,12 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
                             Minutes5Column,
                             durationSeconds,
                             SourceColumn,
-                            VisualizationType.Line,
-                            showMajorityBin: true),
+                            VisualizationType.Line),
                     },
-                    objectTypeFilter: Resources.ChartFilterObjectType,
+                    filterOptionsTitle: Resources.ChartFilterObjectType,
                     filterOptions: objectTypeTemplates,
                     tags: telvonexSceneMetadata,
-                    enableUserDeletion: true));
+                    userCanAddToDashboard: true));
             }
             #endregion
             return templates;

@@ -1,11 +1,14 @@
 // Stand-in for the video management client: its search workspace, as a command line.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using VideoOS.Platform;
+using VideoOS.Platform.Messaging;
 using VideoOS.Platform.Search;
 using VideoOS.Platform.Search.FilterConfigurations;
 using VideoOS.Platform.Search.FilterValues;
@@ -15,12 +18,13 @@ namespace ClientHost
 {
     /// <summary>
     /// search &lt;agent&gt; --cameras &lt;name,name&gt; --from &lt;time&gt; --to &lt;time&gt;
-    ///        [--plate &lt;text&gt;] [--filter &lt;filter name&gt;=&lt;value&gt; ...]
+    ///        [--plate &lt;text&gt;] [--filter &lt;filter name&gt;=&lt;value&gt; ...] [--report]
     /// The agent is named by a word of its name or class (e.g. "lpv", "container", "forensic",
     /// "speed"). A filter's value is
     /// text, a number, "low-high", or item names separated by commas, as the filter takes it;
     /// the same filter may be given more than once. Each result is printed with its title, time,
-    /// camera and properties.
+    /// camera and properties. With --report all results are selected and the search toolbar's
+    /// button for the agent is pressed; the notifications it shows are printed.
     /// </summary>
     internal static class SearchCommand
     {
@@ -38,14 +42,17 @@ namespace ClientHost
                 return 2;
             }
             var options = new Dictionary<string, List<string>>();
-            for (int i = 1; i + 1 < args.Length; i += 2)
+            for (int i = 1; i < args.Length; i++)
             {
                 var key = args[i].TrimStart('-');
                 if (!options.ContainsKey(key))
                 {
                     options[key] = new List<string>();
                 }
-                options[key].Add(args[i + 1]);
+                if (i + 1 < args.Length && !args[i + 1].StartsWith("--"))
+                {
+                    options[key].Add(args[++i]);
+                }
             }
 
             var cameraNames = options.TryGetValue("cameras", out var c) ? c.SelectMany(n => n.Split(',')).Select(n => n.Trim()).ToList() : new List<string>();
@@ -73,13 +80,13 @@ namespace ClientHost
                 HostSide.SetFilterValues(searchDefinition, filter, values);
             }
 
-            int count = 0;
+            var found = new List<SearchResultData>();
             HostSide.Search(searchDefinition, Guid.NewGuid(), from, to, cameras, default(SearchSortOrder),
                 results =>
                 {
                     foreach (var result in results)
                     {
-                        count++;
+                        found.Add(result);
                         output.WriteLine($"{result.Title} | {result.TriggerTime.ToUniversalTime():yyyy-MM-dd HH:mm:ss}Z | {result.Item?.Name}");
                         foreach (var property in result.GetCachedPropertiesAsync().Result)
                         {
@@ -89,9 +96,52 @@ namespace ClientHost
                 },
                 error => output.WriteLine("Error: " + error.Message),
                 CancellationToken.None);
+            output.WriteLine($"{found.Count} results");
+            if (options.ContainsKey("report"))
+            {
+                Report(definition, agent, found, output);
+            }
             searchDefinition.Close();
-            output.WriteLine($"{count} results");
             return 0;
+        }
+
+        /// <summary>
+        /// Presses the toolbar button that serves the agent, with the results selected, and shows
+        /// its notifications until one ends the work: one with a button, or an error.
+        /// </summary>
+        private static void Report(PluginDefinition definition, SearchAgentPlugin agent, List<SearchResultData> results, TextWriter output)
+        {
+            definition.SearchToolbarPlugins.ForEach(t => t.Init());
+            var toolbar = definition.SearchToolbarPlugins.FirstOrDefault(t => t.SupportedSearchAgentPluginIds?.Contains(agent.Id) == true);
+            if (toolbar == null)
+            {
+                output.WriteLine("No toolbar button for this agent");
+                return;
+            }
+            var instance = toolbar.GenerateSearchToolbarPluginInstance();
+            instance.Init();
+            bool shown = false;
+            var done = new ManualResetEventSlim();
+            var receiver = EnvironmentManager.Instance.RegisterReceiver((message, destination, sender) =>
+            {
+                var notification = (NotificationData)message.Data;
+                output.WriteLine("Notification: " + notification.Text);
+                shown = true;
+                if (notification.ButtonText != null || notification.MessageType == SmartClientMessageDataType.ErrorAlertId)
+                {
+                    done.Set();
+                }
+                return null;
+            }, new MessageIdFilter(MessageId.SmartClient.ShowNotificationCommand));
+            output.WriteLine("Pressed: " + instance.Title);
+            instance.Activate(results);
+            var waited = Stopwatch.StartNew();
+            while (shown && !done.IsSet && waited.Elapsed < TimeSpan.FromMinutes(2))
+            {
+                Application.DoEvents();
+                done.Wait(100);
+            }
+            EnvironmentManager.Instance.UnRegisterReceiver(receiver);
         }
 
         private static DateTime ParseTime(Dictionary<string, List<string>> options, string key, DateTime fallback)

@@ -7,6 +7,7 @@ using Telvonex.OptimizerCommon;
 using Telvonex.OptimizerCommon.Persistence;
 using Telvonex.SearchAgents;
 using VideoOS.Platform;
+using VideoOS.Platform.Client;
 using VideoOS.Platform.Search;
 
 namespace Telvonex.EventExplorer
@@ -30,6 +31,8 @@ namespace Telvonex.EventExplorer
 
         private List<SearchAgentPlugin> searchAgentPlugins = new List<SearchAgentPlugin>();
         private List<SearchToolbarPlugin> searchToolbarPlugins = new List<SearchToolbarPlugin>();
+        private List<WorkSpacePlugin> workSpacePlugins = new List<WorkSpacePlugin>();
+        private List<ViewItemPlugin> viewItemPlugins = new List<ViewItemPlugin>();
 
         internal static MilestoneUserOptionsStore<LPRConfigUserSpecific> SearchOptionsStore { get; } =
             new MilestoneUserOptionsStore<LPRConfigUserSpecific>(MyTelvonexEventExplorerId, true);
@@ -66,7 +69,16 @@ namespace Telvonex.EventExplorer
         {
             searchAgentPlugins = SearchAgentFactory.CreateSearchAgentPlugins(GlobalShowSpeedSearch).ToList();
             searchToolbarPlugins = SearchAgentFactory.CreateSearchToolbarPlugin().ToList();
+            if (GlobaEnableLprPlugin)
+            {
+                workSpacePlugins.Add(new ExplorerWorkSpacePlugin());
+            }
+            viewItemPlugins.Add(new ExplorerWorkSpaceViewItemPlugin());
         }
+
+        public override List<WorkSpacePlugin> WorkSpacePlugins => workSpacePlugins;
+
+        public override List<ViewItemPlugin> ViewItemPlugins => viewItemPlugins;
 
         public override List<SearchAgentPlugin> SearchAgentPlugins => searchAgentPlugins;
 

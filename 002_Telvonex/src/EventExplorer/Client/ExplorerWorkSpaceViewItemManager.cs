@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
-using Telvonex.EventExplorer.Client.LPRSearch;
 using Telvonex.LoggerRegistryConfig;
 using Telvonex.OptimizerCommon.Tracking;
 using VideoOS.Platform;
@@ -85,7 +84,7 @@ namespace Telvonex.EventExplorer.Client
             }
 
             //Per user configuration should be stored as properties of the view item manager, not as a property of the plugin
-            var propertyFound = GetProperty("CameraViewCheckBox");
+            var propertyFound = GetProperty("EnableLprPlugin");
             if (!string.IsNullOrEmpty(propertyFound))
             {
                 if(propertyFound.Equals("true"))

@@ -7,7 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Telvonex.ApplicationTracking;
-using Telvonex.EventExplorer.Devices;
+using Telvonex.SearchAgents;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.LoggerRegistryConfig;
 using Telvonex.OptimizerCommon.Administration.ListManagement;
@@ -23,6 +23,7 @@ using Telvonex.OptimizerCommon.UI.Util;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Messaging;
+using Message = VideoOS.Platform.Messaging.Message;
 using Telvonex.EventExplorer.Client.Filters;
 
 namespace Telvonex.EventExplorer.Client

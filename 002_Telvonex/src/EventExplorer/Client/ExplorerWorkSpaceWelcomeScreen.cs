@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.Messaging;
+using Message = VideoOS.Platform.Messaging.Message;
 
 namespace Telvonex.EventExplorer.Client {
     public partial class ExplorerWorkSpaceWelcomeScreen : ViewItemUserControl {

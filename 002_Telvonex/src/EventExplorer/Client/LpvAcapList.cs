@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using Telvonex.OptimizerCommon.Metadata.EventSearch.Acap;
-using Telvonex.OptimizerCommon.Metadata.EventSearch.SearchJob;
 
 namespace Telvonex.EventExplorer.Client
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Telvonex.EventExplorer.Devices;
+using Telvonex.SearchAgents;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.LoggerRegistryConfig;
 using Telvonex.OptimizerCommon.Tracking;

@@ -11,6 +11,7 @@ using Telvonex.LoggerRegistryConfig;
 using Telvonex.OptimizerCommon.DriverCommands;
 using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.OptimizerCommon.Vapix.Applications;
+using Telvonex.SearchAgents;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
 

@@ -276,6 +276,16 @@ namespace Telvonex.EventExplorer.Properties {
         /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
+        public static System.Drawing.Bitmap Optimizer_16x16 {
+            get {
+                object obj = ResourceManager.GetObject("Optimizer_16x16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
         public static System.Drawing.Bitmap Clear_8x8 {
             get {
                 object obj = ResourceManager.GetObject("Clear_8x8", resourceCulture);

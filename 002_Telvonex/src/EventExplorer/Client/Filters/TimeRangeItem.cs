@@ -43,39 +43,39 @@ namespace Telvonex.EventExplorer.Client.Filters
         /// <summary>
         /// Recomputed on each read, so Hour etc. slide with the current UTC time.
         /// </summary>
-        public Telvonex.OptimizerCommon.Metadata.TimeRange TimeRange => this.GetSearchTimeRange();
+        public Telvonex.OptimizerCommon.Util.Data.TimeRange TimeRange => this.GetSearchTimeRange();
 
         public override string ToString() => this.Label;
 
         [Localizable(false)]
-        private Telvonex.OptimizerCommon.Metadata.TimeRange GetSearchTimeRange()
+        private Telvonex.OptimizerCommon.Util.Data.TimeRange GetSearchTimeRange()
         {
-            Telvonex.OptimizerCommon.Metadata.TimeRange searchRange;
+            Telvonex.OptimizerCommon.Util.Data.TimeRange searchRange;
             switch (this.Type)
             {
                 case SearchTimeRange.Hour:
-                    searchRange = new Telvonex.OptimizerCommon.Metadata.TimeRange(DateTime.UtcNow - TimeSpan.FromHours(1), DateTime.UtcNow);
+                    searchRange = new Telvonex.OptimizerCommon.Util.Data.TimeRange(DateTime.UtcNow - TimeSpan.FromHours(1), DateTime.UtcNow);
                     break;
                 case SearchTimeRange.Day:
-                    searchRange = new Telvonex.OptimizerCommon.Metadata.TimeRange(DateTime.UtcNow - TimeSpan.FromDays(1), DateTime.UtcNow);
+                    searchRange = new Telvonex.OptimizerCommon.Util.Data.TimeRange(DateTime.UtcNow - TimeSpan.FromDays(1), DateTime.UtcNow);
                     break;
                 case SearchTimeRange.Week:
-                    searchRange = new Telvonex.OptimizerCommon.Metadata.TimeRange(DateTime.UtcNow - TimeSpan.FromDays(7), DateTime.UtcNow);
+                    searchRange = new Telvonex.OptimizerCommon.Util.Data.TimeRange(DateTime.UtcNow - TimeSpan.FromDays(7), DateTime.UtcNow);
                     break;
                 case SearchTimeRange.Month:
                     // Month and Year are fixed 30 and 365 days, not calendar months or years.
-                    searchRange = new Telvonex.OptimizerCommon.Metadata.TimeRange(DateTime.UtcNow - TimeSpan.FromDays(30), DateTime.UtcNow);
+                    searchRange = new Telvonex.OptimizerCommon.Util.Data.TimeRange(DateTime.UtcNow - TimeSpan.FromDays(30), DateTime.UtcNow);
                     break;
                 case SearchTimeRange.Year:
-                    searchRange = new Telvonex.OptimizerCommon.Metadata.TimeRange(DateTime.UtcNow - TimeSpan.FromDays(365), DateTime.UtcNow);
+                    searchRange = new Telvonex.OptimizerCommon.Util.Data.TimeRange(DateTime.UtcNow - TimeSpan.FromDays(365), DateTime.UtcNow);
                     break;
                 case SearchTimeRange.Custom:
                     // Local times are converted to UTC; default times stay as the minimum value.
-                    searchRange = new Telvonex.OptimizerCommon.Metadata.TimeRange(this.StartTime.ToUniversalTime(), this.EndTime.ToUniversalTime());
+                    searchRange = new Telvonex.OptimizerCommon.Util.Data.TimeRange(this.StartTime.ToUniversalTime(), this.EndTime.ToUniversalTime());
                     break;
                 case SearchTimeRange.Live:
                     // Live maps to an empty range, not a time window.
-                    searchRange = Telvonex.OptimizerCommon.Metadata.TimeRange.Empty;
+                    searchRange = Telvonex.OptimizerCommon.Util.Data.TimeRange.Empty;
                     break;
                 default:
                     throw new System.Exception("Unknown time range");

@@ -1,0 +1,4 @@
+namespace Telvonex.OptimizerCommon.DriverCommands
+{
+    internal delegate void SendCommandEventHandler(object sender, SendCommandEventArgs e);
+}

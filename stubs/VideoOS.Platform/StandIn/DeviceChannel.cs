@@ -1,0 +1,36 @@
+// Stand-in for the video management host's client SDK: stand-in only, the host's driver-command
+// channel, through which a plug-in sends an HTTP request to a camera's own API.
+using System;
+using System.IO;
+
+namespace VideoOS.Platform.StandIn
+{
+    /// <summary>
+    /// Answers a device request from the site folder: the camera with id C answers a request for
+    /// path P with the file devices/C/P (P relative, '/' separated), whatever the verb, query and
+    /// body. A missing file is the device's 404: StatusCode 404 and an empty Body.
+    /// </summary>
+    public static class DeviceChannel
+    {
+        public static DeviceResponse Send(FQID camera, string verb, string path, string query, string body)
+        {
+            var file = Path.Combine(SiteFolder.Path, "devices", camera.ObjectId.ToString(), path.TrimStart('/').Replace('/', Path.DirectorySeparatorChar));
+            return File.Exists(file)
+                ? new DeviceResponse(200, File.ReadAllText(file))
+                : new DeviceResponse(404, string.Empty);
+        }
+    }
+
+    public class DeviceResponse
+    {
+        public DeviceResponse(int statusCode, string body)
+        {
+            StatusCode = statusCode;
+            Body = body;
+        }
+
+        public int StatusCode { get; }
+
+        public string Body { get; }
+    }
+}

@@ -35,6 +35,9 @@ namespace ClientHost
                 var button = new ToolStripButton(instance.Title ?? toolbarPlugin.Name) { Visible = instance.Visible };
                 button.Click += (s, e) => instance.Activate();
                 toolbar.Items.Add(button);
+                // The button follows the instance's Visible and Title as they change.
+                var follow = new Timer { Interval = 1000, Enabled = true };
+                follow.Tick += (s, e) => { button.Visible = instance.Visible; button.Text = instance.Title ?? toolbarPlugin.Name; };
             }
 
             foreach (var workSpace in definition.WorkSpacePlugins)

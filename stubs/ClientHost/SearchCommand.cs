@@ -19,7 +19,8 @@ namespace ClientHost
     /// <summary>
     /// search &lt;agent&gt; --cameras &lt;name,name&gt; --from &lt;time&gt; --to &lt;time&gt;
     ///        [--plate &lt;text&gt;] [--filter &lt;filter name&gt;=&lt;value&gt; ...] [--report]
-    /// The agent is named by a word of its name or class (e.g. "lpv", "container", "forensic",
+    /// A filter is named as the agent shows it, with or without its number ("6. Model" or
+    /// "Model"). The agent is named by a word of its name or class (e.g. "lpv", "container", "forensic",
     /// "speed"). A filter's value is
     /// text, a number, "low-high", or item names separated by commas, as the filter takes it;
     /// the same filter may be given more than once. Each result is printed with its title, time,
@@ -70,7 +71,8 @@ namespace ClientHost
             var filters = HostSide.GetFilters(agent.SearchFilterCategory).ToList();
             foreach (var group in (options.TryGetValue("filter", out var f) ? f : new List<string>()).GroupBy(v => v.Split('=')[0].Trim(), StringComparer.OrdinalIgnoreCase))
             {
-                var filter = filters.FirstOrDefault(x => string.Equals(x.Name, group.Key, StringComparison.OrdinalIgnoreCase));
+                var filter = filters.FirstOrDefault(x => string.Equals(x.Name, group.Key, StringComparison.OrdinalIgnoreCase)
+                    || x.Name.EndsWith(" " + group.Key, StringComparison.OrdinalIgnoreCase));
                 if (filter == null)
                 {
                     output.WriteLine($"No filter '{group.Key}'. Filters: " + string.Join(", ", filters.Select(x => x.Name)));

@@ -63,7 +63,7 @@ namespace VideoOS.Platform
                 return null;
             }
             var document = new XmlDocument();
-            document.Load(file);
+            document.LoadXml(File.ReadAllText(file));
             return document.DocumentElement;
         }
 

@@ -30,6 +30,11 @@ namespace VideoOS.Platform
 
         public string Name { get; set; }
 
+        /// <summary>
+        /// The display name.
+        /// </summary>
+        public override string ToString() => Name;
+
         public bool Enabled { get; internal set; }
 
         public Dictionary<string, string> Properties { get; internal set; }

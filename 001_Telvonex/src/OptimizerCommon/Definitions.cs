@@ -43,5 +43,11 @@ namespace Telvonex.OptimizerCommon
         [Localizable(false)]
         public static string OptimizerPublishFolder => OptimizerProgramx86Folder + "PublishWebPage\\";
 
+        /// <summary>
+        /// The UI languages the plug-in's resources are written in.
+        /// </summary>
+        [Localizable(false)]
+        public static string[] SupportedLanguageCodes => new[] { "en" };
+
     }
 }

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Telvonex.EventExplorer.Client;
+using Telvonex.EventExplorer.Dashboard;
+using Telvonex.EventExplorer.Dashboard.Services;
 using Telvonex.OptimizerCommon;
 using Telvonex.OptimizerCommon.Persistence;
 using Telvonex.SearchAgents;
@@ -28,11 +30,16 @@ namespace Telvonex.EventExplorer
         public static readonly Guid DashboardWorkSpacePluginId = new Guid("5676efd4-d8d4-408a-b2fe-b945ff70558a");
         public static readonly Guid DashboardWorkSpaceToolbarPluginId = new Guid("ab6dcfe5-2ba2-47cf-8326-76d0cc0405f0");
         public static readonly Guid DashboardViewItemPluginId = new Guid("fc48d3b1-5e09-4701-85f7-8816f49df7cb");
+        public static readonly Guid LpTabWorkSpacePluginId = new Guid("76dab48b-566f-4c85-9bb5-91e1a18b3734");
+        public static readonly Guid LpTabViewItemPluginId = new Guid("c32beb65-3be9-43da-a033-1112b786bf02");
+        public static readonly Guid LpTabGlobalConfigurationId = new Guid("fa4a5512-f5c6-4916-9803-4bc3a29aeacd");
 
         private List<SearchAgentPlugin> searchAgentPlugins = new List<SearchAgentPlugin>();
         private List<SearchToolbarPlugin> searchToolbarPlugins = new List<SearchToolbarPlugin>();
         private List<WorkSpacePlugin> workSpacePlugins = new List<WorkSpacePlugin>();
         private List<ViewItemPlugin> viewItemPlugins = new List<ViewItemPlugin>();
+        private List<OptionsDialogPlugin> optionsDialogPlugins = new List<OptionsDialogPlugin>();
+        private List<WorkSpaceToolbarPlugin> workSpaceToolbarPlugins = new List<WorkSpaceToolbarPlugin>();
 
         internal static MilestoneUserOptionsStore<LPRConfigUserSpecific> SearchOptionsStore { get; } =
             new MilestoneUserOptionsStore<LPRConfigUserSpecific>(MyTelvonexEventExplorerId, true);
@@ -74,11 +81,28 @@ namespace Telvonex.EventExplorer
                 workSpacePlugins.Add(new ExplorerWorkSpacePlugin());
             }
             viewItemPlugins.Add(new ExplorerWorkSpaceViewItemPlugin());
+            optionsDialogPlugins.Add(new TelvonexOptionsDialogPlugin());
+
+            // The dashboard: its workspace, the insights button of the Live and Playback
+            // workspaces, and its view item. The shared dashboards shown are the user's choice.
+            DashboardRepository.Init(SearchOptionsStore.Options.SharedDashboardsVisible);
+            DashboardRepository.Instance.VisibilityChanged += (s, e) =>
+            {
+                SearchOptionsStore.Options.SharedDashboardsVisible = DashboardRepository.Instance.SharedDashboardsVisible.ToList();
+                SearchOptionsStore.Save();
+            };
+            workSpacePlugins.Add(new DashboardWorkSpacePlugin());
+            workSpaceToolbarPlugins.Add(new DashboardWorkSpaceToolbarPlugin());
+            viewItemPlugins.Add(new DashboardViewItemPlugin());
         }
 
         public override List<WorkSpacePlugin> WorkSpacePlugins => workSpacePlugins;
 
         public override List<ViewItemPlugin> ViewItemPlugins => viewItemPlugins;
+
+        public override List<OptionsDialogPlugin> OptionsDialogPlugins => optionsDialogPlugins;
+
+        public override List<WorkSpaceToolbarPlugin> WorkSpaceToolbarPlugins => workSpaceToolbarPlugins;
 
         public override List<SearchAgentPlugin> SearchAgentPlugins => searchAgentPlugins;
 

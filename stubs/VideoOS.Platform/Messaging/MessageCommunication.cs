@@ -14,7 +14,7 @@ namespace VideoOS.Platform.Messaging
     /// (or none when it is addressed to another end point), on one delivery thread, in the order
     /// sent. The server answers MessageCommunication.WhoAreOnlineRequest (with this process as
     /// the one end point) and MessageCommunication.ProvideCurrentStateRequest (every server
-    /// responding). It is always connected.
+    /// responding, and this server's cameras in their site state). It is always connected.
     /// </summary>
     public class MessageCommunication
     {
@@ -71,7 +71,9 @@ namespace VideoOS.Platform.Messaging
             }
             else if (message.MessageId == "MessageCommunication.ProvideCurrentStateRequest")
             {
-                var states = new Collection<ItemState>(SiteFolder.Site.Servers.Select(s => new ItemState { FQID = s.FQID, State = "Server Responding" }).ToList());
+                var states = new Collection<ItemState>(SiteFolder.Site.Servers.Select(s => new ItemState { FQID = s.FQID, State = "Server Responding" })
+                    .Concat(SiteFolder.Site.Cameras.Where(c => c.FQID.ServerId.Equals(serverId)).Select(c => new ItemState { FQID = c.FQID, State = SiteFolder.Site.CameraStates[c.FQID.ObjectId] }))
+                    .ToList());
                 Reply(new Message("MessageCommunication.ProvideCurrentStateResponse", states), sender);
             }
         }

@@ -19,7 +19,7 @@ namespace VideoOS.Platform.StandIn
     /// <code>
     /// {
     ///   "servers":     [ { "id", "name", "hostname", "type" } ],
-    ///   "cameras":     [ { "id", "name", "server", "enabled", "properties": { "key": "value" } } ],
+    ///   "cameras":     [ { "id", "name", "server", "enabled", "state", "properties": { "key": "value" } } ],
     ///   "metadata":    [ { "id", "name", "camera", "enabled", "properties" } ],
     ///   "microphones", "speakers", "inputs", "outputs": same shape as "metadata",
     ///   "views":       [ { "id", "name", "children": [ ...groups or views... ] }     (a view group)
@@ -31,7 +31,8 @@ namespace VideoOS.Platform.StandIn
     ///   "events":      [ { "time", "source", "name", "message", "type" } ]
     /// }
     /// </code>
-    /// A camera's server defaults to the first server; with no servers there is one, "localhost".
+    /// A camera's "state" is what its server reports for it ("Responding" by default, or "Not
+    /// Responding"). A camera's server defaults to the first server; with no servers there is one, "localhost".
     /// A device names its camera: the two are related (GetRelated) and stand on one hardware
     /// (ConfigurationItems, ConfigurationAPI); inputs are found through the hardware only.
     /// A view item given as a string is { "CameraId": string }. Ids left out of views are derived
@@ -69,6 +70,9 @@ namespace VideoOS.Platform.StandIn
         public List<Item> Servers { get; } = new List<Item>();
 
         public List<Item> Cameras { get; } = new List<Item>();
+
+        // The state each camera's server reports for it, by camera id.
+        public Dictionary<Guid, string> CameraStates { get; } = new Dictionary<Guid, string>();
 
         // Every device on a camera's hardware, the camera included, by camera id.
         public Dictionary<Guid, List<Item>> Hardware { get; } = new Dictionary<Guid, List<Item>>();
@@ -151,6 +155,7 @@ namespace VideoOS.Platform.StandIn
                 var server = Servers.FirstOrDefault(s => s.FQID.ObjectId == serverGuid) ?? Servers[0];
                 var camera = NewDevice(entry, server, Kind.Camera);
                 Cameras.Add(camera);
+                CameraStates[camera.FQID.ObjectId] = (string)entry["state"] ?? "Responding";
                 Hardware[camera.FQID.ObjectId] = new List<Item> { camera };
             }
             var relatedKinds = new[]

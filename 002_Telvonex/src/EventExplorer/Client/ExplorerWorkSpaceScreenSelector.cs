@@ -70,10 +70,13 @@ namespace Telvonex.EventExplorer.Client
         }
 
         /// <summary>
-        /// Removes the welcome screen from Controls and shows the search screen that Init created.
+        /// Removes the welcome screen from Controls and shows a new search screen, so its camera
+        /// menu and its search take the cameras chosen on the welcome screen.
         /// </summary>
-        public void ShowLprScreen()
+        public virtual void ShowLprScreen()
         {
+            lprScreen.Close();
+            lprScreen = new ExplorerWorkSpaceViewItemUserControl(viewItemMgr) { Dock = DockStyle.Fill };
             Controls.Clear();
             Controls.Add(lprScreen);
         }

@@ -24,7 +24,11 @@ namespace Telvonex.EventExplorer.Client
         {
         }
 
-        public List<Item> DeviceList
+        protected ExplorerWorkSpaceViewItemManager(string type) : base(type)
+        {
+        }
+
+        public virtual List<Item> DeviceList
         {
             get { return deviceList; }
         }
@@ -109,7 +113,7 @@ namespace Telvonex.EventExplorer.Client
         /// new.
         /// </summary>
         [Localizable(false)]
-        public void AddDevice(Item device)
+        public virtual void AddDevice(Item device)
         {
             this.device = device;
             bool exists = false;
@@ -171,7 +175,7 @@ namespace Telvonex.EventExplorer.Client
         /// Removes every entry with the same ObjectId and saves, even if nothing was removed.
         /// </summary>
         [Localizable(false)]
-        public void RemoveDevice(Item device)
+        public virtual void RemoveDevice(Item device)
         {
             this.device = device;
             this.deviceList.RemoveAll(r => r.FQID.ObjectId == this.device.FQID.ObjectId);

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Xml.Serialization;
 
 namespace Telvonex.EventExplorer.Client {
@@ -30,5 +32,12 @@ namespace Telvonex.EventExplorer.Client {
         {
             get; set;
         }
+
+        public bool HasShownDashboardWelcomeScreen { get; set; }
+
+        /// <summary>
+        /// The shared dashboards the user chose to see.
+        /// </summary>
+        public List<Guid> SharedDashboardsVisible { get; set; } = new List<Guid>();
     }
 }

@@ -66,6 +66,7 @@ namespace Telvonex.EventExplorer.Client {
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "ScanCamerasForm";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ScanCamerasForm_Close);
             this.ResumeLayout(false);
 
         }

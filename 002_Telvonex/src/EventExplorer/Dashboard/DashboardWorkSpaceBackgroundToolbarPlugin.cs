@@ -22,7 +22,7 @@ namespace Telvonex.EventExplorer.Dashboard
 
         #region ToolbarPlugin methods
 
-        public override Guid Id => DorvaTecDefinition.DashboardWorkSpaceToolbarPluginId;
+        public override Guid Id => TelvonexEventExplorerDefinition.DashboardWorkSpaceToolbarPluginId;
 
         [Localizable(false)]
         public override string Name => "Northwind Dashboard Workspace Toolbar Plugin";

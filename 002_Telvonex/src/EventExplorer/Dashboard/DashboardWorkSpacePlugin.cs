@@ -8,6 +8,7 @@ using Telvonex.EventExplorer.Dashboard.UI.Util;
 using Telvonex.EventExplorer.Properties;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard
 {
@@ -58,8 +59,10 @@ namespace Telvonex.EventExplorer.Dashboard
 
         public override void Close()
         {
-            // Close releases the shared listener and detaches the handler; if Init failed before
-            // the listener was created, messageListener is still null here.
+            // Close releases the shared listener and detaches the handler; when Init failed before
+            // the listener was created, there is nothing to release.
+            if (messageListener == null)
+                return;
             MessageListener.Release(OptimizerMessages.SelectDashboardCameraView);
             messageListener.OnNewMessage -= MessageListener_OnNewMessage;
         }

@@ -16,6 +16,7 @@ using VideoOS.Platform.Messaging;
 using ConfigItem = VideoOS.Platform.ConfigItem;
 using Rectangle = System.Drawing.Rectangle;
 using WorkSpaceState = VideoOS.Platform.WorkSpaceState;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard
 {

@@ -4,6 +4,8 @@ using Telvonex.OptimizerCommon.Administration;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Telvonex.LoggerRegistryConfig;
+using Telvonex.EventExplorer.Client;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.LpTab
 {
@@ -11,15 +13,16 @@ namespace Telvonex.EventExplorer.LpTab
     /// Hosts either the welcome screen or the plate search view, and swaps in an error panel with a
     /// retry action on communication failures.
     /// </summary>
-    public class LpTabUserControl : UserControl
+    public class LpTabUserControl : ExplorerWorkSpaceScreenSelector
     {
         private LpTabViewItemManager viewItemMgr;
         private WindowInformation windowInformation;
-        private WelcomeScreen welcomeScreen;
-        private LpSearchUserControl searchControl;
+        private ExplorerWorkSpaceWelcomeScreen welcomeScreen;
+        private ExplorerWorkSpaceViewItemUserControl searchControl;
         private IContainer components = null;
 
         public LpTabUserControl(LpTabViewItemManager viewItemMgr, WindowInformation windowInformation)
+          : base(viewItemMgr)
         {
             this.viewItemMgr = viewItemMgr;
             this.windowInformation = windowInformation;
@@ -36,9 +39,9 @@ namespace Telvonex.EventExplorer.LpTab
                 IUserConfigurationService userConfigurationService = new UserConfigurationService(EnvironmentManager.Instance.MasterSite.ServerId);
                 // Only administrators with the welcome flag still set see the welcome screen;
                 // everyone else gets the search view.
-                if (DorvaTecDefinition.SearchOptionsStore.Options.ShowWellcomeScreen && userConfigurationService.IsAdmin())
+                if (TelvonexEventExplorerDefinition.SearchOptionsStore.Options.ShowWellcomeScreen && userConfigurationService.IsAdmin())
                 {
-                    this.welcomeScreen = new WelcomeScreen(this.viewItemMgr, this);
+                    this.welcomeScreen = new ExplorerWorkSpaceWelcomeScreen(this.viewItemMgr, this);
                     this.welcomeScreen.Dock = DockStyle.Fill;
                     Tracker.Instance.TrackEvent("Shown", "ScreenType", "Welcome");
                     this.Controls.Add((Control)this.welcomeScreen);
@@ -48,8 +51,8 @@ namespace Telvonex.EventExplorer.LpTab
                     Tracker.Instance.TrackEvent("Shown", "ScreenType", "Search");
                     // Once the search view has been shown, the welcome flag is turned off for
                     // later inits.
-                    DorvaTecDefinition.SearchOptionsStore.Options.ShowWellcomeScreen = false;
-                    this.searchControl = new LpSearchUserControl(this.viewItemMgr, windowInformation);
+                    TelvonexEventExplorerDefinition.SearchOptionsStore.Options.ShowWellcomeScreen = false;
+                    this.searchControl = new ExplorerWorkSpaceViewItemUserControl(this.viewItemMgr);
                     this.searchControl.Dock = DockStyle.Fill;
                     this.Controls.Add((Control)this.searchControl);
                 }
@@ -91,10 +94,10 @@ namespace Telvonex.EventExplorer.LpTab
         /// <summary>
         /// Replaces the current content with a new search view, used to leave the welcome screen.
         /// </summary>
-        public void ShowLprScreen()
+        public override void ShowLprScreen()
         {
             this.Controls.Clear();
-            this.searchControl = new LpSearchUserControl(this.viewItemMgr, this.windowInformation);
+            this.searchControl = new ExplorerWorkSpaceViewItemUserControl(this.viewItemMgr);
             this.searchControl.Dock = DockStyle.Fill;
             this.Controls.Add((Control)this.searchControl);
         }
@@ -102,7 +105,7 @@ namespace Telvonex.EventExplorer.LpTab
         /// <summary>
         /// Exceptions from closing child screens are reported and not rethrown.
         /// </summary>
-        public void Close()
+        public override void Close()
         {
             try
             {

@@ -1,6 +1,7 @@
-using Telvonex.EventExplorer.LpTab.Configuration;
+using Telvonex.EventExplorer.Client;
 using Telvonex.LoggerRegistryConfig;
 using Telvonex.OptimizerCommon.Persistence;
+using Telvonex.OptimizerCommon.Tracking;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -13,9 +14,9 @@ namespace Telvonex.EventExplorer.LpTab
     /// Holds the cameras picked for plate recognition, kept in memory and in a per-user options
     /// store that is written on every add or remove.
     /// </summary>
-    public class LpTabViewItemManager : ViewItemManager
+    public class LpTabViewItemManager : ExplorerWorkSpaceViewItemManager
     {
-        private readonly MilestoneUserOptionsStore<LPRConfig> configuration = new MilestoneUserOptionsStore<LPRConfig>(DorvaTecDefinition.LpTabGlobalConfigurationId, false);
+        private readonly MilestoneUserOptionsStore<LPRConfig> configuration = new MilestoneUserOptionsStore<LPRConfig>(TelvonexEventExplorerDefinition.LpTabGlobalConfigurationId, false);
         private readonly List<Item> deviceList = new List<Item>();
         private bool enableLprPlugin = true;
 
@@ -25,7 +26,7 @@ namespace Telvonex.EventExplorer.LpTab
         {
         }
 
-        public List<Item> DeviceList
+        public override List<Item> DeviceList
         {
             get
             {
@@ -34,7 +35,7 @@ namespace Telvonex.EventExplorer.LpTab
         }
 
         [Localizable(false)]
-        public bool EnableLprPlugin
+        public new bool EnableLprPlugin
         {
             get
             {
@@ -69,15 +70,22 @@ namespace Telvonex.EventExplorer.LpTab
                     }
                 }
 
-                // Read back under a different key from the one EnableLprPlugin writes; any value
-                // other than exactly "true", including empty or missing, yields false.
-                string viewModeProperty = this.GetProperty("CameraViewCheckBox");
+                // Any value other than exactly "true", including empty or missing, yields false.
+                string viewModeProperty = this.GetProperty(nameof(EnableLprPlugin));
                 this.enableLprPlugin = !string.IsNullOrEmpty(viewModeProperty) && viewModeProperty.Equals("true");
             }
             catch (System.Exception err)
             {
                 Tracker.Instance.TrackException(err);
             }
+        }
+
+        /// <summary>
+        /// The tab's view is the WPF control below, not the Client's WinForms screen selector.
+        /// </summary>
+        public override ViewItemUserControl GenerateViewItemUserControl()
+        {
+            return null;
         }
 
         /// <summary>
@@ -96,7 +104,7 @@ namespace Telvonex.EventExplorer.LpTab
             }
         }
 
-        public void AddDevice(Item device)
+        public override void AddDevice(Item device)
         {
             // Duplicates are detected by full FQID, so adding the same camera twice neither adds
             // it again nor saves.
@@ -108,7 +116,7 @@ namespace Telvonex.EventExplorer.LpTab
             }
         }
 
-        public void RemoveDevice(Item device)
+        public override void RemoveDevice(Item device)
         {
             // Matches on ObjectId only, and the store is updated and saved only when at least one
             // in-memory entry was removed.

@@ -1,4 +1,5 @@
 using Telvonex.LoggerRegistryConfig;
+using Telvonex.OptimizerCommon.Tracking;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -18,7 +19,7 @@ namespace Telvonex.EventExplorer.LpTab
         {
             get
             {
-                return DorvaTecDefinition.LpTabWorkSpacePluginId;
+                return TelvonexEventExplorerDefinition.LpTabWorkSpacePluginId;
             }
         }
 
@@ -42,7 +43,7 @@ namespace Telvonex.EventExplorer.LpTab
         {
             get
             {
-                return Telvonex.OptimizerCommon.Properties.Resources.Optimizer_16x16;
+                return Telvonex.EventExplorer.Properties.Resources.Optimizer_16x16;
             }
         }
 

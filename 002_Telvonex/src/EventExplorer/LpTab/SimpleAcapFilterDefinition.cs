@@ -1,4 +1,3 @@
-using Telvonex.OptimizerCommon.Metadata.Data;
 using Telvonex.OptimizerCommon.Metadata.EventSearch.Acap;
 
 namespace Telvonex.EventExplorer.LpTab

@@ -46,6 +46,12 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
         public SafeEnum<ObjectAttribute> DetectedObjectAttributes { get; set; }
 
         /// <summary>
+        /// Whether the device's metadata came consolidated by the host; the readers here do not
+        /// tell, so it stays false.
+        /// </summary>
+        public bool HasConsolidatedMetadata { get; set; }
+
+        /// <summary>
         /// Joins two partial reports. Ranges are unioned, counts are added and attribute flags are
         /// ORed. The name from b wins when it is set.
         /// </summary>

@@ -3,6 +3,7 @@ using Telvonex.OptimizerCommon.Util;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
@@ -67,6 +68,25 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
         public List<ColorDescriptor> ColorDescriptors { get; }
 
         public TimeSpan Duration { get { return EndTimeUtc - StartTimeUtc; } }
+
+        /// <summary>
+        /// The object's measured movement; the frames read here carry none, so it is null.
+        /// </summary>
+        public AbsoluteMovement AbsoluteMovement { get; }
+
+        /// <summary>
+        /// The object's one colour is its vehicle's colour when it is a vehicle and its upper
+        /// body's when it is a human; no other part's colour is known.
+        /// </summary>
+        public bool TryGetColor(ObjectColor part, out KnownColor color)
+        {
+            color = ColorDescriptors?.FirstOrDefault() is ColorDescriptor descriptor ? (KnownColor)descriptor.KnownColor : KnownColor.Unknown;
+            var classType = (ObjectClassType)ObjectClassType;
+            var isVehicle = classType == VideoObjectSearch.ObjectClassType.Vehicle || classType == VideoObjectSearch.ObjectClassType.Car
+                || classType == VideoObjectSearch.ObjectClassType.Truck || classType == VideoObjectSearch.ObjectClassType.Bus;
+            return color != KnownColor.Unknown
+                && (part == ObjectColor.Vehicle && isVehicle || part == ObjectColor.UpperBody && classType == VideoObjectSearch.ObjectClassType.Human);
+        }
 
         /// <summary>
         /// Identity is the id plus the start time only; two records of the same object differing in

@@ -42,6 +42,11 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 
         public virtual event EventHandler<VideoObjectsFoundEventArgs> OnObjectsFound;
 
+        /// <summary>
+        /// The report of the running or last search, as far as it has come.
+        /// </summary>
+        public SearchReport GetReport() => searchReport;
+
         public async Task<SearchReport> StartAsync(SearchParameters searchParameters, CancellationToken ct = default)
         {
             // Every dictionary is rebuilt from the device list, so a metadata packet from a device

@@ -12,5 +12,6 @@ namespace Telvonex.OptimizerCommon.SystemControl.Communication
 
         public static readonly string DewarpLiveStarted = "TelvonexOptimizer.Dewarp.LiveStarted";
         public static readonly string VideoObjectQuery = "Optimizer.VideoObjectQuery.v1";
+        public static readonly string SelectDashboardCameraView = "Optimizer.SelectDashboardCameraView.v1";
     }
 }

@@ -1,3 +1,4 @@
+using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.LoggerRegistryConfig;

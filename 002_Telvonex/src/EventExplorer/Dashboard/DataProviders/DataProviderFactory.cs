@@ -15,8 +15,21 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
         /// </summary>
         private DataProviderFactory()
         {
-            Sources = Assembly.GetExecutingAssembly().GetTypes()
-                .Where(a => typeof(IDataProviderSource).IsAssignableFrom(a) && !a.IsInterface && !a.IsAbstract)
+            // Where WPF is missing (Mono) the assembly's WPF types cannot load, so only the types
+            // that load are scanned, and only those of the providers' namespaces are inspected.
+            Type[] types;
+            try
+            {
+                types = Assembly.GetExecutingAssembly().GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                types = ex.Types.Where(t => t != null).ToArray();
+            }
+
+            Sources = types
+                .Where(a => a.Namespace != null && a.Namespace.StartsWith(typeof(IDataProviderSource).Namespace)
+                    && typeof(IDataProviderSource).IsAssignableFrom(a) && !a.IsInterface && !a.IsAbstract)
                 .Select(a => (IDataProviderSource)Activator.CreateInstance(a))
                 .ToList();
         }

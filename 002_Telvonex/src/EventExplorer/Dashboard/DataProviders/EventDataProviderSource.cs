@@ -1,3 +1,4 @@
+using Telvonex.EventExplorer.Dashboard.DataProviders.Metadata;
 using Telvonex.EventExplorer.Properties;
 
 namespace Telvonex.EventExplorer.Dashboard.DataProviders

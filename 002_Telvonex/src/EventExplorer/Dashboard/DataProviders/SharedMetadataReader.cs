@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 
 using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.Source;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.EventExplorer.Dashboard.DataProviders
 {

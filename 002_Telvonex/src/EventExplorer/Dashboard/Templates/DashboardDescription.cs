@@ -1,6 +1,7 @@
 using Telvonex.EventExplorer.Dashboard.Templates.Collections;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using VideoOS.Platform.Login;
 
@@ -93,6 +94,23 @@ namespace Telvonex.EventExplorer.Dashboard.Templates
             // SharedWith is never null after construction; an empty list means shared with no one.
             this.sharedWith = sharedWith ?? new List<string>();
             this.isAdminOnly = isAdminOnly;
+        }
+
+        /// <summary>
+        /// A copy for the current user: a new id, new chart ids (a chart id finds its dashboard in
+        /// the store) and the layout over them; the same name, description and charts; not shared,
+        /// not admin-only, of type None.
+        /// </summary>
+        public DashboardDescription(DashboardDescription dashboardToClone)
+            : this()
+        {
+            var clonedCharts = dashboardToClone.Charts.ToDictionary(c => c.Id, c => new ChartDescription(c));
+            this.charts = clonedCharts.Values.ToList();
+            this.layout = dashboardToClone.Layout?.SimpleLayout == null ? null : new LayoutDescription(new SimpleLayoutModel(
+                dashboardToClone.Layout.SimpleLayout.ChartIdList.Select(id => clonedCharts.TryGetValue(id, out ChartDescription c) ? c.Id : id).ToList()));
+            this.name = dashboardToClone.Name;
+            this.description = dashboardToClone.Description;
+            this.sharedWith = new List<string>();
         }
 
         /// <summary>

@@ -2,6 +2,9 @@ using Telvonex.EventExplorer.Dashboard.ViewModels;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls;
+using Telvonex.OptimizerCommon.UI.Wpf.Controls.Time;
+using Telvonex.OptimizerCommon.Util.Data;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.UI
 {
@@ -24,6 +27,8 @@ namespace Telvonex.EventExplorer.Dashboard.UI
                 // is set.
                 if (this.DataContext is MainViewModel mvm)
                 {
+                    var picker = (DateTimeRangePicker)sender;
+                    mvm.TimeSelectionVM.AbsoluteTimeRangeLocal = new TimeRange(picker.From, picker.To);
                     mvm.TimeSelectionVM.ApplyAndSelectAbsoluteTimeRange();
                 }
             }

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using Telvonex.EventExplorer.Dashboard.UI.Util;
 using Telvonex.EventExplorer.Dashboard.ViewModels.Charts;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.UI {
   /// <summary>

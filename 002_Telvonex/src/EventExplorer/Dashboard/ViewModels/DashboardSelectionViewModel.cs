@@ -10,6 +10,7 @@ using Telvonex.EventExplorer.Properties;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels
 {

@@ -3,6 +3,7 @@ using Telvonex.EventExplorer.Dashboard.DataProviders;
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels
 {

@@ -7,6 +7,7 @@ using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels
 {

@@ -12,6 +12,7 @@ using Telvonex.OptimizerCommon.Util.Data;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels
 {
@@ -261,10 +262,10 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels
         {
             // Sent as two separate messages, one per stored property, in UTC ticks.
             WeakReferenceMessenger.Default.Send(new SavePropertyMessage(
-                $"{nameof(Dashboard.Data.Dashboard.AbsoluteTimeRangeFromUtcTicks)}",
+                "AbsoluteTimeRangeFromUtcTicks",
                 savedAbsoluteTimeRangeLocal.From.ToUniversalTime().Ticks));
             WeakReferenceMessenger.Default.Send(new SavePropertyMessage(
-                $"{nameof(Dashboard.Data.Dashboard.AbsoluteTimeRangeToUtcTicks)}",
+                "AbsoluteTimeRangeToUtcTicks",
                 savedAbsoluteTimeRangeLocal.To.ToUniversalTime().Ticks));
         }
 

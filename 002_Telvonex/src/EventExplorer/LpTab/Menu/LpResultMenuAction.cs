@@ -1,4 +1,5 @@
 using Telvonex.OptimizerCommon.Administration.ListManagement.LicensePlate;
+using Telvonex.EventExplorer.Client;
 
 namespace Telvonex.EventExplorer.LpTab.Menu
 {

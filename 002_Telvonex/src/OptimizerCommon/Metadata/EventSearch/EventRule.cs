@@ -9,21 +9,29 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
     {
         /// <summary>
         /// Null condition lists mean "no constraint" in Match, unlike an empty list which also
-        /// matches everything via All.
+        /// matches everything via All. Null devicesToSearch means events of every device.
         /// </summary>
         public EventRule(string name, string eventTopic,
-            IEnumerable<ICondition> sourceConditions = null, IEnumerable<ICondition> dataConditions = null)
+            IEnumerable<ICondition> propertyConditions = null, IEnumerable<ICondition> dataConditions = null,
+            IEnumerable<DeviceId> devicesToSearch = null)
         {
             Name = name;
             EventTopic = eventTopic;
-            SourceConditions = sourceConditions;
+            SourceConditions = propertyConditions;
             DataConditions = dataConditions;
+            DevicesToSearch = devicesToSearch;
         }
 
         public string Name { get; private set; }
         public string EventTopic { get; private set; }
         internal IEnumerable<ICondition> SourceConditions { get; private set; }
         internal IEnumerable<ICondition> DataConditions { get; private set; }
+        internal IEnumerable<DeviceId> DevicesToSearch { get; private set; }
+
+        /// <summary>
+        /// The caller's own object, handed back with each match of this rule.
+        /// </summary>
+        public object UserData { get; set; }
 
         /// <summary>
         /// Returns whether the simple event matches this rule or not.

@@ -88,7 +88,7 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
             {
                 foreach (var rule in EventRules)
                 {
-                    if (rule.Match(simpleEvent))
+                    if (rule.Match(simpleEvent) && (rule.DevicesToSearch == null || rule.DevicesToSearch.Contains(new DeviceId(source))))
                     {
                         SendMatch(simpleEvent, source, rule, cookie);
                         return;
@@ -102,7 +102,8 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
             // The source device must be in the report, or the indexer throws.
             searchReport.DeviceReports[new DeviceId(source)].MatchCount++;
             OnMatch?.Invoke(this, new MatchEventArgs(id, simpleEvent.DeviceUtcTime, source, simpleEvent.Topic,
-                                                      simpleEvent.Data.Items, matchedRule, cookie));
+                                                      simpleEvent.Data?.Items ?? new List<SimpleItem>(), matchedRule, cookie,
+                                                      simpleEvent.Source?.Items ?? new List<SimpleItem>()));
         }
 
 

@@ -10,7 +10,7 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
     {
         public MatchEventArgs(long id, DateTime timestamp, VideoOS.Platform.Item metadataItem, 
                                string eventTopic, List<SimpleItem> simpleItems, 
-                               EventRule matchedRule, object cookie)
+                               EventRule matchedRule, object cookie, List<SimpleItem> sourceItems = null)
         {
             Id = id;
             Timestamp = timestamp;
@@ -19,6 +19,7 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
             SimpleItems = simpleItems;
             MatchedRule = matchedRule;
             Cookie = cookie;
+            SourceItems = sourceItems ?? new List<SimpleItem>();
         }
 
         /// <summary>
@@ -30,6 +31,7 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
         public VideoOS.Platform.Item MetadataItem { get; }
         public string EventTopic { get; }
         public List<SimpleItem> SimpleItems { get; }
+        public List<SimpleItem> SourceItems { get; }
         public EventRule MatchedRule { get; }
         public object Cookie { get; }
     }

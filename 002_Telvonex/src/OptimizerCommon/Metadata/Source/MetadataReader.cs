@@ -45,6 +45,13 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                 }
             }
 
+            int completedCount = 0;
+            foreach (var task in taskMap.Values)
+            {
+                _ = task.ContinueWith(t => OnProgress?.Invoke(this, new MetadataProgressEventArgs((double)Interlocked.Increment(ref completedCount) / taskMap.Count)),
+                    TaskContinuationOptions.ExecuteSynchronously);
+            }
+
             // If any read faults, this rethrows and no partial result is returned.
             await Task.WhenAll(taskMap.Values);
 
@@ -55,6 +62,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                 // DeviceId appearing twice keeps the last result.
                 searchedRangeCollection[pair.Key.DeviceId] = await pair.Value;
             }
+            SearchedRanges = searchedRangeCollection;
             return searchedRangeCollection;
         }
 
@@ -64,6 +72,10 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
         /// This event is fired for every metadata package that is received.
         /// </summary>
         public event EventHandler<MetadataEventArgs> OnMetadata;
+
+        public event EventHandler<MetadataProgressEventArgs> OnProgress;
+
+        public SearchedRangeCollection SearchedRanges { get; private set; } = new SearchedRangeCollection();
 
 
         /// <summary>

@@ -1,8 +1,8 @@
+using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.EventExplorer.Dashboard.DataSources.Camera;
 using Telvonex.OptimizerCommon.DriverCommands;
-using Telvonex.OptimizerCommon.IO;
 using Telvonex.OptimizerCommon.Network;
 using Telvonex.OptimizerCommon.Persistence.DeviceData;
 using Telvonex.OptimizerCommon.Persistence.DeviceData.Data;
@@ -86,7 +86,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Device
                 DaysRemainingKey,
                 typeof(double),
                 Properties.Resources.DataProviderSdCardDaysRemainingColumnName,
-                columnProperties: DataProperties.FromType(typeof(double)).With(showInTable: true, showInChart: true));
+                properties: DataProperties.FromType(typeof(double)));
 
 
         public override IList<Guid> SupportedDataSourceTypes => new[] { DataSourceTypeIds.Camera }.ToList();

@@ -58,8 +58,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 			var camerasScopeItem = scope
 				.Where(d => d.DataSource.Type == DataSourceTypeIds.Camera)
 				.Where(d => CameraDataCache.Instance.GetMetadata(d.DataSource) != null) // For some reason it can be null
-				.Select(d => new DeviceId(CameraDataCache.Instance.GetMetadata(d.DataSource)))
-				.GroupBy(g => g)
+				.GroupBy(d => new DeviceId(CameraDataCache.Instance.GetMetadata(d.DataSource)))
 				.Select(g => g.First());
 
 			var metadataDevicesScopeItem = scope.Where(d => d.DataSource.Type == DataSourceTypeIds.MetadataDevice);

@@ -1,8 +1,9 @@
+using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.ApplicationTracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.EventExplorer.Dashboard.DataSources.Camera;
-using Telvonex.EventExplorer.LpTab;
+using Telvonex.EventExplorer.Client;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.EventSearch;
@@ -34,6 +35,12 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
         [Localizable(false)]
         private const string DirectionKey = "direction";
+
+        /// <summary>
+        /// The event item that carries a vehicle's direction, as the plate-search tab reads it.
+        /// </summary>
+        [Localizable(false)]
+        private const string DirectionMetadataKey = "carMoveDirection";
         #endregion
 
         #region Members
@@ -63,7 +70,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
         /// Gets the column definition for the 'Vehicle ID'-column in the metadata data provider.
         /// </summary>
         public static ColumnDefinition VehicleIdColumn => new ColumnDefinition(VehicleIdKey, typeof(long),
-            Resources.DataProviderVehicleEventColumnVehicleId, null, DataProperties.FromType(typeof(long)).With(isIdColumn: true));
+            Resources.DataProviderVehicleEventColumnVehicleId, null, DataProperties.FromType(typeof(long)).With(isPrimaryKey: true));
 
         /// <summary>
         /// Gets the column definition for the 'Application'-column in the metadata data provider.
@@ -135,8 +142,8 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
         {
             // A new searcher on each fetch, with rules built from the current app list, one per
             // application type and its event topic.
-            EventSearcher lpvEventSearcher = new LpvEventSearcher(MetadataPlaybackReader, false, LpTab.LpvAcapList.GetList());
-            lpvEventSearcher.EventRules = LpTab.LpvAcapList.GetList().Select(a => new EventRule(a.AcapType.ToString(), a.EventTopic)).ToList();
+            EventSearcher lpvEventSearcher = new LpvEventSearcher(MetadataPlaybackReader, false, LpvAcapList.GetList());
+            lpvEventSearcher.EventRules = LpvAcapList.GetList().Select(a => new EventRule(a.AcapType.ToString(), a.EventTopic)).ToList();
             lpvEventSearcher.OnMatch += LpvEventSearcher_OnMatch;
             var parameters = CreateSearchParameters(dataScope, false);
             return await lpvEventSearcher.StartAsync(parameters, ct);
@@ -147,8 +154,8 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             try
             {
                 // Kept in a field so that OnMatch can tell live matches from historical ones.
-                liveLpvEventSearcher = new LpvEventSearcher(MetadataLiveReader, true, acapList: LpTab.LpvAcapList.GetList());
-                liveLpvEventSearcher.EventRules = LpTab.LpvAcapList.GetList().Select(a => new EventRule(a.AcapType.ToString(), a.EventTopic)).ToList();
+                liveLpvEventSearcher = new LpvEventSearcher(MetadataLiveReader, true, acapList: LpvAcapList.GetList());
+                liveLpvEventSearcher.EventRules = LpvAcapList.GetList().Select(a => new EventRule(a.AcapType.ToString(), a.EventTopic)).ToList();
                 liveLpvEventSearcher.OnMatch += LpvEventSearcher_OnMatch;
                 var parameters = CreateSearchParameters(dataScope, true);
                 await liveLpvEventSearcher.StartAsync(parameters, ct);
@@ -167,7 +174,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
         private Direction GetDirection(AcapDefinition acapDefinition, MatchEventArgs matchEventArgs)
         {
-            var directionString = GetEventPropertyString(acapDefinition, matchEventArgs, AcapFilterType.Direction);
+            var directionString = GetEventPropertyString(matchEventArgs, DirectionMetadataKey);
             // Case-insensitive, so "in" or "OUT" parse; empty or unknown text gives
             // Direction.Unknown.
             if (!string.IsNullOrEmpty(directionString) && Enum.TryParse(directionString, true, out Direction direction))
@@ -192,19 +199,11 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             }
         }
 
-        private string GetEventPropertyString(AcapDefinition acapDefinition, MatchEventArgs matchEventArgs, AcapFilterType type)
+        private string GetEventPropertyString(MatchEventArgs matchEventArgs, string metadataKey)
         {
-            // Assumes every filter definition is a SimpleAcapFilterDefinition; any other kind
-            // makes the cast throw.
-            var filterDefinition = acapDefinition.FilterDefinitions.Cast<SimpleAcapFilterDefinition>().FirstOrDefault(f => f.AcapFilterType == type);
-            if (filterDefinition != null)
-            {
-                var item = matchEventArgs.SimpleItems.FirstOrDefault(s => s.Name == filterDefinition.MetadataKey);
-                // Empty when the app has no filter for this type or the event has no item under
-                // that key.
-                return item?.Value ?? string.Empty;
-            }
-            return string.Empty;
+            var item = matchEventArgs.SimpleItems.FirstOrDefault(s => s.Name == metadataKey);
+            // Empty when the event has no item under that key.
+            return item?.Value ?? string.Empty;
         }
 
         private void LpvEventSearcher_OnMatch(object sender, MatchEventArgs e)
@@ -221,18 +220,18 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
         private List<RowCellValue> GetCellValues(MatchEventArgs e)
         {
-            var acapDefinition = LpTab.LpvAcapList.GetList().FirstOrDefault(a => a.EventTopic.Equals(e.EventTopic));
+            var acapDefinition = LpvAcapList.GetList().FirstOrDefault(a => a.EventTopic.Equals(e.EventTopic));
             // An event whose topic matches no known app gets the default AcapType and keeps only
             // the application and id cells.
             var acapType = acapDefinition?.AcapType ?? default(AcapType);
             var resultList = new List<RowCellValue> { new RowCellValue(AcapTypeColumn, acapType.ToString()) };
 
-            if (e.Id != null)
+            if (e.Id != 0)
             {
                 // Reserves ids that come from events so that generated ids for events without one
                 // cannot collide with them.
-                keyGenerator.TryAdd(e.Id.Value);
-                resultList.Add(new RowCellValue(VehicleIdColumn, e.Id.Value));
+                keyGenerator.TryAdd(e.Id);
+                resultList.Add(new RowCellValue(VehicleIdColumn, e.Id));
             }
             else
             {
@@ -243,7 +242,8 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             // Add text and direction only in case of match event
             if (acapDefinition != null)
             {
-                var plateText = GetEventPropertyString(acapDefinition, e, AcapFilterType.PlateText);
+                // The app's one filter definition names its plate-text key.
+                var plateText = GetEventPropertyString(e, acapDefinition.FilterDefinitions.FirstOrDefault()?.MetadataKey);
                 resultList.Add(new RowCellValue(LpTextColumn, plateText));
 
                 var direction = GetDirection(acapDefinition, e);

@@ -14,6 +14,7 @@ using Telvonex.EventExplorer.Properties;
 using Telvonex.LoggerRegistryConfig;
 using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.VideoObjectSearch;
+using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
@@ -119,33 +120,31 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
                                                                                typeof(double),
                                                                                Resources.DataProviderVideoAnalyticsColumnTravelDirection,
                                                                                null,
-                                                                               DataProperties.FromType(typeof(double)).With(isQueryable: true));
+                                                                               DataProperties.FromType(typeof(double)));
 
         public static ColumnDefinition RelativeSpeedColumn => new ColumnDefinition(RelativeSpeedKey,
                                                                                    typeof(double),
                                                                                    Resources.DataProviderVideoAnalyticsColumnRelativeSpeed,
                                                                                    null,
-                                                                                   DataProperties.FromType(typeof(double)).With(isQueryable: true));
+                                                                                   DataProperties.FromType(typeof(double)));
 
         /// <summary>
-        /// Marked value-ranged so the column can be filtered by a range. The unit in the header
-        /// follows the region unit used by ConvertMpsToRegionalUnit.
+        /// The unit in the header follows the region unit used by ConvertMpsToRegionalUnit.
         /// </summary>
         public static ColumnDefinition AbsoluteSpeedColumn => new ColumnDefinition(AbsoluteSpeedKey,
                                                                                    typeof(double),
                                                                                    string.Format(Resources.DataProviderVideoAnalyticsColumnAbsoluteSpeed, regionalSpeedUnit),
                                                                                    null,
-                                                                                   DataProperties.FromType(typeof(double)).With(isQueryable: true, isValueRanged: true));
+                                                                                   DataProperties.FromType(typeof(double)));
 
         /// <summary>
-        /// Duration is in seconds and is value-ranged but not queryable, unlike the other numeric
-        /// columns.
+        /// Duration is in seconds.
         /// </summary>
         public static ColumnDefinition DurationSecondsColumn => new ColumnDefinition(DurationKey,
                                                                                      typeof(double),
                                                                                      Resources.DataProviderVideoAnalyticsColumnDuration,
                                                                                      null,
-                                                                                     DataProperties.FromType(typeof(double)).With(isValueRanged: true));
+                                                                                     DataProperties.FromType(typeof(double)));
 
         public override IList<Guid> SupportedDataSourceTypes => new [] {
             DataSourceTypeIds.Camera
@@ -217,12 +216,11 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             {
                 case KnownColor.White:  return ColorHint.White;
                 case KnownColor.Black:  return ColorHint.Black;
-                case KnownColor.Grey:   return ColorHint.Grey;
+                case KnownColor.Gray:   return ColorHint.Grey;
                 case KnownColor.Red:    return ColorHint.Red;
                 case KnownColor.Blue:   return ColorHint.Blue;
                 case KnownColor.Green:  return ColorHint.Green;
                 case KnownColor.Yellow: return ColorHint.Yellow;
-                case KnownColor.Beige:  return ColorHint.Beige;
                 default:                return ColorHint.None;
             }
         }
@@ -235,7 +233,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
                 case ObjectClassType.Face:   return ColorHint.Red;
                 case ObjectClassType.Car:    return ColorHint.Blue;
                 case ObjectClassType.Truck:  return ColorHint.Orange;
-                case ObjectClassType.LP:     return ColorHint.Purple;
+                case ObjectClassType.LicensePlate: return ColorHint.Purple;
                 case ObjectClassType.Vehicle:return ColorHint.Pink;
                 case ObjectClassType.Unknown:return ColorHint.Grey;
                 default:                     return ColorHint.None;
@@ -323,7 +321,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
             foreach (var deviceReport in liveSearchReport.DeviceReports)
             {
-                searchReport.DeviceReports.AddOrUpdate(deviceReport.Key, deviceReport.Value, (key, existing) => existing + deviceReport.Value);
+                searchReport.DeviceReports[deviceReport.Key] = searchReport.DeviceReports.TryGetValue(deviceReport.Key, out var existing) ? existing + deviceReport.Value : deviceReport.Value;
             }
 
             SearchReport = searchReport;
@@ -362,9 +360,9 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             var eventProperties = new Dictionary<string, string>()
             {
                 { "IsAnalytics", searchReport.DeviceReports.Any(d => !d.Value.DataRanges.IsEmpty).ToString() },
-                { "HasObjectType", searchReport.DeviceReports.Any(d => d.Value.DetectedObjectAttributes.HasFlag(ObjectAttribute.ObjectClassType)).ToString() },
+                { "HasObjectType", searchReport.DeviceReports.Any(d => d.Value.DetectedObjectAttributes.HasFlag(ObjectAttribute.ObjectType)).ToString() },
                 { "HasVehicleType", searchReport.DeviceReports.Any(d => d.Value.DetectedObjectAttributes.HasFlag(ObjectAttribute.VehicleType)).ToString() },
-                { "HasColor", searchReport.DeviceReports.Any(d => d.Value.DetectedObjectAttributes.HasFlag(ObjectAttribute.ObjectColor) || d.Value.DetectedObjectAttributes.HasFlag(ObjectAttribute.LicensePlateColor)).ToString() }
+                { "HasColor", searchReport.DeviceReports.Any(d => d.Value.DetectedObjectAttributes.HasFlag(ObjectAttribute.Color)).ToString() }
             };
 
             // ObjectsPerHour is averaged over devices. For example, 120 objects over 2 searched

@@ -6,9 +6,10 @@ using Telvonex.ApplicationTracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.EventExplorer.Properties;
+using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.VideoObjectSearch;
 using Telvonex.OptimizerCommon.Util.Data;
-using Tracker = Telvonex.EventExplorer.Dashboard.DataSources.Tracker;
+using Tracker = Telvonex.OptimizerCommon.Tracking.Tracker;
 
 namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 {
@@ -32,7 +33,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
         {
             get
             {
-                return new ColumnDefinition(CoverageKey, typeof(double), Resources.DataProviderVideoAnalyticsReportColumnCoverage, null, DataProperties.FromType(typeof(double)).With(aggregatable: true));
+                return new ColumnDefinition(CoverageKey, typeof(double), Resources.DataProviderVideoAnalyticsReportColumnCoverage, null, DataProperties.FromType(typeof(double)));
             }
         }
 
@@ -181,7 +182,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
         private bool IsObjectAttributesDetected(DeviceReport deviceReport)
         {
-            return deviceReport.DetectedObjectAttributes > 0;
+            return deviceReport.DetectedObjectAttributes != ObjectAttribute.None;
         }
 
         [Localizable(false)]

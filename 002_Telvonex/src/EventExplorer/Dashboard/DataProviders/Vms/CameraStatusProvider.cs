@@ -1,4 +1,4 @@
-using AGCounterDashboard.Core.Support;
+using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.ApplicationTracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
@@ -53,9 +53,9 @@ internal class CameraStatusProvider : BaseDataProviderControl
         new ColumnDefinition(
             key: CameraIdKey,
             type: typeof(string),
-            displayName: "Camera ID [primary key]",
+            name: "Camera ID [primary key]",
             knownValues: null,
-            dataProperties: DataProperties.FromType(typeof(string))
+            properties: DataProperties.FromType(typeof(string))
                 .With(isPrimaryKey: true));
 
     /// <summary>
@@ -66,7 +66,7 @@ internal class CameraStatusProvider : BaseDataProviderControl
         new ColumnDefinition(
             key: StatusKey,
             type: typeof(string),
-            displayName: $"{Resources.DataProviderCameraStatusColumnStatus}",
+            name: $"{Resources.DataProviderCameraStatusColumnStatus}",
             knownValues: new List<KnownValueInfo>()
             {
                 new KnownValueInfo(Resources.DeviceStatusDisabled, ColorHint.Grey),
@@ -108,7 +108,7 @@ internal class CameraStatusProvider : BaseDataProviderControl
         }
         await UpdateAllStatusAsync(dataScope, maxDateTime, ct);
 
-        NotifyNewData();
+        NotifyNewData(false);
     }
 
     private async Task RunLiveRefreshLoopAsync(IDataScope dataScope, CancellationToken ct)

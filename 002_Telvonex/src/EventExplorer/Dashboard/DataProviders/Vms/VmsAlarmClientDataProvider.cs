@@ -1,12 +1,10 @@
-using AGCounterDashboard.Core.Extensions;
-using AGCounterDashboard.Core.Support;
+using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.ApplicationTracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.EventExplorer.Dashboard.DataSources.Camera;
 using Telvonex.LoggerRegistryConfig;
 using Telvonex.OptimizerCommon.Administration;
-using Telvonex.OptimizerCommon.Models;
 using Telvonex.OptimizerCommon.Util.Data;
 using System;
 using System.Collections.Concurrent;
@@ -260,7 +258,7 @@ internal abstract class VmsAlarmClientDataProvider: BaseDataProviderControl
             // To, progress is 30/100 = 0.3. It is clamped to 0..1.
             var totalLength = (timeRange.To - lastPlaybackTimestamp).TotalSeconds;
             Progress = Math.Min(1, Math.Max(0, totalLength / timeRange.Duration.TotalSeconds));
-            NotifyNewData();
+            NotifyNewData(false);
             page++;
         }
 

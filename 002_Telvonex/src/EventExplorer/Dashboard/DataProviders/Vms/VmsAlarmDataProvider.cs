@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Telvonex.ApplicationTracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
-using Telvonex.EventExplorer.Dashboard.Plotter;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.LoggerRegistryConfig;
 using VideoOS.ConfigurationAPI;
@@ -45,13 +44,13 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Vms
 		#endregion "AlarmLine" constants
 
 		/// <summary>
-		/// This provider cannot be used with all data sources, unlike the events provider.
+		/// This provider runs in alarm mode, unlike the events provider.
 		/// </summary>
 		public VmsAlarmDataProvider()
 			: base(new Guid("E8ED8BF1-A2A3-4698-8824-A182CAD22434"),
 				   Resources.DataProviderVmsAlarmName,
 				   new List<ColumnDefinition> { ModifiedTimeColumn, AlarmNameColumn, AssignedToColumn, CategoryColumn, PriorityColumn, StateColumn, LocationColumn },
-				   supportsAllDataSources: false)
+				   isEventMode: false)
 		{
 		}
 

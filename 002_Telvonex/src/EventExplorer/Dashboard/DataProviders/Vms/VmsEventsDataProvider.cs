@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Telvonex.ApplicationTracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
-using Telvonex.EventExplorer.Dashboard.Plotter;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.LoggerRegistryConfig;
 using VideoOS.ConfigurationAPI;
@@ -32,13 +31,13 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Vms
 		#endregion "EventLine" constants
 
 		/// <summary>
-		/// Accepts all data sources, so events from every source can be listed.
+		/// Runs in event mode, so the event lines of every source are listed.
 		/// </summary>
 		public VmsEventsDataProvider()
 			: base(new Guid("A3525509-427C-4D53-8471-724367327F2A"),
 				   Resources.DataProviderVmsEventsName,
 				   new List<ColumnDefinition> { EventTypeColumn, EventNameColumn, EventMessageColumn },
-				   supportsAllDataSources: true)
+				   isEventMode: true)
 		{
 		}
 

@@ -1,3 +1,4 @@
+using Telvonex.OptimizerCommon.Tracking;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
 using System.Windows.Media;
-using Telvonex.EventExplorer.Dashboard.Properties;
+using Telvonex.EventExplorer.Properties;
 using Telvonex.EventExplorer.Dashboard.UI.Styles;
 using Telvonex.EventExplorer.Dashboard.Data.Charts;
 

@@ -21,18 +21,18 @@ using Padding = LiveChartsCore.Drawing.Padding;
 namespace Telvonex.EventExplorer.Dashboard.UI.Util
 {
   [Localizable(false)]
-  class ChartTooltip : IChartTooltip<SkiaSharpDrawingContext>
+  class ChartTooltip : IChartTooltip
   {
-    private StackPanel<PopUpGeometry, SkiaSharpDrawingContext>? panel;
+    private StackPanel<PopUpGeometry>? panel;
     /// <summary>
     /// Base z-index; background and border sit one above it and text two above, so labels always
     /// draw over the popup fill.
     /// </summary>
     private readonly int zIndex = 10100;
-    private Paint backgroundPaint;
-    private Paint textPaint;
-    private Paint titlePaint;
-    private Paint strokePaint;
+    private SkiaPaint backgroundPaint;
+    private SkiaPaint textPaint;
+    private SkiaPaint titlePaint;
+    private SkiaPaint strokePaint;
     private readonly int fontSize = 13;
 
     public ChartTooltip()
@@ -46,7 +46,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
       strokePaint = tooltipTheme.TooltipBorder.ToSolidPaint();
 
       backgroundPaint.ZIndex = zIndex + 1;
-      backgroundPaint.IsFill = true;
+      backgroundPaint.IsStroke = false;
       strokePaint.ZIndex = zIndex + 1;
       strokePaint.IsStroke = true;
       textPaint.ZIndex = zIndex + 2;
@@ -61,13 +61,13 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
 
     public void Show(
       IEnumerable<ChartPoint> foundPoints,
-      Chart<SkiaSharpDrawingContext> chart)
+      Chart chart)
     {
       // The panel is built lazily on first hover and then reused, so the X/Y animation carries
       // over from one position to the next.
       if (panel is null)
       {
-        panel = new StackPanel<PopUpGeometry, SkiaSharpDrawingContext>
+        panel = new StackPanel<PopUpGeometry>
         {
           Orientation = ContainerOrientation.Vertical,
           HorizontalAlignment = LiveChartsCore.Drawing.Align.End,
@@ -95,7 +95,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
         chart.RemoveVisual(child);
       }
 
-      var table = new TableLayout<RoundedRectangleGeometry, SkiaSharpDrawingContext>()
+      var table = new TableLayout<RoundedRectangleGeometry>()
       {
         HorizontalAlignment = LiveChartsCore.Drawing.Align.End,
         VerticalAlignment = LiveChartsCore.Drawing.Align.End
@@ -107,7 +107,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
 
       foreach (var point in foundPoints)
       {
-        var series = (IChartSeries<SkiaSharpDrawingContext>)point.Context.Series;
+        var series = point.Context.Series;
 
         // Only the first point supplies the title; the others are assumed to share the same
         // secondary value.
@@ -128,7 +128,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
               ClippingMode = LiveChartsCore.Measure.ClipMode.None
             });
             // Empty panel used purely as an 8-pixel vertical spacer under the title.
-            panel.Children.Add(new StackPanel<RectangleGeometry, SkiaSharpDrawingContext>
+            panel.Children.Add(new StackPanel<RectangleGeometry>
             {
               Padding = new Padding(0, 8)
             });
@@ -151,7 +151,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
         {
           // Columns: 0 miniature, 1 name, 2 value; right-to-left moves the miniature to column 3
           // and the value to column 0.
-          var miniature = series.GetMiniaturesSketch().AsDrawnControl(zIndex + 2);
+          var miniature = (VisualElement)series.GetMiniature(point, zIndex + 2);
 
           // add the miniature
           table.AddChild(
@@ -193,10 +193,10 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
           LiveChartsCore.Drawing.Align.Middle);
 
           // add a new row
-          table.AddChild(new StackPanel<RectangleGeometry, SkiaSharpDrawingContext>
+          table.AddChild(new StackPanel<RectangleGeometry>
           {
             Padding = new Padding(0, 5)
-          }, row * 2 + 1);
+          }, row * 2 + 1, 0);
 
           // Each point takes two table rows: even rows hold content and odd rows hold the 5-pixel
           // spacer.
@@ -228,7 +228,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
       chart.AddVisual(panel);
     }
 
-    public void Hide(Chart<SkiaSharpDrawingContext>? chart)
+    public void Hide(Chart? chart)
     {
       // Hide can be called before any Show or without a chart; both cases do nothing.
       if (chart is null || panel is null) return;

@@ -28,7 +28,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
 
             // The rules run as LiveCharts styles each telvonex and series, reading the current chart
             // theme each time a rule runs, not once at setup.
-            return settings.HasTheme<SkiaSharpDrawingContext>(theme => {
+            return settings.HasTheme(theme => {
                 // Configure Animations
                 // LiveCharts uses SkiaSharp's animations which have much better performance compared to [default] WPF storyboard animations.
                 LiveCharts.DefaultSettings
@@ -60,7 +60,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
 
                     // Both branches use the grid colour, and only cartesian axes get the extra
                     // padding.
-                    if (telvonex is ICartesianTelvonex cartesianTelvonex)
+                    if (telvonex is ICartesianAxis cartesianTelvonex)
                     {
                         telvonex.SeparatorsPaint = currentTheme.GridLineColor.ToSolidPaint();
                         cartesianTelvonex.Padding = new Padding(5);

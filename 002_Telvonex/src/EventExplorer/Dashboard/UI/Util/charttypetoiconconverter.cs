@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media;
-using Telvonex.EventExplorer.Dashboard.Properties;
+using Telvonex.EventExplorer.Properties;
 using Telvonex.EventExplorer.Dashboard.UI.Customize.Charts;
 using Telvonex.EventExplorer.Dashboard.Data.Charts;
 

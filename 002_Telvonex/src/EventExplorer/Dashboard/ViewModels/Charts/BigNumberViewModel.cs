@@ -4,6 +4,7 @@ using Telvonex.EventExplorer.Dashboard.Services;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 {

@@ -29,13 +29,13 @@ using LiveChartsCore.Measure;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 {
-  using Telvonex = LiveChartsCore.SkiaSharpView.Telvonex;
+  using Axis = LiveChartsCore.SkiaSharpView.Axis;
 
   internal class CartesianViewModel : ChartComponentViewModel
   {
-    public ObservableCollection<Telvonex> XAxes { get; } = new ObservableCollection<Telvonex>();
+    public ObservableCollection<Axis> XAxes { get; } = new ObservableCollection<Axis>();
 
-    public ObservableCollection<Telvonex> YAxes { get; } = new ObservableCollection<Telvonex>();
+    public ObservableCollection<Axis> YAxes { get; } = new ObservableCollection<Axis>();
 
     protected static double DefaultLineSmoothingFactor => 0.5;
     protected CartesianChart CartesianChart => Component as CartesianChart;
@@ -44,16 +44,16 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
     /// all swap accordingly.
     /// </summary>
     protected bool FlipAxes => VisualizationType == VisualizationType.Bar;
-    protected Telvonex PrimaryTelvonex => FlipAxes ? YAxes.FirstOrDefault() : XAxes.FirstOrDefault();
-    protected Telvonex SecondaryTelvonex => FlipAxes ? XAxes.FirstOrDefault() : YAxes.FirstOrDefault();
+    protected Axis PrimaryTelvonex => FlipAxes ? YAxes.FirstOrDefault() : XAxes.FirstOrDefault();
+    protected Axis SecondaryTelvonex => FlipAxes ? XAxes.FirstOrDefault() : YAxes.FirstOrDefault();
     protected double? MinLimit { get; set; }
     protected double? MaxLimit { get; set; }
     protected TransformedColumn X => CartesianChart.X;
 
     public CartesianViewModel(FilteredChartComponent filteredComponent, IDataTransformationService dataService) : base(filteredComponent, dataService)
     {
-      if (filteredComponent.Component is not CartesianChart)
-        throw new ArgumentException($"Cartesian chart must be of type {nameof(LineChart)}, {nameof(BarChart)} or {nameof(ColumnChart)}");
+      if (filteredComponent.Component is not Data.Charts.CartesianChart)
+        throw new ArgumentException($"Cartesian chart must be of type {nameof(CartesianChart)}");
     }
 
     public override bool EmptyData => !Series.Any();
@@ -116,7 +116,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
       if (firstColor is not null)
       {
         // We only support setting colors for IStrokedAndFilled series.
-        if (series is IStrokedAndFilled<SkiaSharpDrawingContext> strokedAndFilled)
+        if (series is IStrokedAndFilled strokedAndFilled)
         {
           var color = firstColor.GetColor(ThemeHandler.Instance.Theme);
           strokedAndFilled.Stroke = color.ToSolidPaint();
@@ -128,7 +128,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
         }
       }
 
-      if (series is ILineSeries<SkiaSharpDrawingContext> lineSeries)
+      if (series is ILineSeries lineSeries)
       {
         // A smoothness of 0 gives straight segments between points.
         lineSeries.LineSmoothness = CartesianChart.LineSmoothing ? DefaultLineSmoothingFactor : 0;

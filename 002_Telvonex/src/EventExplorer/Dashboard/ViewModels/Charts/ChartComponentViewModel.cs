@@ -13,7 +13,6 @@ using LiveChartsCore.Kernel.Sketches;
 using LiveChartsCore.SkiaSharpView;
 using LiveChartsCore.SkiaSharpView.Drawing;
 using LiveChartsCore.SkiaSharpView.Painting;
-using SkiaSharp.Views.WPF;
 
 using Color = System.Windows.Media.Color;
 using Colors = System.Windows.Media.Colors;
@@ -93,15 +92,15 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
                         {
                             // Series without stroke and fill paints cannot supply legend colours
                             // and get no legend entry.
-                            if (series is not IStrokedAndFilled<SkiaSharpDrawingContext> strokedSeries)
+                            if (series is not IStrokedAndFilled strokedSeries)
                             {
                                 continue;
                             }
 
                             // Only solid paints map to a single colour; any other paint type shows
                             // as transparent in the legend.
-                            Color fillColor = strokedSeries.Fill is SolidColorPaint fillSolidColorPaint ? fillSolidColorPaint.Color.ToColor() : Colors.Transparent;
-                            Color strokeColor = strokedSeries.Stroke is SolidColorPaint strokeSolidColorPaint ? strokeSolidColorPaint.Color.ToColor() : Colors.Transparent;
+                            Color fillColor = strokedSeries.Fill is SolidColorPaint fillSolidColorPaint ? Color.FromArgb(fillSolidColorPaint.Color.Alpha, fillSolidColorPaint.Color.Red, fillSolidColorPaint.Color.Green, fillSolidColorPaint.Color.Blue) : Colors.Transparent;
+                            Color strokeColor = strokedSeries.Stroke is SolidColorPaint strokeSolidColorPaint ? Color.FromArgb(strokeSolidColorPaint.Color.Alpha, strokeSolidColorPaint.Color.Red, strokeSolidColorPaint.Color.Green, strokeSolidColorPaint.Color.Blue) : Colors.Transparent;
 
                             LegendItems.Add(new LegendItemViewModel(series.Name, new System.Windows.Media.SolidColorBrush(fillColor), new System.Windows.Media.SolidColorBrush(strokeColor)));                            
                         }
@@ -116,7 +115,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
         /// </summary>
         public Task<IEnumerable<DataRow>> GetRowsAsync(TimeInfo timeInfo, IList<IDataSource> dataSources)
         {
-            return Task.Run(() => dataService.GetTransformedData(FilteredComponent, timeInfo, dataSources).AsEnumerable());
+            return Task.Run(() => dataService.GetTransformedData(FilteredComponent, timeInfo, dataSources).AsEnumerable() as IEnumerable<DataRow>);
         }        
 
         protected virtual IList<ISeries> GetOrderedSeries()

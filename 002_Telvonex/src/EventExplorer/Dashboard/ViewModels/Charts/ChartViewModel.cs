@@ -19,6 +19,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Newtonsoft.Json;
 using VideoOS.Platform;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 {
@@ -120,12 +121,13 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
         protected bool OfflineDataNotAvailable => EnvironmentManager.Instance.SmartClientInOfflineMode && !dataService.DataProviderCapabilities.HasFlag(DataProviderCapabilities.OfflineMode);
 
         /// <summary>
-        /// GlobalTime charts follow the dashboard range; relative kinds are regenerated so they
-        /// move with the current time; Absolute keeps the fixed range set at construction.
+        /// Charts without their own range (None) follow the dashboard range; relative kinds are
+        /// regenerated so they move with the current time; Absolute keeps the fixed range set at
+        /// construction.
         /// </summary>
         public virtual void UpdateGlobalTimeInfo(TimeInfo globalTimeInfo)
         {
-            if (customTimeInfoVM.Kind == Data.TimeRangeKind.GlobalTime)
+            if (customTimeInfoVM.Kind == Data.TimeRangeKind.None)
             {
                 TimeInfo = globalTimeInfo;
             }

@@ -3,7 +3,6 @@ using Telvonex.EventExplorer.Dashboard.Data.Charts;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.EventExplorer.Dashboard.Services;
 using Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders;
-using Telvonex.EventExplorer.Dashboard.ViewModels.DateAndTimeSelection;
 using Telvonex.EventExplorer.Dashboard.UI.Util;
 using Telvonex.EventExplorer.Properties;
 using LiveChartsCore;
@@ -88,7 +87,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
                 ThemedColor groupColor = SeriesColorHandler.Instance.GetColor(this.dataProviderId, this.Group.ResultColumn, series.Name);
                 if (groupColor != null)
                 {
-                    if (series is IStrokedAndFilled<SkiaSharpDrawingContext> strokedSeries)
+                    if (series is IStrokedAndFilled strokedSeries)
                     {
                         Color color = groupColor.GetColor(ThemeHandler.Instance.Theme);
                         SolidColorPaint solidColorPaint = color.ToSolidPaint();
@@ -96,11 +95,11 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
                         // bars and solid areas get a flat fill in the same colour.
                         bool isGradient = series.SeriesProperties.HasFlag(SeriesProperties.Line) && !series.SeriesProperties.HasFlag(SeriesProperties.Solid);
                         strokedSeries.Stroke = solidColorPaint;
-                        strokedSeries.Fill = isGradient ? (IPaint<SkiaSharpDrawingContext>)color.ToGradientPaint(100, 20, true) : color.ToSolidPaint();
+                        strokedSeries.Fill = isGradient ? (LiveChartsCore.Painting.Paint)color.ToGradientPaint(100, 20, true) : color.ToSolidPaint();
                     }
                 }
 
-                if (series is ILineSeries<SkiaSharpDrawingContext> lineSeries)
+                if (series is ILineSeries lineSeries)
                 {
                     lineSeries.LineSmoothness = this.CartesianChart.LineSmoothing ? CartesianViewModel.DefaultLineSmoothingFactor : 0;
                 }
@@ -108,8 +107,8 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
                 this.Series.Add(series);
             }
 
-            LiveChartsCore.SkiaSharpView.Telvonex metricTelvonex = seriesProvider.GetXTelvonex();
-            LiveChartsCore.SkiaSharpView.Telvonex groupTelvonex = seriesProvider.GetYTelvonex();
+            LiveChartsCore.SkiaSharpView.Axis metricTelvonex = seriesProvider.GetXTelvonex();
+            LiveChartsCore.SkiaSharpView.Axis groupTelvonex = seriesProvider.GetYTelvonex();
 
             // The provider's X telvonex carries the metric and its Y telvonex the group; FlipAxes swaps
             // which side each goes on.

@@ -2,7 +2,6 @@ using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.Data.Charts;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.EventExplorer.Dashboard.Services;
-using Telvonex.EventExplorer.Dashboard.ViewModels.DateAndTimeSelection;
 using CommunityToolkit.Mvvm.ComponentModel;
 using System;
 using System.Collections.Generic;

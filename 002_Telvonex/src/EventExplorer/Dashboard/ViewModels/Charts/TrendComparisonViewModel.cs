@@ -60,18 +60,18 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
       if (double.IsNaN(comparisonTrend))
       {
         // A NaN trend, for example from comparing against zero, is treated as up when main is
-        // positive, and as equal otherwise.
-        Slope = mainNumber > 0 ? TrendSlope.UpPositive : TrendSlope.Equal; 
+        // positive, and as zero otherwise.
+        Slope = mainNumber > 0 ? TrendSlope.Up : TrendSlope.Zero; 
         return;
       }
 
       // Below the threshold in absolute value counts as equal. For example, with a threshold of
-      // 0.05, a trend of -0.03 gives Equal and 0.2 gives UpPositive.
+      // 0.05, a trend of -0.03 gives Zero and 0.2 gives Up.
       Slope = Math.Abs(comparisonTrend) < comparisonChart.Threshold
-        ? TrendSlope.Equal
+        ? TrendSlope.Zero
         : comparisonTrend > 0 
-          ? TrendSlope.UpPositive
-          : TrendSlope.DownNegative;
+          ? TrendSlope.Up
+          : TrendSlope.Down;
     }
   }
 }

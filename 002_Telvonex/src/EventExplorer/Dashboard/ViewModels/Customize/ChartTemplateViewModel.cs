@@ -34,9 +34,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize
         public ChartComponent PrimaryComponent => this.chartTemplate.Components.Where(c => c.Component.Placement.HasFlag(ChartPlacement.Primary)).First().Component;
 
         /// <summary>
-        /// Auto size falls back to the default size of the primary component.
+        /// Undefined size falls back to the default size of the primary component.
         /// </summary>
-        public ChartSizeKind SizeKind => this.Template.SizeKind != ChartSizeKind.Auto ? this.Template.SizeKind : this.PrimaryComponent.DefaultSizeKind;
+        public ChartSizeKind SizeKind => this.Template.SizeKind != ChartSizeKind.Undefined ? this.Template.SizeKind : this.PrimaryComponent.DefaultSizeKind;
 
         public bool IsSelected
         {

@@ -1,8 +1,8 @@
 using System;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize
 {
-    using Telvonex.Reporting;
     using CommunityToolkit.Mvvm.ComponentModel;
     using CommunityToolkit.Mvvm.Input;
     using VideoOS.Platform.Proxy.AlarmClient;

@@ -30,9 +30,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             this.seriesType = seriesType.MakeGenericType(typeof(ObservablePoint));
         }
 
-        public Telvonex GetXTelvonex()
+        public Axis GetXTelvonex()
         {
-            Telvonex telvonex = new Telvonex()
+            Axis telvonex = new Axis()
             {
                 ShowSeparatorLines = false
             };
@@ -40,9 +40,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             return telvonex;
         }
 
-        public Telvonex GetYTelvonex()
+        public Axis GetYTelvonex()
         {
-            Telvonex telvonex = new Telvonex()
+            Axis telvonex = new Axis()
             {
                 MinLimit = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true,

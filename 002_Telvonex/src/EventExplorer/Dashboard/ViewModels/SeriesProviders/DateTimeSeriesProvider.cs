@@ -49,9 +49,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             timestamps = GetAvailableTimestamps();
         }
 
-        public LiveChartsCore.SkiaSharpView.Telvonex GetXTelvonex()
+        public LiveChartsCore.SkiaSharpView.Axis GetXTelvonex()
         {
-            var xTelvonex = new DateTimeTelvonex(TimeSpan.FromMinutes(1), t => t.ToString(telvonexInfo.DateFormat))
+            var xTelvonex = new DateTimeAxis(TimeSpan.FromMinutes(1), t => t.ToString(telvonexInfo.DateFormat))
             {
                 MinLimit = telvonexInfo.StartTick,
                 MaxLimit = telvonexInfo.EndTick,
@@ -70,9 +70,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             return xTelvonex;
         }
 
-        public LiveChartsCore.SkiaSharpView.Telvonex GetYTelvonex()
+        public LiveChartsCore.SkiaSharpView.Axis GetYTelvonex()
         {
-            var yTelvonex = new LiveChartsCore.SkiaSharpView.Telvonex
+            var yTelvonex = new LiveChartsCore.SkiaSharpView.Axis
             {
                 MinLimit = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true

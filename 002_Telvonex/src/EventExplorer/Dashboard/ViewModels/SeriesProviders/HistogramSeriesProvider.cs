@@ -64,9 +64,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             }
         }
 
-        public Telvonex GetXTelvonex()
+        public Axis GetXTelvonex()
         {
-            Telvonex telvonex = new Telvonex()
+            Axis telvonex = new Axis()
             {
                 Labels = this.labels,
                 LabelsRotation = 0,
@@ -80,9 +80,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             return telvonex;
         }
 
-        public Telvonex GetYTelvonex()
+        public Axis GetYTelvonex()
         {
-            Telvonex telvonex = new Telvonex()
+            Axis telvonex = new Axis()
             {
                 MinLimit = 0,
                 ShowSeparatorLines = true,
@@ -96,7 +96,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
         {
             rows = rows.OrderBy(row => row[x.Key]);
 
-            IBarSeries<SkiaSharpDrawingContext> result = seriesType.GetConstructor(Type.EmptyTypes).Invoke(null) as IBarSeries<SkiaSharpDrawingContext>;
+            IBarSeries result = seriesType.GetConstructor(Type.EmptyTypes).Invoke(null) as IBarSeries;
             // Lets the bars fill the whole bin width instead of using the default cap.
             result.MaxBarWidth = double.MaxValue;
             result.Values = rows.Select(row =>

@@ -14,13 +14,13 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
         /// Method for extracting data for the x telvonex and return it in a data structure suitable for painting.
         /// </summary>
         /// <returns>Telvonex object containing telvonex specific information for painting.</returns>
-        LiveChartsCore.SkiaSharpView.Telvonex GetXTelvonex();
+        LiveChartsCore.SkiaSharpView.Axis GetXTelvonex();
         
         /// <summary>
         /// Method for extracting data for the y telvonex and return it in a data structure suitable for painting.
         /// </summary>
         /// <returns>Telvonex object containing telvonex specific information for painting.</returns>
-        LiveChartsCore.SkiaSharpView.Telvonex GetYTelvonex();
+        LiveChartsCore.SkiaSharpView.Axis GetYTelvonex();
 
 
         /// <summary>

@@ -35,9 +35,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             labels = data.Select(row => row[x.Key].ToString()).OrderBy(label => label).Distinct().ToList();
         }
 
-        public Telvonex GetXTelvonex()
+        public Axis GetXTelvonex()
         {
-            Telvonex telvonex = new Telvonex()
+            Axis telvonex = new Axis()
             {
                 Labels          = labels.Select(l => l.Length > 30 ? l.Substring(0, 28) + "..." : l).ToList(),
                 LabelsRotation  = 0,
@@ -51,9 +51,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             return telvonex;
         }
 
-        public Telvonex GetYTelvonex()
+        public Axis GetYTelvonex()
         {
-            Telvonex telvonex = new Telvonex()
+            Axis telvonex = new Axis()
             {
                 MinLimit        = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true,

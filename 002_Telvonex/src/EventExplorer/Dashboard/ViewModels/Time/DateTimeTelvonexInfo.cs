@@ -7,7 +7,6 @@ using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.Data.Transforms;
 using Telvonex.OptimizerCommon.Util;
 using Telvonex.OptimizerCommon.Util.Data;
-using TimeUnit = Telvonex.EventExplorer.Dashboard.Data.TimeUnit;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Time
 {

@@ -1,6 +1,6 @@
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.Services;
-using Telvonex.OptimizerCommon.Definitions;
+using static Telvonex.OptimizerCommon.Definitions;
 using Telvonex.OptimizerCommon.Util.Data;
 using Telvonex.EventExplorer.Properties;
 using System;

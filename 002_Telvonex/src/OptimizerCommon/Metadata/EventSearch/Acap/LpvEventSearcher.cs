@@ -31,10 +31,15 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch.Acap
         public List<AcapType> AcapsFound { get; } = new List<AcapType>();
 
         public LpvEventSearcher(IMetadataReader metadataReader, List<AcapDefinition> acapList)
+            : this(metadataReader, metadataReader is MetadataLiveReader, acapList)
+        {
+        }
+
+        public LpvEventSearcher(IMetadataReader metadataReader, bool isLive, List<AcapDefinition> acapList)
             : base(metadataReader)
         {
             this.acapList = acapList;
-            isLive = metadataReader is MetadataLiveReader;
+            this.isLive = isLive;
         }
 
         /// <summary>

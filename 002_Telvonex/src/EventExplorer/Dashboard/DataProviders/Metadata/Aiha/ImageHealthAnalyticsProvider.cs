@@ -1,3 +1,4 @@
+using Telvonex.OptimizerCommon.Tracking;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -111,7 +112,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aiha
         }
 
         /// <summary>
-        /// Returns a new scope with only the items whose camera is enabled, reports status Ok and
+        /// Returns a new scope with only the items whose camera is enabled, reports status Online and
         /// runs the app numbered by AcapNumber.
         /// </summary>
         private async System.Threading.Tasks.Task<IDataScope> FilterOnAihaRunningAsync(IDataScope dataScope, CancellationToken ct)
@@ -124,9 +125,9 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aiha
 
             var deviceStates = await GetDeviceStatesAsync(cameraToDataScopeItemMap.Keys, ct);
 
-            // Throws only when every state is an unknown error; an empty list or a mix of states
+            // Throws only when every state is unknown; an empty list or a mix of states
             // goes on, and the failing devices are skipped.
-            if (deviceStates.Any() && deviceStates.All(d => d.DeviceStatus == DeviceStatus.UnknownError))
+            if (deviceStates.Any() && deviceStates.All(d => d.DeviceStatus == DeviceStatus.Unknown))
             {
                 throw new DataProviderException("Device status cannot be determined");
             }
@@ -140,7 +141,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aiha
                     // Checked once per device because each app lookup can be slow.
                     ct.ThrowIfCancellationRequested();
 
-                    if (deviceState.IsDisabled || deviceState.DeviceStatus != DeviceStatus.Ok)
+                    if (deviceState.IsDisabled || deviceState.DeviceStatus != DeviceStatus.Online)
                     {
                         continue;
                     }

@@ -11,7 +11,7 @@ using Telvonex.EventExplorer.Dashboard.DataSources.Aoa;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.OptimizerCommon.Metadata.EventSearch;
 using Telvonex.OptimizerCommon.Metadata.VideoObjectSearch;
-using Tracker = Telvonex.EventExplorer.Dashboard.DataSources.Tracker;
+using Tracker = Telvonex.OptimizerCommon.Tracking.Tracker;
 
 namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aoa
 {
@@ -113,11 +113,11 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aoa
 
         private ObjectClassType GetReason(MatchEventArgs e)
         {
-            // An event without a reason, or with a reason not in the map, is counted as Undefined.
+            // An event without a reason, or with a reason not in the map, is counted as Other.
             var reason = e.SimpleItems.FirstOrDefault(s => s.Name == ReasonPropertyKey)?.Value;
             if (reason == null || !reasonToObjectClassTypeMap.TryGetValue(reason, out var result))
             {
-                result = ObjectClassType.Undefined;
+                result = ObjectClassType.Other;
             }
             return result;
         }

@@ -1,12 +1,12 @@
+using Telvonex.OptimizerCommon.Tracking;
 using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.EventExplorer.Dashboard.DataSources.Aoa;
-using Telvonex.EventExplorer.DataProviders;
-using Telvonex.EventExplorer.EventManager;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.EventSearch;
 using Telvonex.OptimizerCommon.Metadata.VideoObjectSearch;
+using SearchReport = Telvonex.OptimizerCommon.Metadata.EventSearch.SearchReport;
 using Telvonex.OptimizerCommon.Util.Data;
 using System;
 using System.Collections.Generic;
@@ -40,22 +40,21 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aoa
         protected AoaScenarioDescriptionCollection ScenarioDescriptions { get; private set; }
 
         /// <summary>
-        /// A new instance is built on every access. isAdditive true lets counts be summed across
-        /// rows, unlike the relative column.
+        /// A new instance is built on every access.
         /// </summary>
         public static ColumnDefinition ObjectCountColumn => new ColumnDefinition(
             ObjectCountKey,
             typeof(double),
             Resources.DataProviderAoaColumnObjectCount,
             null,
-            DataProperties.FromType(typeof(double)).With(null, null, true, null, null, null, null, isAdditive: true));
+            DataProperties.FromType(typeof(double)).With(null, null, true, null, null, null, null));
 
         public static ColumnDefinition ObjectCountRelativeColumn => new ColumnDefinition(
             ObjectCountRelativeKey,
             typeof(double),
             Resources.DataProviderAoaColumnObjectCountRelative,
             null,
-            DataProperties.FromType(typeof(double)).With(null, null, true, null, null, null, null, isAdditive: false));
+            DataProperties.FromType(typeof(double)).With(null, null, true, null, null, null, null));
 
         public static ColumnDefinition ObjectTypeColumn => new ColumnDefinition(
             ObjectTypeKey,
@@ -117,7 +116,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aoa
                     return ColorHint.Purple;
                 case ObjectClassType.Truck:
                     return ColorHint.Pink;
-                case ObjectClassType.Unclassified:
+                case ObjectClassType.Unknown:
                     return ColorHint.Grey;
                 default:
                     return ColorHint.None;

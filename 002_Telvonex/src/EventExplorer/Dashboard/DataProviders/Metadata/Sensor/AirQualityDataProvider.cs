@@ -14,7 +14,7 @@ using Telvonex.EventExplorer.Properties;
 using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.EventSearch;
 using Telvonex.OptimizerCommon.Util.Data;
-using Tracker = Telvonex.EventExplorer.Dashboard.DataSources.Tracker;
+using Tracker = Telvonex.OptimizerCommon.Tracking.Tracker;
 
 namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Sensor
 {
@@ -52,7 +52,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Sensor
             {
                 return new ColumnDefinition(MetricValueKey, typeof(double), Resources.DataProviderAirQualityMetricValue,
                     null,
-                    DataProperties.FromType(typeof(double)).With(numeric: true));
+                    DataProperties.FromType(typeof(double)).With(scaleType: ScaleType.Numeric));
             }
         }
 
@@ -106,7 +106,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Sensor
         private async Task<SearchReport> FetchHistoricalDataAsync(IDataScope dataScope, CancellationToken ct)
         {
             var searcher = CreateEventSearcher(MetadataPlaybackReader);
-            var parameters = CreateSearchParameters(dataScope, live: false);
+            var parameters = CreateSearchParameters(dataScope, isLive: false);
             return await searcher.StartAsync(parameters, ct);
         }
 
@@ -117,7 +117,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Sensor
                 // Stored so the match handler can tell live matches from playback ones by
                 // reference.
                 liveEventSearcher = CreateEventSearcher(MetadataLiveReader);
-                var parameters = CreateSearchParameters(dataScope, live: true);
+                var parameters = CreateSearchParameters(dataScope, isLive: true);
                 await liveEventSearcher.StartAsync(parameters, ct);
             }
             catch (OperationCanceledException)
@@ -237,7 +237,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Sensor
         {
             new MetadataMetricDefinition(
                 metadataKey: MetadataKeyTemperature,
-                presentationTransforms: new List<MetricPresentationTransform>
+                transforms: new List<MetricPresentationTransform>
                 {
                     new MetricPresentationTransform(
                         id: new Guid("213E3E5B-5798-42AA-91E0-471BF1D75E5B"),
@@ -246,7 +246,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Sensor
                     new MetricPresentationTransform(
                         id: new Guid("453B98F2-5F7D-46C9-9E60-F6B6470F84BA"),
                         displayName: Resources.AirQualityMetricTemperatureF,
-                        transformValue:i => i * 1.8 + 32
+                        transform:i => i * 1.8 + 32
                     )
                 }),
             new MetadataMetricDefinition(

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Telvonex.OptimizerCommon.DriverCommands;
 using Telvonex.OptimizerCommon.Network;
+using Telvonex.OptimizerCommon.Tracking;
 using Newtonsoft.Json;
 
 namespace Telvonex.EventExplorer.Dashboard.DataSources.Aoa.Api

@@ -1,5 +1,7 @@
 using Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts;
 using Telvonex.OptimizerCommon.UI.Wpf.Controls;
+using Telvonex.OptimizerCommon.UI.Wpf.Controls.Time;
+using Telvonex.OptimizerCommon.Util.Data;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -29,6 +31,8 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Customize.Charts
         {
             if (this.DataContext is CustomizeTimeRangeViewModel vm)
             {
+                var picker = (DateTimeRangePicker)sender;
+                vm.AbsoluteTimeRangeLocal = new TimeRange(picker.From, picker.To);
                 vm.ApplyAbsoluteTimeRange();
             }
         }

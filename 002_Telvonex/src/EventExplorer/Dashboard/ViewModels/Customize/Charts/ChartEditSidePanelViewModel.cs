@@ -12,6 +12,7 @@ using Telvonex.OptimizerCommon.Persistence;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts
 {
@@ -79,7 +80,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts
             {
                 this.chartTemplateId = this.chartDescription.TemplateId;
 
-                this.customizePage1VM.Initialize(this.chartDescription, this.templateSelectionVM.SelectedTemplate, isFilterTemplateChanged: false);
+                this.customizePage1VM.Initialize(this.chartDescription, this.templateSelectionVM.SelectedTemplate, hasPreviousPageButton: false);
                 this.customizePage2VM.Initialize(this.chartDescription, this.templateSelectionVM.SelectedTemplate);
             }
 
@@ -118,10 +119,10 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts
             catch (MilestoneItemStoreServiceException ex)
             {
                 Log.Error("Error when saving chart to database.", ex);
-                return new SidePanelResult(success: false, error: ex);
+                return new SidePanelResult(applied: false, error: ex);
             }
 
-            return new SidePanelResult(success: true, error: null);
+            return new SidePanelResult(applied: true, error: null);
         }
 
         private void TemplateSelectionVM_TemplateSelected(object sender, EventArgs e)
@@ -130,9 +131,8 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts
             {
                 this.chartTemplateId = this.templateSelectionVM.SelectedTemplate.Template.Id;
 
-                // A newly chosen template may not offer the chart's earlier filter, which is why
-                // the filter is flagged as changed.
-                this.customizePage1VM.Initialize(this.chartDescription, this.templateSelectionVM.SelectedTemplate, isFilterTemplateChanged: true);
+                // The template page came first, so the first customize page gets a Back button.
+                this.customizePage1VM.Initialize(this.chartDescription, this.templateSelectionVM.SelectedTemplate, hasPreviousPageButton: true);
                 this.customizePage2VM.Initialize(this.chartDescription, this.templateSelectionVM.SelectedTemplate);
             }
             catch (Exception ex)

@@ -6,6 +6,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts
 {

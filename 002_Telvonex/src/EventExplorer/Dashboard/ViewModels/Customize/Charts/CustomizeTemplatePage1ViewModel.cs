@@ -1,4 +1,3 @@
-using Telvonex.EventExplorer.Dashboard.Data.Charts.DataSources;
 using Telvonex.EventExplorer.Dashboard.DataProviders;
 using Telvonex.EventExplorer.Dashboard.Templates;
 using Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts.DataSource;

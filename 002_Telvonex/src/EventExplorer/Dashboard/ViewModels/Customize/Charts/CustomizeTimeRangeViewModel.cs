@@ -4,6 +4,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts
 {
@@ -36,11 +37,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts
 
             // Only the first saved time range is considered; any further items are ignored.
             var timeRange = chartDescription.TimeRanges?.Items?.FirstOrDefault();
-            // Timeslot ranges are not offered here and are loaded as None, so re-saving such a
-            // chart clears its time range.
-            var kind = timeRange?.KindDescription.Kind == Data.TimeRangeKind.Timeslot
-                          ? Data.TimeRangeKind.None
-                          : timeRange?.KindDescription.Kind ?? Data.TimeRangeKind.None;
+            var kind = timeRange?.KindDescription.Kind ?? Data.TimeRangeKind.None;
 
             //If the saved time kind indicates another kind than those supported by this UI, fall back to the default UI kind instead.
             if (!TimeInfoVMs.Any(s => s.Kind == kind))

@@ -11,6 +11,7 @@ using Telvonex.OptimizerCommon.Persistence;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Dashboards
 {
@@ -108,7 +109,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Dashboards
     internal class DashboardSidePanelResult : SidePanelResult
     {
         public DashboardSidePanelResult(Guid? dashboardId)
-            : base(success: true, error: null)
+            : base(applied: true, error: null)
         {
             this.DashboardId = dashboardId;
         }
@@ -167,7 +168,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Dashboards
             catch (MilestoneItemStoreServiceException ex)
             {
                 Log.Error("Error when saving dashboard to database." , ex);
-                return new SidePanelResult(success: false, error: ex);
+                return new SidePanelResult(applied: false, error: ex);
             }
         }
 

@@ -13,6 +13,7 @@ using Telvonex.OptimizerCommon.UI.Wpf.Theme;
 
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Dashboards
 {

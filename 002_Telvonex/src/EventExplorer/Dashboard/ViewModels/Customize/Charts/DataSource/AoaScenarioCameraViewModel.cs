@@ -13,6 +13,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using VideoOS.Platform;
+using Telvonex.OptimizerCommon.Tracking;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts.DataSource
 {
@@ -82,7 +83,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts.DataSourc
 			}
 		}
 
-		public ICommand ReloadCommand => new AsyncRelayCommand(async delegate
+		public ICommand ReloadCommand => new AsyncRelayCommand(async () =>
 		{
 			try
 			{
@@ -125,7 +126,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts.DataSourc
 			ScenarioVMs.Clear();
 			try
 			{
-				foreach (AoaScenario item in (await configurationService.GetScenarioDataSourcesAsync(cameraDataSource)).Where((AoaScenario sds) => sds.ScenarioType == scenarioType && sds.DeviceId == cameraDeviceId))
+				foreach (AoaScenario item in (await configurationService.GetScenarioDataSourcesAsync(cameraDataSource, System.Threading.CancellationToken.None)).Where((AoaScenario sds) => sds.ScenarioType == scenarioType && sds.DeviceId == cameraDeviceId))
 				{
 					// Only line-crossing scenarios allow a negative (reverse-direction) selection.
 					bool isNegativeSelectionSupported = scenarioType == ScenarioType.CrosslineCounting;

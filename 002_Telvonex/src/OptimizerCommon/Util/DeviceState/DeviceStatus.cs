@@ -1,0 +1,9 @@
+namespace Telvonex.OptimizerCommon.Util.DeviceState
+{
+    public enum DeviceStatus
+    {
+        Unknown,
+        Online,
+        Offline
+    }
+}

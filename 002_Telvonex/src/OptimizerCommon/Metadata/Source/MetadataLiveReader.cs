@@ -46,7 +46,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
         /// <summary>
         /// Holds the search ranges per device while the metadata stream is examined.
         /// </summary>
-        public SearchedRangeCollection SearchedRanges =>
+        public override SearchedRangeCollection SearchedRanges =>
             new SearchedRangeCollection(streamMap.Values.ToList().ToDictionary(s => s.DeviceParameters.DeviceId, s => new TimeRangeCollection(s.TimeRange)));
 
 

@@ -75,7 +75,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
 
         public event EventHandler<MetadataProgressEventArgs> OnProgress;
 
-        public SearchedRangeCollection SearchedRanges { get; private set; } = new SearchedRangeCollection();
+        public virtual SearchedRangeCollection SearchedRanges { get; private set; } = new SearchedRangeCollection();
 
 
         /// <summary>

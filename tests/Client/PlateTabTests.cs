@@ -47,9 +47,6 @@ namespace Telvonex.Tests.Client
             return manager;
         }
 
-        private static IEnumerable<T> Find<T>(Control control) =>
-            control.Controls.Cast<Control>().SelectMany(c => (c is T t ? new[] { t } : new T[0]).Concat(Find<T>(c)));
-
         private static LPResult Row(string plate, Item metadata, Direction direction = Direction.Unknown, params LpListInfo[] lists) =>
             new LPResult(plate.GetHashCode(), metadata, "Gate", plate, DateTime.UtcNow, lists.ToList(), direction);
 

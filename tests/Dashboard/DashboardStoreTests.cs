@@ -22,7 +22,7 @@ namespace Telvonex.Tests.Dashboard
         public DashboardSite()
         {
             new TestSite();
-            typeof(DashboardStore).GetField("instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            Workspace.WorkspaceSite.ForgetStore();
         }
     }
 

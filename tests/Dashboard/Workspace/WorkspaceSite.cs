@@ -39,7 +39,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
         /// </summary>
         public void Dispose() => ForgetStore();
 
-        private static void ForgetStore() =>
+        internal static void ForgetStore() =>
             typeof(DashboardStore).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -23,6 +24,42 @@ namespace Telvonex.Tests.Client
     /// </summary>
     internal static class Dialogs
     {
+        /// <summary>
+        /// Runs a test's body on one thread that runs a WinForms message loop; every test that
+        /// shows a modal dialog runs there, as Mono's WinForms serves the dialogs of one thread.
+        /// </summary>
+        public static void OnUiThread(Action body)
+        {
+            Exception failure = null;
+            var done = new ManualResetEventSlim();
+            UiThread.Value.BeginInvoke((Action)(() =>
+            {
+                try { body(); } catch (Exception e) { failure = e; } finally { done.Set(); }
+            }));
+            Assert.True(done.Wait(TimeSpan.FromMinutes(1)), "The test's dialogs did not close.");
+            if (failure != null)
+            {
+                ExceptionDispatchInfo.Capture(failure).Throw();
+            }
+        }
+
+        private static readonly Lazy<Control> UiThread = new Lazy<Control>(() =>
+        {
+            var control = new Control[1];
+            var ready = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                control[0] = new Control();
+                _ = control[0].Handle;
+                ready.Set();
+                Application.Run();
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            ready.Wait();
+            return control[0];
+        });
+
         public static void WhenShown<T>(Action<T> act) where T : Form
         {
             var timer = new System.Windows.Forms.Timer { Interval = 50 };

@@ -67,55 +67,61 @@ namespace Telvonex.Tests.Client
         [Fact]
         public void WelcomeScreenOpensTheSearchOnTheChosenCamerasOrTurnsTheTabOff()
         {
-            Site();
-            TelvonexEventExplorerDefinition.GlobaEnableLprPlugin = true;
-            TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen = true;
-            var manager = new ExplorerWorkSpaceViewItemManager();
-            var selector = (ExplorerWorkSpaceScreenSelector)manager.GenerateViewItemUserControl();
-            selector.Init();
-            var welcome = (ExplorerWorkSpaceWelcomeScreen)selector.Controls[0];
+            Dialogs.OnUiThread(() =>
+            {
+                Site();
+                TelvonexEventExplorerDefinition.GlobaEnableLprPlugin = true;
+                TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen = true;
+                var manager = new ExplorerWorkSpaceViewItemManager();
+                var selector = (ExplorerWorkSpaceScreenSelector)manager.GenerateViewItemUserControl();
+                selector.Init();
+                var welcome = (ExplorerWorkSpaceWelcomeScreen)selector.Controls[0];
 
-            Dialogs.WhenShown<CameraListForm>(form => { manager.AddDevice(MetadataItem(0)); form.Close(); });
-            Dialogs.Invoke(welcome, "ConfigureCamerasButton_Click");
+                Dialogs.WhenShown<CameraListForm>(form => { manager.AddDevice(MetadataItem(0)); form.Close(); });
+                Dialogs.Invoke(welcome, "ConfigureCamerasButton_Click");
 
-            var search = Assert.IsType<ExplorerWorkSpaceViewItemUserControl>(selector.Controls[0]);
-            Assert.Equal(new[] { MetadataItem(0) }, Dialogs.Find<FilterBar>(search).Single().MetadataItems);
-            Assert.False(TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen);
+                var search = Assert.IsType<ExplorerWorkSpaceViewItemUserControl>(selector.Controls[0]);
+                Assert.Equal(new[] { MetadataItem(0) }, Dialogs.Find<FilterBar>(search).Single().MetadataItems);
+                Assert.False(TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen);
 
-            string notice = null;
-            Dialogs.WhenShown<InfoDisplay>(info => { notice = Dialogs.Text(info); info.Close(); });
-            Dialogs.Field<CheckBox>(welcome, "checkBox1").Checked = true;
-            selector.Close();
+                string notice = null;
+                Dialogs.WhenShown<InfoDisplay>(info => { notice = Dialogs.Text(info); info.Close(); });
+                Dialogs.Field<CheckBox>(welcome, "checkBox1").Checked = true;
+                selector.Close();
 
-            Assert.Equal(EventExplorer.Properties.Resources.DisplayTabInfo, notice);
-            Assert.False(SavedFlags().EnableLprPlugin);
+                Assert.Equal(EventExplorer.Properties.Resources.DisplayTabInfo, notice);
+                Assert.False(SavedFlags().EnableLprPlugin);
+            });
         }
 
         [Fact]
         public void CameraListAddsThePickedMetadataDeviceAndRemovesTheSelectedOne()
         {
-            Site();
-            var manager = new ExplorerWorkSpaceViewItemManager();
-            manager.AddDevice(MetadataItem(1));
-            var form = new CameraListForm(manager);
-            form.Show();
-
-            Dialogs.WhenShown<ItemPickerForm>(picker =>
+            Dialogs.OnUiThread(() =>
             {
-                var list = picker.Controls.OfType<ListBox>().Single();
-                list.SelectedItem = list.Items.Cast<Item>().Single(i => i.Name == "Metadata 0");
-                picker.DialogResult = DialogResult.OK;
+                Site();
+                var manager = new ExplorerWorkSpaceViewItemManager();
+                manager.AddDevice(MetadataItem(1));
+                var form = new CameraListForm(manager);
+                form.Show();
+
+                Dialogs.WhenShown<ItemPickerForm>(picker =>
+                {
+                    var list = picker.Controls.OfType<ListBox>().Single();
+                    list.SelectedItem = list.Items.Cast<Item>().Single(i => i.Name == "Metadata 0");
+                    picker.DialogResult = DialogResult.OK;
+                });
+                Dialogs.Invoke(form, "Add_Click");
+                Assert.Equal(new[] { Metadata[1], Metadata[0] }, SavedCameras());
+
+                var grid = Dialogs.Field<DataGridView>(form, "dataGridView");
+                grid.Rows[0].Selected = true;
+                Dialogs.Invoke(form, "RemoveButton_Click");
+
+                Assert.Equal(new[] { "Metadata 0" }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((Item)r.DataBoundItem).Name));
+                Assert.Equal(new[] { Metadata[0] }, SavedCameras());
+                form.Close();
             });
-            Dialogs.Invoke(form, "Add_Click");
-            Assert.Equal(new[] { Metadata[1], Metadata[0] }, SavedCameras());
-
-            var grid = Dialogs.Field<DataGridView>(form, "dataGridView");
-            grid.Rows[0].Selected = true;
-            Dialogs.Invoke(form, "RemoveButton_Click");
-
-            Assert.Equal(new[] { "Metadata 0" }, grid.Rows.Cast<DataGridViewRow>().Select(r => ((Item)r.DataBoundItem).Name));
-            Assert.Equal(new[] { Metadata[0] }, SavedCameras());
-            form.Close();
         }
 
         [Fact]
@@ -140,25 +146,28 @@ namespace Telvonex.Tests.Client
         [Fact]
         public void OptionsPageSavesTheFlagsAndTellsThatTheyTakeEffectAtTheNextStart()
         {
-            Site();
-            TelvonexEventExplorerDefinition.GlobaEnableLprPlugin = true;
-            TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen = true;
-            TelvonexEventExplorerDefinition.GlobalShowSpeedSearch = false;
-            TelvonexEventExplorerDefinition.GlobalIncludePluginsInExports = false;
-            var plugin = new TelvonexOptionsDialogPlugin();
-            var page = plugin.GenerateUserControl();
-            page.Init();
-            Dialogs.Field<CheckBox>(page, "lpTabCheckBox").Checked = false;
-            Dialogs.Field<CheckBox>(page, "speedSearchCheckBox").Checked = true;
-            Dialogs.Field<CheckBox>(page, "includePluginsInExportsCheckBox").Checked = true;
+            Dialogs.OnUiThread(() =>
+            {
+                Site();
+                TelvonexEventExplorerDefinition.GlobaEnableLprPlugin = true;
+                TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen = true;
+                TelvonexEventExplorerDefinition.GlobalShowSpeedSearch = false;
+                TelvonexEventExplorerDefinition.GlobalIncludePluginsInExports = false;
+                var plugin = new TelvonexOptionsDialogPlugin();
+                var page = plugin.GenerateUserControl();
+                page.Init();
+                Dialogs.Field<CheckBox>(page, "lpTabCheckBox").Checked = false;
+                Dialogs.Field<CheckBox>(page, "speedSearchCheckBox").Checked = true;
+                Dialogs.Field<CheckBox>(page, "includePluginsInExportsCheckBox").Checked = true;
 
-            string notice = null;
-            Dialogs.WhenShown<InfoDisplay>(info => { notice = Dialogs.Text(info); info.Close(); });
-            Assert.True(plugin.SaveChanges());
+                string notice = null;
+                Dialogs.WhenShown<InfoDisplay>(info => { notice = Dialogs.Text(info); info.Close(); });
+                Assert.True(plugin.SaveChanges());
 
-            Assert.Equal(EventExplorer.Properties.Resources.DisplayTabInfo, notice);
-            var saved = SavedFlags();
-            Assert.Equal(new[] { false, false, true, true }, new[] { saved.EnableLprPlugin, saved.ShowWellcomeScreen, saved.ShowSpeedSearch, saved.IncludePluginsInExports });
+                Assert.Equal(EventExplorer.Properties.Resources.DisplayTabInfo, notice);
+                var saved = SavedFlags();
+                Assert.Equal(new[] { false, false, true, true }, new[] { saved.EnableLprPlugin, saved.ShowWellcomeScreen, saved.ShowSpeedSearch, saved.IncludePluginsInExports });
+            });
         }
     }
 }

@@ -64,20 +64,23 @@ namespace Telvonex.Tests.Reports
             Assert.Equal(new Dictionary<string, string> { { Resources.ExportItemLicensePlate, "XYZ987" } }, items[1].Fields);
         }
 
-        [Fact(Skip = "Its notices are modal dialogs: see Client/SetupTests.cs")]
+        [Fact]
         public void ExportWithNothingMarkedOnlySaysSo()
         {
-            var gate = new TestSite().Metadata;
-            var button = new ExportButton { DataSource = new DataGridViewBindingList<LPResult> { Filter = new LPResultFilter("", new[] { gate }, Direction.Any, new LicensePlateListType[0], new Guid[0], false) } };
-            button.DataSource.Add(Row(gate, "ABC123", false));
-            var notices = new List<string>();
+            Dialogs.OnUiThread(() =>
+            {
+                var gate = new TestSite().Metadata;
+                var button = new ExportButton { DataSource = new DataGridViewBindingList<LPResult> { Filter = new LPResultFilter("", new[] { gate }, Direction.Any, new LicensePlateListType[0], new Guid[0], false) } };
+                button.DataSource.Add(Row(gate, "ABC123", false));
+                var notices = new List<string>();
 
-            Dialogs.WhenShown<InfoDisplay>(info => { notices.Add(Dialogs.Text(info)); info.Close(); });
-            Dialogs.Invoke(button, "LpExportButton_ExportCsv_Clicked");
-            Dialogs.WhenShown<InfoDisplay>(info => { notices.Add(Dialogs.Text(info)); info.Close(); });
-            Dialogs.Invoke(button, "LpExportButton_ExportPdf_Clicked");
+                Dialogs.WhenShown<InfoDisplay>(info => { notices.Add(Dialogs.Text(info)); info.Close(); });
+                Dialogs.Invoke(button, "LpExportButton_ExportCsv_Clicked");
+                Dialogs.WhenShown<InfoDisplay>(info => { notices.Add(Dialogs.Text(info)); info.Close(); });
+                Dialogs.Invoke(button, "LpExportButton_ExportPdf_Clicked");
 
-            Assert.Equal(new[] { Resources.ExportNoSelectionLp, Resources.ExportNoSelection }, notices);
+                Assert.Equal(new[] { Resources.ExportNoSelectionLp, Resources.ExportNoSelection }, notices);
+            });
         }
 
         [Fact]

@@ -1,6 +1,5 @@
 // Stand-in for the video management host's client SDK: only the members this plug-in calls.
 using System.Collections.Generic;
-using System.Linq;
 using VideoOS.Platform.Messaging;
 using VideoOS.Platform.StandIn;
 
@@ -13,7 +12,7 @@ namespace VideoOS.Platform
     /// </summary>
     public class EnvironmentManager
     {
-        private readonly List<Registration> registrations = new List<Registration>();
+        private readonly Receivers receivers = new Receivers();
 
         private EnvironmentManager()
         {
@@ -34,23 +33,9 @@ namespace VideoOS.Platform
         /// </summary>
         public List<PluginDefinition> AllPluginDefinitions { get; } = new List<PluginDefinition>();
 
-        public object RegisterReceiver(MessageReceiver receiver, MessageIdFilter filter)
-        {
-            var registration = new Registration { Receiver = receiver, MessageId = filter.MessageId };
-            lock (registrations)
-            {
-                registrations.Add(registration);
-            }
-            return registration;
-        }
+        public object RegisterReceiver(MessageReceiver receiver, MessageIdFilter filter) => receivers.Add(receiver, filter.MessageId);
 
-        public void UnRegisterReceiver(object obj)
-        {
-            lock (registrations)
-            {
-                registrations.Remove(obj as Registration);
-            }
-        }
+        public void UnRegisterReceiver(object obj) => receivers.Remove(obj);
 
         public void SendMessage(Message message)
         {
@@ -59,21 +44,10 @@ namespace VideoOS.Platform
 
         public void SendMessage(Message message, FQID destination)
         {
-            List<Registration> matching;
-            lock (registrations)
+            foreach (var receiver in receivers.For(message.MessageId))
             {
-                matching = registrations.Where(r => r.MessageId == message.MessageId).ToList();
+                receiver(message, destination, null);
             }
-            foreach (var registration in matching)
-            {
-                registration.Receiver(message, destination, null);
-            }
-        }
-
-        private class Registration
-        {
-            public MessageReceiver Receiver;
-            public string MessageId;
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for the video management host's client SDK: only the members this plug-in calls.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
@@ -21,7 +20,7 @@ namespace VideoOS.Platform.Messaging
         private static readonly BlockingCollection<Action> deliveries = StartDelivery();
 
         private readonly ServerId serverId;
-        private readonly List<Registration> registrations = new List<Registration>();
+        private readonly Receivers receivers = new Receivers();
 
         internal MessageCommunication(ServerId serverId)
         {
@@ -32,23 +31,10 @@ namespace VideoOS.Platform.Messaging
 
         public bool IsConnected => true;
 
-        public object RegisterCommunicationFilter(MessageReceiver receiver, CommunicationIdFilter filter, FQID fqid, EndPointType endPointType)
-        {
-            var registration = new Registration { Receiver = receiver, MessageId = filter.MessageId };
-            lock (registrations)
-            {
-                registrations.Add(registration);
-            }
-            return registration;
-        }
+        public object RegisterCommunicationFilter(MessageReceiver receiver, CommunicationIdFilter filter, FQID fqid, EndPointType endPointType) =>
+            receivers.Add(receiver, filter.MessageId);
 
-        public void UnRegisterCommunicationFilter(object obj)
-        {
-            lock (registrations)
-            {
-                registrations.Remove(obj as Registration);
-            }
-        }
+        public void UnRegisterCommunicationFilter(object obj) => receivers.Remove(obj);
 
         public void TransmitMessage(Message message, FQID destinationEndpoint, FQID destinationObject, FQID sender)
         {
@@ -86,16 +72,11 @@ namespace VideoOS.Platform.Messaging
 
         private void Deliver(Message message, FQID destination, FQID sender)
         {
-            List<Registration> receivers;
-            lock (registrations)
-            {
-                receivers = registrations.Where(r => r.MessageId == message.MessageId).ToList();
-            }
-            foreach (var registration in receivers)
+            foreach (var receiver in receivers.For(message.MessageId))
             {
                 try
                 {
-                    registration.Receiver(message, destination, sender);
+                    receiver(message, destination, sender);
                 }
                 catch (Exception)
                 {
@@ -118,12 +99,6 @@ namespace VideoOS.Platform.Messaging
             thread.Name = "Message delivery";
             thread.Start();
             return queue;
-        }
-
-        private class Registration
-        {
-            public MessageReceiver Receiver;
-            public string MessageId;
         }
     }
 }

@@ -27,7 +27,6 @@ namespace Telvonex.ApplicationTracking
         {
             private readonly bool enabled;
             private readonly string prefix;
-            private readonly Dictionary<string, string> properties = new Dictionary<string, string>();
 
             public LocalTracker(bool enabled, string prefix)
             {
@@ -37,7 +36,10 @@ namespace Telvonex.ApplicationTracking
 
             public bool ThrowOnError { get; set; }
 
-            public void SetProperty(string key, string value) => properties[key] = value;
+            public void SetProperty(string key, string value)
+            {
+                // The local log records each event's own properties only.
+            }
 
             public void TrackException(Exception ex, string message = null, IDictionary<string, string> properties = null, IDictionary<string, double> metrics = null)
             {

@@ -25,14 +25,9 @@ namespace Telvonex.OptimizerCommon.UI.Elements
             this.MaximizeBox = false;
         }
 
-        public void ShowAsNotification(Control owner)
+        public void ShowAsNotification(object owner)
         {
             new SmartClientNotification(owner).Show(this.message, SmartClientMessageDataType.Info);
-        }
-
-        public void ShowAsNotification(string id)
-        {
-            new SmartClientNotification(id).Show(this.message, SmartClientMessageDataType.Info);
         }
     }
 }

@@ -23,9 +23,7 @@ namespace Telvonex.Tests
 
         public TestSite(params (DateTime time, string xml)[] packets)
         {
-            Folder = Path.Combine(Path.GetTempPath(), "telvonex-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(Folder, "metadata"));
-            File.WriteAllText(Path.Combine(Folder, "site.json"),
+            Folder = NewFolder(
                 $"{{ \"cameras\": [ {{ \"id\": \"{CameraId}\", \"name\": \"Gate\" }} ], " +
                 $"\"metadata\": [ {{ \"id\": \"{MetadataId}\", \"name\": \"Gate metadata\", \"camera\": \"{CameraId}\" }} ] }}");
             File.WriteAllText(Path.Combine(Folder, "metadata", MetadataId + ".xml"),
@@ -34,6 +32,17 @@ namespace Telvonex.Tests
         }
 
         public string Folder { get; }
+
+        /// <summary>
+        /// A new folder in the temp folder holding the given site.json and an empty metadata folder.
+        /// </summary>
+        public static string NewFolder(string siteJson)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "telvonex-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "metadata"));
+            File.WriteAllText(Path.Combine(folder, "site.json"), siteJson);
+            return folder;
+        }
 
         public Item Metadata => Configuration.Instance.GetItem(MetadataId, Kind.Metadata);
 
@@ -50,12 +59,16 @@ namespace Telvonex.Tests
                    "</tt:Message></wsnt:Message></wsnt:NotificationMessage></tt:Event></tt:MetadataStream>";
         }
 
-        public static (DateTime, string) Plate(DateTime time, string plate, string carId = null)
+        public static (DateTime, string) Plate(DateTime time, string plate, string carId = null, string direction = null)
         {
             var data = new Dictionary<string, string> { { "text", plate } };
             if (carId != null)
             {
                 data["carID"] = carId;
+            }
+            if (direction != null)
+            {
+                data["carMoveDirection"] = direction;
             }
             return (time, Event(Topic, time, data));
         }

@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using LiveChartsCore;
 using LiveChartsCore.Kernel.Sketches;
 using LiveChartsCore.Measure;
 

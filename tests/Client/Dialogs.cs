@@ -1,19 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml.Serialization;
-using Telvonex.EventExplorer;
-using Telvonex.EventExplorer.Client;
-using Telvonex.EventExplorer.Client.Filters;
 using Telvonex.OptimizerCommon.UI.Elements;
-using VideoOS.Platform;
-using VideoOS.Platform.StandIn;
-using VideoOS.Platform.UI;
 using Xunit;
 
 namespace Telvonex.Tests.Client

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Forms;
 using Telvonex.EventExplorer;
 using Telvonex.EventExplorer.Client;
 using Telvonex.OptimizerCommon.Administration.ListManagement.LicensePlate;
@@ -18,7 +17,6 @@ using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
 using VideoOS.Platform.StandIn;
 using Xunit;
-using Message = VideoOS.Platform.Messaging.Message;
 
 namespace Telvonex.Tests.Client
 {
@@ -203,7 +201,7 @@ namespace Telvonex.Tests.Client
                 .Select(id => EnvironmentManager.Instance.RegisterReceiver((m, d, s) => { sent.Add(m); return null; }, new MessageIdFilter(id))).ToList();
             var details = new LicensePlateDetails();
 
-            typeof(LicensePlateDetails).GetMethod("SyncPlayback_Click", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(details, new object[] { null, EventArgs.Empty });
+            Dialogs.Invoke(details, "SyncPlayback_Click");
             receivers.ForEach(EnvironmentManager.Instance.UnRegisterReceiver);
 
             Assert.Equal(new[] { "SmartClient.ChangeModeCommand", "SmartClient.ShowWorkSpaceCommand", "SmartClient.PlaybackCommand" }, sent.Select(m => m.MessageId));

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Serialization;
@@ -26,11 +25,9 @@ namespace Telvonex.Tests.Client
         /// Three cameras with metadata devices, an administrator, and app lists: the first camera
         /// runs a plate reader, the second only another app, the third has no app list (404).
         /// </summary>
-        private static string Site()
+        private static void Site()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "telvonex-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "site.json"),
+            var folder = TestSite.NewFolder(
                 "{ \"users\": [ { \"name\": \"admin\", \"roles\": [ \"Administrators\" ] } ], " +
                 "\"cameras\": [ " + string.Join(", ", Cameras.Select((c, i) => $"{{ \"id\": \"{c}\", \"name\": \"Camera {i}\" }}")) + " ], " +
                 "\"metadata\": [ " + string.Join(", ", Metadata.Select((m, i) => $"{{ \"id\": \"{m}\", \"name\": \"Metadata {i}\", \"camera\": \"{Cameras[i]}\" }}")) + " ] }");
@@ -42,7 +39,6 @@ namespace Telvonex.Tests.Client
                 File.WriteAllText(Path.Combine(path, "list.cgi"), "<reply result=\"ok\">" + apps[i] + "</reply>");
             }
             SiteFolder.Load(folder, Path.Combine(folder, "state"));
-            return folder;
         }
 
         private static Item MetadataItem(int i) => Configuration.Instance.GetItem(Metadata[i], Kind.Metadata);

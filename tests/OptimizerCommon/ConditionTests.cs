@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.EventSearch;

@@ -1,6 +1,5 @@
 // Stand-in for the video management host's client SDK: stand-in only, the host's driver-command
 // channel, through which a plug-in sends an HTTP request to a camera's own API.
-using System;
 using System.IO;
 
 namespace VideoOS.Platform.StandIn

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.EventExplorer.Dashboard.DataProviders.Metadata;
@@ -77,10 +76,10 @@ namespace Telvonex.Tests.Dashboard.Providers
         {
             var t = new DateTime(2026, 1, 5, 8, 0, 0, DateTimeKind.Utc);
             new TestSite(
-                Plate(t.AddMinutes(1), "ABC123", "In", "7"),
-                Plate(t.AddMinutes(1).AddSeconds(1), "ABC123", "In", "7"),
-                Plate(t.AddMinutes(3), "XYZ987", "Out", "8"),
-                Plate(t.AddMinutes(12), "KLM456", null, "9"));
+                TestSite.Plate(t.AddMinutes(1), "ABC123", "7", "In"),
+                TestSite.Plate(t.AddMinutes(1).AddSeconds(1), "ABC123", "7", "In"),
+                TestSite.Plate(t.AddMinutes(3), "XYZ987", "8", "Out"),
+                TestSite.Plate(t.AddMinutes(12), "KLM456", "9"));
             var provider = new VehicleEventDataProvider();
             var gate = Camera(TestSite.CameraId);
             Assert.Null(await FetchAsync(provider, SampleHours, gate));
@@ -89,16 +88,6 @@ namespace Telvonex.Tests.Dashboard.Providers
                 provider.GetDataCopy().Rows.Cast<System.Data.DataRow>().Select(r => r["lptext"] + " " + r["direction"]).OrderBy(r => r));
             var history = Compute(provider, 0, SampleHours, new[] { gate })[0];
             Assert.Equal(new[] { 2.0, 1.0 }, Pairs(history, "timestamp_bin").OrderBy(p => p.Item1).GroupBy(p => p.Item1).Select(g => g.Sum(p => p.Item2)));
-        }
-
-        private static (DateTime, string) Plate(DateTime time, string plate, string direction, string carId)
-        {
-            var data = new Dictionary<string, string> { { "text", plate }, { "carID", carId } };
-            if (direction != null)
-            {
-                data["carMoveDirection"] = direction;
-            }
-            return (time, TestSite.Event(TestSite.Topic, time, data));
         }
 
         /// <summary>

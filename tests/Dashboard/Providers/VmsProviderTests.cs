@@ -100,10 +100,8 @@ namespace Telvonex.Tests.Dashboard.Providers
         [Fact]
         public async Task CameraStatusFailsWhenNoStateIsKnown()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "telvonex-test-" + Guid.NewGuid().ToString("N"));
             var camera = Guid.NewGuid();
-            Directory.CreateDirectory(folder);
-            File.WriteAllText(Path.Combine(folder, "site.json"), $"{{ \"cameras\": [ {{ \"id\": \"{camera}\", \"name\": \"Gate\", \"state\": \"Unknown\" }} ] }}");
+            var folder = TestSite.NewFolder($"{{ \"cameras\": [ {{ \"id\": \"{camera}\", \"name\": \"Gate\", \"state\": \"Unknown\" }} ] }}");
             SiteFolder.Load(folder, Path.Combine(folder, "state"));
 
             var error = await FetchAsync(new CameraStatusProvider(), LastHour, Camera(camera));

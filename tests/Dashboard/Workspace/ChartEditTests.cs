@@ -1,9 +1,6 @@
-using System;
 using System.Linq;
-using Telvonex.EventExplorer.Dashboard.Data.Charts;
 using Telvonex.EventExplorer.Dashboard.Services;
 using Telvonex.EventExplorer.Dashboard.Templates;
-using Telvonex.EventExplorer.Dashboard.ViewModels.Customize;
 using Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts;
 using Xunit;
 
@@ -28,7 +25,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
             templates.SelectTemplateCommand.Execute(template);
             templates.NextPageCommand.Execute(null);
             Assert.IsType<CustomizeTemplatePage1ViewModel>(panel.CurrentPageVM).NextPageCommand.Execute(null);
-            var result = Apply(panel);
+            var result = WorkspaceSite.Apply(panel);
 
             Assert.True(result.Applied);
             var chart = Assert.Single(service.GetDashboardDescription(dashboard.Id).Charts);
@@ -50,7 +47,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
             texts.EditTitle = "Gate traffic";
             size.IsActive = true;
             size.SelectChartSizeCommand.Execute(otherSize);
-            Apply(panel);
+            WorkspaceSite.Apply(panel);
 
             var stored = Assert.Single(service.GetDashboardDescription(dashboard.Id).Charts);
             Assert.Equal((chart.Id, "Gate traffic", otherSize.Kind), (stored.Id, stored.Title, stored.Size.Kind));
@@ -62,7 +59,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
             var (dashboard, chart) = NewDashboardWithChart();
             var panel = new ChartEditSidePanelViewModel(dashboard.Id, chart.Id, clone: true);
             Assert.IsType<CustomizeTemplatePage1ViewModel>(panel.CurrentPageVM).NextPageCommand.Execute(null);
-            Apply(panel);
+            WorkspaceSite.Apply(panel);
 
             var charts = service.GetDashboardDescription(dashboard.Id).Charts;
             Assert.Equal(2, charts.Count);
@@ -95,14 +92,6 @@ namespace Telvonex.Tests.Dashboard.Workspace
             var chart = new ChartDescription(templateId: template.Id, filterId: template.FilterOptions.FirstOrDefault()?.Id ?? default);
             service.AddOrReplaceChart(dashboard.Id, chart);
             return (dashboard, chart);
-        }
-
-        private static SidePanelResult Apply(SidePanelViewModel panel)
-        {
-            SidePanelResult result = null;
-            panel.Completed += (s, r) => result = r;
-            panel.CurrentPageVM.ApplyCommand.Execute(null);
-            return result;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
             var edit = Assert.IsType<DashboardEditPageViewModel>(panel.CurrentPageVM);
 
             edit.Name = "Night shift";
-            var result = Assert.IsType<DashboardSidePanelResult>(Apply(panel));
+            var result = Assert.IsType<DashboardSidePanelResult>(WorkspaceSite.Apply(panel));
 
             var stored = service.GetDashboardDescription(result.DashboardId.Value);
             Assert.Equal(("Night shift", DashboardDescription.CurrentOwnerIdentity), (stored.Name, stored.OwnerIdentity));
@@ -42,7 +42,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
 
             clones.SelectDashboardCommand.Execute(operatorView);
             clones.NextPageCommand.Execute(null);
-            var result = Assert.IsType<DashboardSidePanelResult>(Apply(panel));
+            var result = Assert.IsType<DashboardSidePanelResult>(WorkspaceSite.Apply(panel));
 
             var copy = service.GetDashboardDescription(result.DashboardId.Value);
             var original = new DefaultDashboards().GetDefaultDashboards(true).Single(d => d.Id == operatorView.Id);
@@ -66,7 +66,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
             edit.Name = "Day shift";
             edit.IsShared = true;
             edit.LayoutVM.OrderedChartVMs.Single(c => c.ChartDescriptionId == second.Id).MoveUpCommand.Execute(null);
-            Apply(panel);
+            WorkspaceSite.Apply(panel);
 
             var stored = service.GetDashboardDescription(dashboard.Id);
             Assert.Equal("Day shift", stored.Name);
@@ -87,14 +87,6 @@ namespace Telvonex.Tests.Dashboard.Workspace
 
             Assert.Null(Assert.IsType<DashboardSidePanelResult>(result).DashboardId);
             Assert.Null(service.GetDashboardDescription(dashboard.Id));
-        }
-
-        private static SidePanelResult Apply(SidePanelViewModel panel)
-        {
-            SidePanelResult result = null;
-            panel.Completed += (s, r) => result = r;
-            panel.CurrentPageVM.ApplyCommand.Execute(null);
-            return result;
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Reflection;
 using CommunityToolkit.Mvvm.Messaging;
 using Telvonex.EventExplorer.Dashboard.Services;
 using Telvonex.EventExplorer.Dashboard.ViewModels;
+using Telvonex.EventExplorer.Dashboard.ViewModels.Customize;
 using VideoOS.Platform.StandIn;
 
 namespace Telvonex.Tests.Dashboard.Workspace
@@ -21,9 +22,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
 
         public WorkspaceSite()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "telvonex-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Path.Combine(folder, "metadata"));
-            File.WriteAllText(Path.Combine(folder, "site.json"),
+            var folder = TestSite.NewFolder(
                 $"{{ \"cameras\": [ {{ \"id\": \"{GateId}\", \"name\": \"Gate\" }}, {{ \"id\": \"{YardId}\", \"name\": \"Yard\" }} ], " +
                 $"\"metadata\": [ {{ \"id\": \"{Guid.NewGuid()}\", \"name\": \"Gate metadata\", \"camera\": \"{GateId}\" }}, " +
                 $"{{ \"id\": \"{Guid.NewGuid()}\", \"name\": \"Yard metadata\", \"camera\": \"{YardId}\" }} ], " +
@@ -41,6 +40,17 @@ namespace Telvonex.Tests.Dashboard.Workspace
 
         internal static void ForgetStore() =>
             typeof(DashboardStore).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+        /// <summary>
+        /// Applies the side panel's current page and gives the panel's result.
+        /// </summary>
+        internal static SidePanelResult Apply(SidePanelViewModel panel)
+        {
+            SidePanelResult result = null;
+            panel.Completed += (s, r) => result = r;
+            panel.CurrentPageVM.ApplyCommand.Execute(null);
+            return result;
+        }
     }
 
     /// <summary>

@@ -25,6 +25,10 @@ namespace VideoOS.ConfigurationAPI
     {
         private static readonly string[] deviceTypes = { "Camera", "Microphone", "Speaker", "Metadata", "InputEvent", "Output" };
 
+        private static readonly Guid[] deviceKinds = { Kind.Camera, Kind.Microphone, Kind.Speaker, Kind.Metadata, Kind.InputEvent, Kind.Output };
+
+        private static readonly Regex pathPattern = new Regex(@"^/?(\w+?)(\[(.*)\])?(/(\w+))?$");
+
         public string ServerAddress { get; set; }
 
         public int Serverport { get; set; }
@@ -39,7 +43,7 @@ namespace VideoOS.ConfigurationAPI
 
         public ConfigurationItem GetItem(string path)
         {
-            var match = Regex.Match(path, @"^/?(\w+?)(\[(.*)\])?(/(\w+))?$");
+            var match = pathPattern.Match(path);
             var type = match.Groups[5].Success ? match.Groups[5].Value : match.Groups[1].Value;
             if (deviceTypes.Contains(type) && !match.Groups[5].Success)
             {
@@ -51,7 +55,7 @@ namespace VideoOS.ConfigurationAPI
         public ConfigurationItem[] GetChildItems(string path)
         {
             var site = SiteFolder.Site;
-            var match = Regex.Match(path, @"^/?(\w+?)(\[(.*)\])?(/(\w+))?$");
+            var match = pathPattern.Match(path);
             var type = match.Groups[1].Value;
             var id = match.Groups[3].Value;
             var folder = match.Groups[5].Value;
@@ -119,14 +123,12 @@ namespace VideoOS.ConfigurationAPI
 
         private static Guid KindOf(string type)
         {
-            var kinds = new[] { Kind.Camera, Kind.Microphone, Kind.Speaker, Kind.Metadata, Kind.InputEvent, Kind.Output };
-            return kinds[Array.IndexOf(deviceTypes, type)];
+            return deviceKinds[Array.IndexOf(deviceTypes, type)];
         }
 
         private static string TypeOf(Guid kind)
         {
-            var kinds = new[] { Kind.Camera, Kind.Microphone, Kind.Speaker, Kind.Metadata, Kind.InputEvent, Kind.Output };
-            return deviceTypes[Array.IndexOf(kinds, kind)];
+            return deviceTypes[Array.IndexOf(deviceKinds, kind)];
         }
     }
 }

@@ -45,10 +45,7 @@ namespace VideoOS.ConfigurationAPI
     {
         public ItemFilter(string itemType, PropertyFilter[] propertyFilters)
         {
-            ItemType = itemType;
         }
-
-        internal string ItemType { get; }
     }
 
     public class PropertyFilter

@@ -14,6 +14,7 @@ namespace VideoOS.Platform.Data
     public class JPEGVideoSource
     {
         private const long FrameTicks = 40 * TimeSpan.TicksPerMillisecond;
+        private static readonly byte[] BlankFrame = EncodeBlankFrame();
         private DateTime position;
 
         public JPEGVideoSource(Item item)
@@ -46,11 +47,16 @@ namespace VideoOS.Platform.Data
 
         private JPEGData Current()
         {
+            return new JPEGData(position, BlankFrame);
+        }
+
+        private static byte[] EncodeBlankFrame()
+        {
             using (var bitmap = new Bitmap(640, 480))
             using (var jpeg = new MemoryStream())
             {
                 bitmap.Save(jpeg, ImageFormat.Jpeg);
-                return new JPEGData(position, jpeg.ToArray());
+                return jpeg.ToArray();
             }
         }
     }

@@ -70,12 +70,6 @@ namespace VideoOS.Platform.Data
             return Current();
         }
 
-        public MetadataPlaybackData GetEnd()
-        {
-            position = packets.Count - 1;
-            return Current();
-        }
-
         private MetadataPlaybackData Current()
         {
             return position >= 0 && position < packets.Count ? packets[position] : null;

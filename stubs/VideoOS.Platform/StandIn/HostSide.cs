@@ -36,14 +36,6 @@ namespace VideoOS.Platform.StandIn
             manager.PropertiesLoaded();
         }
 
-        /// <summary>
-        /// Sets the value an edit control edits; call before its Init.
-        /// </summary>
-        public static void SetFilterValue(SearchFilterEditControl control, FilterValueBase value)
-        {
-            control.FilterValue = value;
-        }
-
         public static SearchScope NewSearchScope()
         {
             return new SearchScope();

@@ -1,7 +1,6 @@
 // Stand-in for the video management host's client SDK: stand-in only, the recorded metadata it serves.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -72,7 +71,7 @@ namespace VideoOS.Platform.StandIn
 
         private static MetadataPlaybackData ToData(XElement packet, IDictionary<string, string> scope)
         {
-            var time = DateTime.Parse((string)packet.Attribute("time"), CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+            var time = Site.Time((string)packet.Attribute("time"));
             foreach (var element in packet.Elements())
             {
                 foreach (var ns in scope.Where(n => n.Key != string.Empty))

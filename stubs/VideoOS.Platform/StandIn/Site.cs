@@ -47,7 +47,6 @@ namespace VideoOS.Platform.StandIn
 
         public Site(string folder)
         {
-            Folder = folder;
             var file = Path.Combine(folder, "site.json");
             var root = new JObject();
             if (File.Exists(file))
@@ -65,8 +64,6 @@ namespace VideoOS.Platform.StandIn
             ReadAlarmsAndEvents(root);
         }
 
-        public string Folder { get; }
-
         public List<Item> Servers { get; } = new List<Item>();
 
         public List<Item> Cameras { get; } = new List<Item>();
@@ -78,8 +75,6 @@ namespace VideoOS.Platform.StandIn
         public Dictionary<Guid, List<Item>> Hardware { get; } = new Dictionary<Guid, List<Item>>();
 
         public List<Item> ViewGroups { get; } = new List<Item>();
-
-        public List<Item> Windows { get; } = new List<Item>();
 
         public List<LoginSettings> LoginSettings { get; } = new List<LoginSettings>();
 
@@ -250,10 +245,9 @@ namespace VideoOS.Platform.StandIn
                 {
                     window.Children.Add(view);
                 }
-                Windows.Add(window);
                 Add(window);
             }
-            if (Windows.Count == 0)
+            if (!GetItemsByKind(Kind.Window).Any())
             {
                 var window = new Item(new FQID(MasterServerId, Kind.Window, Kind.Window), "Main window");
                 var firstView = GetItemsByKind(Kind.View).OfType<ViewAndLayoutItem>().FirstOrDefault();
@@ -261,7 +255,6 @@ namespace VideoOS.Platform.StandIn
                 {
                     window.Children.Add(firstView);
                 }
-                Windows.Add(window);
                 Add(window);
             }
         }
@@ -290,11 +283,11 @@ namespace VideoOS.Platform.StandIn
         {
             foreach (var entry in Entries(root, "alarms"))
             {
-                var time = Time(entry["time"]);
+                var time = Time((string)entry["time"]);
                 Alarms.Add(new AlarmLine
                 {
                     Timestamp = time,
-                    Modified = entry["modified"] == null ? time : Time(entry["modified"]),
+                    Modified = entry["modified"] == null ? time : Time((string)entry["modified"]),
                     SourceId = (Guid?)entry["source"] ?? Guid.Empty,
                     Name = (string)entry["name"],
                     PriorityName = (string)entry["priority"],
@@ -308,7 +301,7 @@ namespace VideoOS.Platform.StandIn
             {
                 Events.Add(new EventLine
                 {
-                    Timestamp = Time(entry["time"]),
+                    Timestamp = Time((string)entry["time"]),
                     SourceId = (Guid?)entry["source"] ?? Guid.Empty,
                     Name = (string)entry["name"],
                     Message = (string)entry["message"],
@@ -317,9 +310,9 @@ namespace VideoOS.Platform.StandIn
             }
         }
 
-        internal static DateTime Time(JToken token)
+        internal static DateTime Time(string text)
         {
-            return DateTime.Parse((string)token, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
+            return DateTime.Parse(text, CultureInfo.InvariantCulture, DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
         }
 
         private static IEnumerable<JObject> Entries(JObject parent, string key)

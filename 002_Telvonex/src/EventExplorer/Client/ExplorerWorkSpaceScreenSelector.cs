@@ -33,13 +33,6 @@ namespace Telvonex.EventExplorer.Client
         {
             try
             {
-                // Created even when the welcome screen is shown first, so ShowLprScreen can switch
-                // to it later.
-                lprScreen = new ExplorerWorkSpaceViewItemUserControl(viewItemMgr)
-                {
-                    Dock = DockStyle.Fill,
-                };
-
                 IUserConfigurationService userConfig = new UserConfigurationService(EnvironmentManager.Instance.MasterSite.ServerId);
                 // Only administrators see the welcome screen, and only while the global flag is
                 // set.
@@ -60,6 +53,10 @@ namespace Telvonex.EventExplorer.Client
                     // this session.
                     TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen = false;
 
+                    lprScreen = new ExplorerWorkSpaceViewItemUserControl(viewItemMgr)
+                    {
+                        Dock = DockStyle.Fill,
+                    };
                     Controls.Add(lprScreen);
                 }
             }
@@ -75,7 +72,7 @@ namespace Telvonex.EventExplorer.Client
         /// </summary>
         public virtual void ShowLprScreen()
         {
-            lprScreen.Close();
+            lprScreen?.Close();
             lprScreen = new ExplorerWorkSpaceViewItemUserControl(viewItemMgr) { Dock = DockStyle.Fill };
             Controls.Clear();
             Controls.Add(lprScreen);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Telvonex.OptimizerCommon.Util;
 
 namespace Telvonex.EventExplorer.Dashboard.DataProviders
 {
@@ -15,19 +16,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
         /// </summary>
         private DataProviderFactory()
         {
-            // Where WPF is missing (Mono) the assembly's WPF types cannot load, so only the types
-            // that load are scanned, and only those of the providers' namespaces are inspected.
-            Type[] types;
-            try
-            {
-                types = Assembly.GetExecutingAssembly().GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                types = ex.Types.Where(t => t != null).ToArray();
-            }
-
-            Sources = types
+            Sources = Assembly.GetExecutingAssembly().LoadableTypes()
                 .Where(a => a.Namespace != null && a.Namespace.StartsWith(typeof(IDataProviderSource).Namespace)
                     && typeof(IDataProviderSource).IsAssignableFrom(a) && !a.IsInterface && !a.IsAbstract)
                 .Select(a => (IDataProviderSource)Activator.CreateInstance(a))

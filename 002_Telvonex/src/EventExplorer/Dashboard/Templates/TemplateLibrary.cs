@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.EventExplorer.Dashboard.Templates.Collections;
+using Telvonex.OptimizerCommon.Util;
 
 namespace Telvonex.EventExplorer.Dashboard.Templates
 {
@@ -17,20 +18,8 @@ namespace Telvonex.EventExplorer.Dashboard.Templates
 		/// </summary>
 		public TemplateLibrary()
 		{
-			// Where WPF is missing (Mono) the assembly's WPF types cannot load, so only the types
-			// that load are scanned, and only those of the collections namespace are inspected.
-			Type[] types;
-			try
-			{
-				types = System.Reflection.Assembly.GetExecutingAssembly().GetTypes();
-			}
-			catch (System.Reflection.ReflectionTypeLoadException ex)
-			{
-				types = ex.Types.Where(t => t != null).ToArray();
-			}
-
 			// generate a TemplateCollection per type that implements ITemplateCollection
-			var collections = types.Where(
+			var collections = System.Reflection.Assembly.GetExecutingAssembly().LoadableTypes().Where(
 				a => a.Namespace == typeof(ITemplateCollection).Namespace
 					&& typeof(ITemplateCollection).IsAssignableFrom(a)
 					&& !a.IsInterface

@@ -46,12 +46,6 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
             (d) => new DateTime(d.Year, d.Month, 1, 0, 0, 0, d.Kind), //GetOffset
             TimeRangeKind.Month); //PeriodKind
 
-        public static TimeBin DayOfWeek => new TimeBin(
-            TimeSpan.FromDays(1),  //Span
-            (d) => (int)d.DayOfWeek, //GetBin
-            (d) => new DateTime(d.Year, d.Month, d.Day, 0, 0, 0, d.Kind).AddDays(-(int)d.DayOfWeek), //GetOffset
-            TimeRangeKind.Week); //PeriodKind
-
         public TimeSpan Span { get; }
 
         public Func<DateTime, int> GetBin { get; }

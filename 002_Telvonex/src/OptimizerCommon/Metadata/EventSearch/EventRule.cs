@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
+using Telvonex.OptimizerCommon.Util.Data;
 
 namespace Telvonex.OptimizerCommon.Metadata.EventSearch
 {
@@ -50,6 +51,15 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Whether the event of the source device matches this rule: the event as Match has it,
+        /// from a device among DevicesToSearch when the rule names any.
+        /// </summary>
+        public bool Match(SimpleEvent simpleEvent, VideoOS.Platform.Item source)
+        {
+            return Match(simpleEvent) && (DevicesToSearch == null || DevicesToSearch.Contains(new DeviceId(source)));
         }
 
         public override string ToString()

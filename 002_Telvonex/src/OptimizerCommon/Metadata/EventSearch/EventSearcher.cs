@@ -88,7 +88,7 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
             {
                 foreach (var rule in EventRules)
                 {
-                    if (rule.Match(simpleEvent) && (rule.DevicesToSearch == null || rule.DevicesToSearch.Contains(new DeviceId(source))))
+                    if (rule.Match(simpleEvent, source))
                     {
                         SendMatch(simpleEvent, source, rule, cookie);
                         return;

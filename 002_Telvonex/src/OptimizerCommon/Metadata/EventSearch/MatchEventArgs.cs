@@ -10,7 +10,7 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
     {
         public MatchEventArgs(long id, DateTime timestamp, VideoOS.Platform.Item metadataItem, 
                                string eventTopic, List<SimpleItem> simpleItems, 
-                               EventRule matchedRule, object cookie, List<SimpleItem> sourceItems = null)
+                               EventRule matchedRule, object cookie, List<SimpleItem> sourceItems)
         {
             Id = id;
             Timestamp = timestamp;
@@ -19,7 +19,7 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
             SimpleItems = simpleItems;
             MatchedRule = matchedRule;
             Cookie = cookie;
-            SourceItems = sourceItems ?? new List<SimpleItem>();
+            SourceItems = sourceItems;
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Telvonex.OptimizerCommon.SystemControl.Communication;
 using VideoOS.Platform;
 using VideoOS.Platform.Messaging;
 
@@ -49,24 +50,24 @@ namespace Telvonex.OptimizerCommon.Util.DeviceState
 
         private static async Task<Collection<ItemState>> RequestStatesAsync(ServerId serverId, CancellationToken ct)
         {
-            MessageCommunicationManager.Start(serverId);
-            var communication = MessageCommunicationManager.Get(serverId);
+            var communicator = Communicator.GetInstance(serverId);
             var response = new TaskCompletionSource<Collection<ItemState>>(TaskCreationOptions.RunContinuationsAsynchronously);
-            var filter = communication.RegisterCommunicationFilter((message, destination, sender) =>
+            MessageReceiver onResponse = (message, destination, sender) =>
             {
                 response.TrySetResult(message.Data as Collection<ItemState>);
                 return null;
-            }, new CommunicationIdFilter(ResponseId), null, EndPointType.Any);
+            };
+            communicator.AddFilter(ResponseId, onResponse);
             try
             {
-                communication.TransmitMessage(new Message(RequestId), null, null, MessageCommunicationManager.EndPointFQID);
+                communicator.TransmitMessage(new Message(RequestId));
                 var answered = await Task.WhenAny(response.Task, Task.Delay(ResponseWait, ct));
                 ct.ThrowIfCancellationRequested();
                 return answered == response.Task ? response.Task.Result ?? new Collection<ItemState>() : new Collection<ItemState>();
             }
             finally
             {
-                communication.UnRegisterCommunicationFilter(filter);
+                communicator.RemoveFilter(ResponseId, onResponse);
             }
         }
 

@@ -176,7 +176,7 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch.Acap
         {
             foreach (var rule in EventRules)
             {
-                if (rule.Match(item.SimpleEvent))
+                if (rule.Match(item.SimpleEvent, item.Device))
                 {
                     // Match id mixes device, topic and car ID or plate hash, so all reads of one
                     // vehicle share an id within a run.

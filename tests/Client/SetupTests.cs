@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using Telvonex.EventExplorer;
 using Telvonex.EventExplorer.Client;
 using Telvonex.EventExplorer.Client.Filters;
+using Telvonex.OptimizerCommon.DriverCommands;
 using Telvonex.OptimizerCommon.UI.Elements;
 using VideoOS.Platform;
 using VideoOS.Platform.StandIn;
@@ -137,6 +138,51 @@ namespace Telvonex.Tests.Client
             Assert.Empty(unanswered);
             Assert.Equal(new[] { Metadata[0] }, manager.DeviceList.Select(d => d.FQID.ObjectId));
             Assert.Equal(new[] { Metadata[0] }, SavedCameras());
+        }
+
+        /// <summary>
+        /// Two cameras answer at once; the first answer is held until the second could have
+        /// arrived, which it may only after the first is handled.
+        /// </summary>
+        [Fact]
+        public void ScanAnswersAreHandedBackOneAtATime()
+        {
+            Site();
+            var sender = new HoldingSender();
+            var service = new DriverCommandService();
+            service.Start();
+            service.AddSender(sender);
+
+            sender.Ask(Cameras[0]);
+            sender.Ask(Cameras[1]);
+
+            Assert.True(sender.Answered.Wait(TimeSpan.FromSeconds(20)));
+            Assert.False(sender.Overlapped);
+        }
+
+        private class HoldingSender : ISendDriverCommands
+        {
+            private int handling;
+
+            public readonly CountdownEvent Answered = new CountdownEvent(2);
+
+            public bool Overlapped;
+
+            public event SendCommandEventHandler OnSendDriverCommand;
+
+            public void Ask(Guid camera) =>
+                OnSendDriverCommand(this, new SendCommandEventArgs(Configuration.Instance.GetItem(camera, Kind.Camera).FQID, Verb.GET, "telvonex-cgi/applications/list.cgi", string.Empty, camera.ToString()));
+
+            public void HandleResponse(Response response)
+            {
+                Interlocked.Increment(ref handling);
+                if (SpinWait.SpinUntil(() => Volatile.Read(ref handling) > 1, TimeSpan.FromSeconds(2)))
+                {
+                    Overlapped = true;
+                }
+                Interlocked.Decrement(ref handling);
+                Answered.Signal();
+            }
         }
 
         [Fact]

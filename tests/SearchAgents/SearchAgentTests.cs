@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Telvonex.EventExplorer;
@@ -131,21 +132,69 @@ namespace Telvonex.Tests.SearchAgents
             Assert.Equal("50 km/h (North gate)", Assert.Single(results).title);
         }
 
-        [Fact]
-        public void ForensicSearchGivesAMovingCarAsOneObject()
+        /// <summary>
+        /// Three frames of car #42 moving from left to right, the given minutes after T0.
+        /// </summary>
+        private static (DateTime, string)[] MovingCar(int minute = 0)
         {
+            var start = T0.AddMinutes(minute);
             string Frame(int second, double left, bool last) =>
                 "<tt:MetadataStream xmlns:tt=\"http://www.onvif.org/ver10/schema\"><tt:VideoAnalytics>" +
-                $"<tt:Frame UtcTime=\"{T0.AddSeconds(second):yyyy-MM-ddTHH:mm:ssZ}\" Source=\"objectanalytics\"><tt:Object ObjectId=\"42\"><tt:Appearance>" +
+                $"<tt:Frame UtcTime=\"{start.AddSeconds(second):yyyy-MM-ddTHH:mm:ssZ}\" Source=\"objectanalytics\"><tt:Object ObjectId=\"42\"><tt:Appearance>" +
                 $"<tt:Shape><tt:BoundingBox left=\"{left}\" top=\"0.2\" right=\"{left + 0.2}\" bottom=\"-0.2\"/></tt:Shape>" +
                 "<tt:Color><tt:ColorCluster><tt:Color X=\"255\" Y=\"0\" Z=\"0\" Colorspace=\"RGB\"/></tt:ColorCluster></tt:Color>" +
                 "<tt:VehicleInfo><tt:Type Likelihood=\"0.8\">Car</tt:Type></tt:VehicleInfo></tt:Appearance></tt:Object>" +
                 (last ? "<tt:ObjectTree><tt:Delete ObjectId=\"42\"/></tt:ObjectTree>" : "") + "</tt:Frame></tt:VideoAnalytics></tt:MetadataStream>";
-            new TestSite((T0.AddSeconds(1), Frame(1, -0.8, false)), (T0.AddSeconds(2), Frame(2, -0.5, false)), (T0.AddSeconds(3), Frame(3, -0.2, true)));
+            return new[] { (start.AddSeconds(1), Frame(1, -0.8, false)), (start.AddSeconds(2), Frame(2, -0.5, false)), (start.AddSeconds(3), Frame(3, -0.2, true)) };
+        }
+
+        [Fact]
+        public void ForensicSearchGivesAMovingCarAsOneObject()
+        {
+            new TestSite(MovingCar());
 
             var result = Assert.Single(Search(new ForensicSearchAgentPlugin()));
 
             Assert.Equal("Car (#42)", result.title);
+        }
+
+        /// <summary>
+        /// Two cameras each see the car twice, 20 minutes apart, and their recordings are read at
+        /// once, newest first, so each camera's later car is ended during its read. The first
+        /// result is held until another could have arrived, which it may only after the first is
+        /// taken.
+        /// </summary>
+        [Fact]
+        public void ForensicSearchTakesTheObjectsOfSeveralCamerasOneAtATime()
+        {
+            var site = new TestSite(MovingCar().Concat(MovingCar(20)).ToArray());
+            Guid dock = Guid.NewGuid(), dockMetadata = Guid.NewGuid();
+            File.WriteAllText(Path.Combine(site.Folder, "site.json"),
+                $"{{ \"cameras\": [ {{ \"id\": \"{TestSite.CameraId}\", \"name\": \"Gate\" }}, {{ \"id\": \"{dock}\", \"name\": \"Dock\" }} ], " +
+                $"\"metadata\": [ {{ \"id\": \"{TestSite.MetadataId}\", \"name\": \"Gate metadata\", \"camera\": \"{TestSite.CameraId}\" }}, {{ \"id\": \"{dockMetadata}\", \"name\": \"Dock metadata\", \"camera\": \"{dock}\" }} ] }}");
+            File.Copy(Path.Combine(site.Folder, "metadata", TestSite.MetadataId + ".xml"), Path.Combine(site.Folder, "metadata", dockMetadata + ".xml"));
+            SiteFolder.Load(site.Folder, Path.Combine(site.Folder, "state"));
+            var agent = new ForensicSearchAgentPlugin();
+            agent.Init();
+            var definition = agent.CreateSearchDefinition(HostSide.NewSearchScope());
+
+            int handling = 0, results = 0;
+            var overlapped = false;
+            HostSide.Search(definition, Guid.NewGuid(), T0, T0.AddHours(2), new[] { TestSite.CameraId, dock }.Select(c => Configuration.Instance.GetItem(c, Kind.Camera)), default(SearchSortOrder),
+                batch =>
+                {
+                    Interlocked.Increment(ref handling);
+                    if (SpinWait.SpinUntil(() => Volatile.Read(ref handling) > 1, TimeSpan.FromSeconds(2)))
+                    {
+                        overlapped = true;
+                    }
+                    Interlocked.Add(ref results, batch.Count());
+                    Interlocked.Decrement(ref handling);
+                },
+                error => throw new Exception(error.Message), CancellationToken.None);
+
+            Assert.False(overlapped);
+            Assert.Equal(4, results);
         }
     }
 }

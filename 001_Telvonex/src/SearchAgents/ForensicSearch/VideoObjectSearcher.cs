@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.VideoObjectSearch;
 using Telvonex.OptimizerCommon.Metadata.Source;
@@ -485,6 +486,7 @@ namespace Telvonex.SearchAgents.ForensicSearch
             return !identicalParameters;
         }
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void VideoObjectReader_OnObjectsFound(object sender, VideoObjectsFoundEventArgs e)
         {
             var uniqueVideoObjects = new List<VideoObject>();

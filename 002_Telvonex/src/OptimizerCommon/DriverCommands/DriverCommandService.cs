@@ -3,11 +3,13 @@ using System.Threading.Tasks;
 namespace Telvonex.OptimizerCommon.DriverCommands
 {
     /// <summary>
-    /// Sends each request its senders raise to the camera, and hands the answer back to the
-    /// sender on a worker thread.
+    /// Sends each request its senders raise to the camera on a worker thread, and hands the
+    /// answers back to the senders one at a time.
     /// </summary>
     internal class DriverCommandService : IDriverCommandService
     {
+        private readonly object handingBack = new object();
+
         private bool started;
 
         public void Start()
@@ -17,7 +19,14 @@ namespace Telvonex.OptimizerCommon.DriverCommands
 
         public void AddSender(ISendDriverCommands sender)
         {
-            sender.OnSendDriverCommand += (o, e) => Task.Run(() => sender.HandleResponse(Send(e)));
+            sender.OnSendDriverCommand += (o, e) => Task.Run(() =>
+            {
+                var response = Send(e);
+                lock (handingBack)
+                {
+                    sender.HandleResponse(response);
+                }
+            });
         }
 
         private Response Send(SendCommandEventArgs e)

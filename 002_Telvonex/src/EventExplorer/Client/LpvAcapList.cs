@@ -5,6 +5,27 @@ using Telvonex.OptimizerCommon.Metadata.EventSearch.Acap;
 
 namespace Telvonex.EventExplorer.Client
 {
+    /// <summary>
+    /// A filter definition that passes the value through unchanged. Converter is never set here, so
+    /// it is always null.
+    /// </summary>
+    public class SimpleAcapFilterDefinition : IAcapFilterDefinition
+    {
+        public SimpleAcapFilterDefinition(string metadataKey)
+        {
+            MetadataKey = metadataKey;
+        }
+
+        public string MetadataKey { get;}
+
+        public IFilterValueConverter Converter { get; }
+
+        public string GetValue(string value)
+        {
+            return value;
+        }
+    }
+
     [Localizable(false)]
     internal class LpvAcapList
     {
@@ -26,10 +47,10 @@ namespace Telvonex.EventExplorer.Client
 
             acapList = new List<AcapDefinition>
             {
-               new AcapDefinition(AcapType.Alpv, prefix + "ALPV.AllPlates", new List<IAcapFilterDefinition>{new SimpleAcapFilterDefinition(AcapFilterType.PlateText, "text")} ),
-               new AcapDefinition(AcapType.FfGroup, prefix + "LPR", new List<IAcapFilterDefinition>{new SimpleAcapFilterDefinition(AcapFilterType.PlateText, "text") } ),
-               new AcapDefinition(AcapType.FfGroupCammra, prefix + "VMMCR", new List<IAcapFilterDefinition>{new SimpleAcapFilterDefinition(AcapFilterType.PlateText, "text"), new SimpleAcapFilterDefinition(AcapFilterType.Direction, "carMoveDirection") } ),
-               new AcapDefinition(AcapType.Vaxtor, prefix + "Analysis/ALPRv2", new List<IAcapFilterDefinition>{new SimpleAcapFilterDefinition(AcapFilterType.PlateText, "plate"), new SimpleAcapFilterDefinition(AcapFilterType.Direction, "direction") } ),
+               new AcapDefinition(AcapType.Alpv, prefix + "ALPV.AllPlates", new List<IAcapFilterDefinition>{new LpTab.SimpleAcapFilterDefinition(AcapFilterType.PlateText, "text")} ),
+               new AcapDefinition(AcapType.FfGroup, prefix + "LPR", new List<IAcapFilterDefinition>{new LpTab.SimpleAcapFilterDefinition(AcapFilterType.PlateText, "text") } ),
+               new AcapDefinition(AcapType.FfGroupCammra, prefix + "VMMCR", new List<IAcapFilterDefinition>{new LpTab.SimpleAcapFilterDefinition(AcapFilterType.PlateText, "text"), new LpTab.SimpleAcapFilterDefinition(AcapFilterType.Direction, "carMoveDirection") } ),
+               new AcapDefinition(AcapType.Vaxtor, prefix + "Analysis/ALPRv2", new List<IAcapFilterDefinition>{new LpTab.SimpleAcapFilterDefinition(AcapFilterType.PlateText, "plate"), new LpTab.SimpleAcapFilterDefinition(AcapFilterType.Direction, "direction") } ),
             };
 #pragma warning restore
             return acapList;

@@ -59,16 +59,12 @@ namespace Telvonex.Tests
                    "</tt:Message></wsnt:Message></wsnt:NotificationMessage></tt:Event></tt:MetadataStream>";
         }
 
-        public static (DateTime, string) Plate(DateTime time, string plate, string carId = null, string direction = null)
+        public static (DateTime, string) Plate(DateTime time, string plate, string carId = null)
         {
             var data = new Dictionary<string, string> { { "text", plate } };
             if (carId != null)
             {
                 data["carID"] = carId;
-            }
-            if (direction != null)
-            {
-                data["carMoveDirection"] = direction;
             }
             return (time, Event(Topic, time, data));
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.EventExplorer.Dashboard.DataProviders.Metadata;
@@ -72,22 +73,36 @@ namespace Telvonex.Tests.Dashboard.Providers
         }
 
         [Fact]
-        public async Task VehiclesAreCountedOncePerVehicleWithTheirDirection()
+        public async Task VehiclesAreCountedOncePerVehicle()
         {
             var t = new DateTime(2026, 1, 5, 8, 0, 0, DateTimeKind.Utc);
             new TestSite(
-                TestSite.Plate(t.AddMinutes(1), "ABC123", "7", "In"),
-                TestSite.Plate(t.AddMinutes(1).AddSeconds(1), "ABC123", "7", "In"),
-                TestSite.Plate(t.AddMinutes(3), "XYZ987", "8", "Out"),
+                TestSite.Plate(t.AddMinutes(1), "ABC123", "7"),
+                TestSite.Plate(t.AddMinutes(1).AddSeconds(1), "ABC123", "7"),
+                TestSite.Plate(t.AddMinutes(3), "XYZ987", "8"),
                 TestSite.Plate(t.AddMinutes(12), "KLM456", "9"));
             var provider = new VehicleEventDataProvider();
             var gate = Camera(TestSite.CameraId);
             Assert.Null(await FetchAsync(provider, SampleHours, gate));
 
-            Assert.Equal(new[] { "ABC123 " + Resources.LpDirectionIn, "KLM456 " + Resources.LpDirectionUnknown, "XYZ987 " + Resources.LpDirectionOut },
-                provider.GetDataCopy().Rows.Cast<System.Data.DataRow>().Select(r => r["lptext"] + " " + r["direction"]).OrderBy(r => r));
+            Assert.Equal(new[] { "ABC123", "KLM456", "XYZ987" },
+                provider.GetDataCopy().Rows.Cast<System.Data.DataRow>().Select(r => (string)r["lptext"]).OrderBy(r => r));
             var history = Compute(provider, 0, SampleHours, new[] { gate })[0];
             Assert.Equal(new[] { 2.0, 1.0 }, Pairs(history, "timestamp_bin").OrderBy(p => p.Item1).GroupBy(p => p.Item1).Select(g => g.Sum(p => p.Item2)));
+        }
+
+        /// <summary>
+        /// The ALPRv2 app names its direction item "direction".
+        /// </summary>
+        [Fact]
+        public async Task AnAlprV2ReadIsCountedWithItsDirection()
+        {
+            var t = new DateTime(2026, 1, 5, 8, 0, 0, DateTimeKind.Utc);
+            new TestSite((t, TestSite.Event("tnsaxis:CameraApplicationPlatform/Analysis/ALPRv2", t, new Dictionary<string, string> { { "plate", "ABC123" }, { "direction", "In" } })));
+            var provider = new VehicleEventDataProvider();
+            Assert.Null(await FetchAsync(provider, SampleHours, Camera(TestSite.CameraId)));
+
+            Assert.Equal("ABC123 " + Resources.LpDirectionIn, Rows(provider, "lptext").Single().Item2 + " " + Rows(provider, "direction").Single().Item2);
         }
 
         /// <summary>

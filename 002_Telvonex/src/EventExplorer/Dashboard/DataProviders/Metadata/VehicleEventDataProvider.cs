@@ -4,6 +4,8 @@ using Telvonex.EventExplorer.Dashboard.Data;
 using Telvonex.EventExplorer.Dashboard.DataSources;
 using Telvonex.EventExplorer.Dashboard.DataSources.Camera;
 using Telvonex.EventExplorer.Client;
+using Telvonex.EventExplorer.LpTab;
+using SimpleAcapFilterDefinition = Telvonex.EventExplorer.LpTab.SimpleAcapFilterDefinition;
 using Telvonex.EventExplorer.Properties;
 using Telvonex.OptimizerCommon.Metadata;
 using Telvonex.OptimizerCommon.Metadata.EventSearch;
@@ -35,12 +37,6 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
         [Localizable(false)]
         private const string DirectionKey = "direction";
-
-        /// <summary>
-        /// The event item that carries a vehicle's direction, as the plate-search tab reads it.
-        /// </summary>
-        [Localizable(false)]
-        private const string DirectionMetadataKey = "carMoveDirection";
         #endregion
 
         #region Members
@@ -174,7 +170,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
         private Direction GetDirection(AcapDefinition acapDefinition, MatchEventArgs matchEventArgs)
         {
-            var directionString = GetEventPropertyString(matchEventArgs, DirectionMetadataKey);
+            var directionString = GetEventPropertyString(acapDefinition, matchEventArgs, AcapFilterType.Direction);
             // Case-insensitive, so "in" or "OUT" parse; empty or unknown text gives
             // Direction.Unknown.
             if (!string.IsNullOrEmpty(directionString) && Enum.TryParse(directionString, true, out Direction direction))
@@ -199,11 +195,19 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             }
         }
 
-        private string GetEventPropertyString(MatchEventArgs matchEventArgs, string metadataKey)
+        private string GetEventPropertyString(AcapDefinition acapDefinition, MatchEventArgs matchEventArgs, AcapFilterType type)
         {
-            var item = matchEventArgs.SimpleItems.FirstOrDefault(s => s.Name == metadataKey);
-            // Empty when the event has no item under that key.
-            return item?.Value ?? string.Empty;
+            // Assumes every filter definition is a SimpleAcapFilterDefinition; any other kind
+            // makes the cast throw.
+            var filterDefinition = acapDefinition.FilterDefinitions.Cast<SimpleAcapFilterDefinition>().FirstOrDefault(f => f.AcapFilterType == type);
+            if (filterDefinition != null)
+            {
+                var item = matchEventArgs.SimpleItems.FirstOrDefault(s => s.Name == filterDefinition.MetadataKey);
+                // Empty when the app has no filter for this type or the event has no item under
+                // that key.
+                return item?.Value ?? string.Empty;
+            }
+            return string.Empty;
         }
 
         private void LpvEventSearcher_OnMatch(object sender, MatchEventArgs e)
@@ -242,8 +246,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             // Add text and direction only in case of match event
             if (acapDefinition != null)
             {
-                // The app's one filter definition names its plate-text key.
-                var plateText = GetEventPropertyString(e, acapDefinition.FilterDefinitions.FirstOrDefault()?.MetadataKey);
+                var plateText = GetEventPropertyString(acapDefinition, e, AcapFilterType.PlateText);
                 resultList.Add(new RowCellValue(LpTextColumn, plateText));
 
                 var direction = GetDirection(acapDefinition, e);

@@ -37,13 +37,13 @@ namespace Telvonex.OptimizerCommon.UI.Elements
         }
 
         /// <summary>
-        /// Shows the progress (0 to 100) on the notification that is shown, if any.
+        /// Shows the progress (a fraction, 0 to 1) on the notification that is shown, if any.
         /// </summary>
         public void Report(double value)
         {
             if (shown != null)
             {
-                shown.Progress = value;
+                shown.Progress = 100 * value;
                 EnvironmentManager.Instance.SendMessage(new Message(MessageId.SmartClient.ShowNotificationCommand, shown));
             }
         }

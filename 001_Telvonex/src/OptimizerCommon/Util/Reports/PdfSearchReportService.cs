@@ -56,7 +56,7 @@ namespace Telvonex.OptimizerCommon.Util.Reports
 					// 1, and any front page is not counted.
 					string footerString = String.Format("{0} / {1}", ++pageCount, videoSearchReport.VideoSearchItems.Count());
 					AddSearchItemPage(document, item, footerString);
-					progress?.Report(100.0 * pageCount / videoSearchReport.VideoSearchItems.Count());
+					progress?.Report((double)pageCount / (double)videoSearchReport.VideoSearchItems.Count());
 				}
 
 				document.Save(outputStream);

@@ -106,7 +106,7 @@ namespace Telvonex.EventExplorer.Client
                         this.exportNotification.Show(string.Format(Resources.ExportNotificationLpExported, licensePlatesToExport.Count, Path.GetFileName(fileName)),
                             SmartClientMessageDataType.Info,
                             Resources.ExportNotificationOpenFolder);
-                        this.exportNotification.Report(100);
+                        this.exportNotification.Report(1);
                     }
                     catch (Exception err)
                     {

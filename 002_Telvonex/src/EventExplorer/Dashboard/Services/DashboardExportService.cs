@@ -85,9 +85,9 @@ namespace Telvonex.EventExplorer.Dashboard.Services
                     SmartClientMessageDataType.Info,
                     Resources.ExportNotificationOpenFolder);
 
-                // Report(100) runs only after the success message, so a failed write never reports
+                // Report(1) runs only after the success message, so a failed write never reports
                 // completion.
-                exportNotification.Report(100);
+                exportNotification.Report(1);
             }
             catch (Exception e)
             {

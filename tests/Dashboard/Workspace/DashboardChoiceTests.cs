@@ -41,6 +41,15 @@ namespace Telvonex.Tests.Dashboard.Workspace
         }
 
         [Fact]
+        public void TheWelcomeParagraphSplitsAroundItsGuideLink()
+        {
+            var welcome = new DashboardWelcomeScreenVM();
+
+            Assert.All(new[] { welcome.LinkParagraphTextPrefix, welcome.LinkParagraphTextLinkText, welcome.LinkParagraphTextSuffix }, part => Assert.False(string.IsNullOrWhiteSpace(part)));
+            Assert.DoesNotContain("[", welcome.LinkParagraphTextPrefix + welcome.LinkParagraphTextLinkText + welcome.LinkParagraphTextSuffix);
+        }
+
+        [Fact]
         public void ChoosingAPresetTimeRangeSavesItsKindAndGivesItsRange()
         {
             var time = new TimeSelectionViewModel(TimeInfoViewModel.Default, isLiveSelected: false);

@@ -159,6 +159,8 @@ namespace Telvonex.Tests.Client
             Assert.False(new LPResultFilter("", all, Direction.In, none, new Guid[0], false).IsMatch(notOnStaff));
             Assert.True(new LPResultFilter("", all, Direction.Any, new[] { LicensePlateListType.None }, new[] { staff }, true).IsMatch(notOnStaff));
             Assert.False(new LPResultFilter("", all, Direction.Any, new[] { LicensePlateListType.Allow }, new[] { staff }, true).IsMatch(notOnStaff));
+            Assert.True(new LPResultFilter("", all, Direction.Any, none, new[] { staff }, true).IsMatch(onStaff));
+            Assert.False(new LPResultFilter("", all, Direction.Any, none, new[] { staff }, true).IsMatch(notOnStaff));
         }
 
         [Fact]
@@ -190,6 +192,36 @@ namespace Telvonex.Tests.Client
             Assert.Equal(5000, list.Count);
             Assert.Equal(5001, list.RawItems.Count);
             Assert.Equal("P5000", list[0].LicensePlate);
+        }
+
+        [Fact]
+        public void TimeHeaderSortsTheRowsBothWays()
+        {
+            Dialogs.OnUiThread(() =>
+            {
+                var gate = new TestSite().Metadata;
+                var t0 = DateTime.UtcNow;
+                var list = new DataGridViewBindingList<LPResult> { Filter = new LPResultFilter("", new[] { gate }, Direction.Any, new LicensePlateListType[0], new Guid[0], false) };
+                foreach (var (plate, minute) in new[] { ("BBB222", 2), ("AAA111", 3), ("CCC333", 1) })
+                {
+                    list.Add(new LPResult(minute, gate, "Gate", plate, t0.AddMinutes(minute), new List<LpListInfo>(), Direction.Unknown));
+                }
+                var grid = new LpDataGrid();
+                grid.SetLpData(list);
+                using (var form = new System.Windows.Forms.Form())
+                {
+                    form.Controls.Add(grid);
+                    form.Show();
+                    var time = Dialogs.Field<System.Windows.Forms.DataGridViewColumn>(grid, "TimeStampUtc");
+                    var click = new object[] { Dialogs.Field<System.Windows.Forms.DataGridView>(grid, "lpGrid"), new System.Windows.Forms.DataGridViewCellMouseEventArgs(time.Index, -1, 0, 0, new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 0, 0, 0)) };
+                    var headerClick = typeof(LpDataGrid).GetMethod("DataGridView1_ColumnHeaderMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+                    headerClick.Invoke(grid, click);
+                    Assert.Equal(new[] { "CCC333", "BBB222", "AAA111" }, list.Select(r => r.LicensePlate));
+                    headerClick.Invoke(grid, click);
+                    Assert.Equal(new[] { "AAA111", "BBB222", "CCC333" }, list.Select(r => r.LicensePlate));
+                }
+            });
         }
 
         [Fact]

@@ -72,7 +72,7 @@ namespace Telvonex.EventExplorer.Client
 
         /// <summary>
         /// With both list types and sites given, one list entry must satisfy both. With neither
-        /// given, everything matches.
+        /// given, everything matches. A chosen list alone counts only where the plate is on it.
         /// </summary>
         private bool MatchList(List<LpListInfo> listInfo)
         {
@@ -86,7 +86,7 @@ namespace Telvonex.EventExplorer.Client
                 return listInfo.Any(info => ListTypes.Any(lt => lt == info.ListType));
             }
 
-            return !Sites.Any() || listInfo.Any(info => Sites.Any(s => s == info.Id));
+            return !Sites.Any() || listInfo.Any(info => info.ListType != LicensePlateListType.None && Sites.Any(s => s == info.Id));
         }
 
         private bool MatchString(string text)

@@ -425,7 +425,7 @@ namespace Telvonex.EventExplorer.Client
             // TimeStampUtc
             // 
             this.TimeStampUtc.AutoSizeMode = DataGridViewAutoSizeColumnMode.None;
-            this.TimeStampUtc.DataPropertyName = "TimeStampUtc";
+            this.TimeStampUtc.DataPropertyName = "TimestampUtc";
             timeStampCellStyle.Format = "yyyy/MM/dd  HH:mm:ss.fff";
             this.TimeStampUtc.DefaultCellStyle = timeStampCellStyle;
             this.TimeStampUtc.HeaderText = "Time";

@@ -1,5 +1,6 @@
 // Stand-in for the video management client: its main window. One tab per registered workspace,
-// the workspace toolbar buttons, and the options dialog pages.
+// the workspace toolbar buttons, the options dialog pages, and a strip for the plug-in's
+// notifications.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -7,6 +8,7 @@ using System.Linq;
 using System.Windows.Forms;
 using VideoOS.Platform;
 using VideoOS.Platform.Client;
+using VideoOS.Platform.Messaging;
 using VideoOS.Platform.StandIn;
 
 namespace ClientHost
@@ -15,6 +17,11 @@ namespace ClientHost
     {
         private readonly PluginDefinition definition;
         private readonly TabControl tabs = new TabControl { Dock = DockStyle.Fill };
+        private readonly Panel notificationStrip = new Panel { Dock = DockStyle.Bottom, Height = 32, Visible = false };
+        private readonly Label notificationText = new Label { Dock = DockStyle.Fill, TextAlign = ContentAlignment.MiddleLeft };
+        private readonly ProgressBar notificationProgress = new ProgressBar { Dock = DockStyle.Right, Width = 200 };
+        private readonly Button notificationButton = new Button { Dock = DockStyle.Right, AutoSize = true };
+        private NotificationData notification;
 
         public HostWindow(PluginDefinition definition)
         {
@@ -48,7 +55,17 @@ namespace ClientHost
                 ShowViewItems(page, workSpace.ViewAndLayoutItem);
             }
 
+            notificationButton.Click += (s, e) => notification?.ButtonClicked?.Invoke();
+            notificationStrip.Controls.Add(notificationText);
+            notificationStrip.Controls.Add(notificationProgress);
+            notificationStrip.Controls.Add(notificationButton);
+            EnvironmentManager.Instance.RegisterReceiver((message, destination, sender) => BeginInvoke((Action<NotificationData>)ShowNotification, message.Data),
+                new MessageIdFilter(MessageId.SmartClient.ShowNotificationCommand));
+            EnvironmentManager.Instance.RegisterReceiver((message, destination, sender) => BeginInvoke((Action<Guid>)HideNotification, message.Data),
+                new MessageIdFilter(MessageId.SmartClient.HideNotificationCommand));
+
             Controls.Add(tabs);
+            Controls.Add(notificationStrip);
             Controls.Add(toolbar);
             FormClosed += (s, e) => definition.WorkSpacePlugins.ForEach(w => w.Close());
         }
@@ -90,6 +107,30 @@ namespace ClientHost
             };
             page.Resize += resize;
             resize(page, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// The strip shows the latest notification: its text, its progress once reported, and its
+        /// button.
+        /// </summary>
+        private void ShowNotification(NotificationData shown)
+        {
+            notification = shown;
+            notificationText.Text = shown.Text;
+            notificationProgress.Value = (int)shown.Progress;
+            notificationProgress.Visible = shown.Progress > 0;
+            notificationButton.Text = shown.ButtonText;
+            notificationButton.Visible = shown.ButtonText != null;
+            notificationStrip.Visible = true;
+        }
+
+        private void HideNotification(Guid id)
+        {
+            if (notification?.Id == id)
+            {
+                notification = null;
+                notificationStrip.Visible = false;
+            }
         }
 
         private void ShowOptions()

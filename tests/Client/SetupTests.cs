@@ -157,16 +157,14 @@ namespace Telvonex.Tests.Client
             sender.Ask(Cameras[1]);
 
             Assert.True(sender.Answered.Wait(TimeSpan.FromSeconds(20)));
-            Assert.False(sender.Overlapped);
+            Assert.False(sender.Probe.Overlapped);
         }
 
         private class HoldingSender : ISendDriverCommands
         {
-            private int handling;
-
             public readonly CountdownEvent Answered = new CountdownEvent(2);
 
-            public bool Overlapped;
+            public readonly OverlapProbe Probe = new OverlapProbe();
 
             public event SendCommandEventHandler OnSendDriverCommand;
 
@@ -175,12 +173,7 @@ namespace Telvonex.Tests.Client
 
             public void HandleResponse(Response response)
             {
-                Interlocked.Increment(ref handling);
-                if (SpinWait.SpinUntil(() => Volatile.Read(ref handling) > 1, TimeSpan.FromSeconds(2)))
-                {
-                    Overlapped = true;
-                }
-                Interlocked.Decrement(ref handling);
+                Probe.Hold();
                 Answered.Signal();
             }
         }

@@ -178,22 +178,17 @@ namespace Telvonex.Tests.SearchAgents
             agent.Init();
             var definition = agent.CreateSearchDefinition(HostSide.NewSearchScope());
 
-            int handling = 0, results = 0;
-            var overlapped = false;
+            var probe = new OverlapProbe();
+            var results = 0;
             HostSide.Search(definition, Guid.NewGuid(), T0, T0.AddHours(2), new[] { TestSite.CameraId, dock }.Select(c => Configuration.Instance.GetItem(c, Kind.Camera)), default(SearchSortOrder),
                 batch =>
                 {
-                    Interlocked.Increment(ref handling);
-                    if (SpinWait.SpinUntil(() => Volatile.Read(ref handling) > 1, TimeSpan.FromSeconds(2)))
-                    {
-                        overlapped = true;
-                    }
+                    probe.Hold();
                     Interlocked.Add(ref results, batch.Count());
-                    Interlocked.Decrement(ref handling);
                 },
                 error => throw new Exception(error.Message), CancellationToken.None);
 
-            Assert.False(overlapped);
+            Assert.False(probe.Overlapped);
             Assert.Equal(4, results);
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
@@ -70,6 +71,7 @@ namespace Telvonex.EventExplorer.Client {
         /// Response handler
         /// </summary>
         /// <param name="response"></param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void HandleResponse(Response response) {
 
             // A failed response is logged here, and the else branch below still removes the camera
@@ -154,6 +156,7 @@ namespace Telvonex.EventExplorer.Client {
                                 Item deviceCamera = DeviceItem.GetFirstRelatedCamera(device);
                                 if (deviceCamera != null) {
                                     // Create a dictionary item containing the camera FQID and metadata item
+                                    lock (this)
                                     metadataItemList.Add(deviceCamera.FQID, device);
                                     // Send a command to the plugin for each device camera
                                     OnSendDriverCommand.Invoke(this, new SendCommandEventArgs(deviceCamera.FQID, Verb.GET, applicationCgiPath, String.Empty, deviceCamera.Name));

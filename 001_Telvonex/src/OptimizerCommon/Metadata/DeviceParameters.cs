@@ -52,23 +52,25 @@ namespace Telvonex.OptimizerCommon.Metadata
         public Item Device { get; }
 
         /// <summary>
-        /// Compares Device and TimeRanges, not DeviceId. The ranges are compared with
+        /// Compares Device, DeviceId and TimeRanges. The ranges are compared with
         /// TimeRangeCollection's own equality.
         /// </summary>
         public override bool Equals(object obj)
         {
             return obj is DeviceParameters parameters &&
                    EqualityComparer<Item>.Default.Equals(Device, parameters.Device) &&
+                   EqualityComparer<DeviceId>.Default.Equals(DeviceId, parameters.DeviceId) &&
                    EqualityComparer<TimeRangeCollection>.Default.Equals(TimeRanges, parameters.TimeRanges);
         }
 
         /// <summary>
-        /// Hashes the same two members that Equals compares.
+        /// Hashes the same members that Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
             var hashCode = 1495858004;
             hashCode = hashCode * -1521134295 + EqualityComparer<Item>.Default.GetHashCode(Device);
+            hashCode = hashCode * -1521134295 + EqualityComparer<DeviceId>.Default.GetHashCode(DeviceId);
             hashCode = hashCode * -1521134295 + EqualityComparer<TimeRangeCollection>.Default.GetHashCode(TimeRanges);
             return hashCode;
         }

@@ -46,13 +46,14 @@ namespace Telvonex.Tests.OptimizerCommon
             var site = new TestSite(
                 TestSite.Plate(T0, "ABC123"),
                 (T0.AddMinutes(1), "<Frame/><Frame/>"),
+                (T0.AddSeconds(90), TestSite.Plate(T0, "ABC999").Item2.Replace($"{T0:yyyy-MM-ddTHH:mm:ssZ}", "now")),
                 TestSite.Plate(T0.AddMinutes(2), "ABC555"));
             var searcher = new EventSearcher(new MetadataPlaybackReader());
 
             var matches = Search(searcher, site, T0.AddSeconds(-1), T0.AddHours(1));
 
             Assert.Equal(2, matches.Count);
-            Assert.Equal(1, searcher.MetadataContents.Single().Value.ErrorCount);
+            Assert.Equal(2, searcher.MetadataContents.Single().Value.ErrorCount);
         }
 
         [Fact]

@@ -100,7 +100,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                         foreach (var notifMessage in notificationMessages)
                         {
                             // First() throws if a notification lacks a Topic or Message; that
-                            // exception is not an XmlException and escapes Parse.
+                            // exception is counted as an error below.
                             var topic = notifMessage.Descendants(ns + "Topic").First().Value;
                             var message = notifMessage.Descendants(ns2 + "Message").First();
                             var simpleEvent = (SimpleEvent)simpleEventSerializer.Deserialize(message.CreateReader());
@@ -155,7 +155,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                 }
 
             }
-            catch (XmlException e)
+            catch (Exception e) when (e is XmlException || e is InvalidOperationException)
             {
                 result.ErrorCount++;
                 // Keeps at most the first 100 characters of the input for the error text, e.g. a

@@ -115,7 +115,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
 
                 }
             }
-            catch (XmlException xe)
+            catch (Exception xe) when (xe is XmlException || xe is InvalidOperationException)
             {
                 // (probably due to failed (or aborted) parsing of badly formed xml)
                 metadataContent.ErrorCount++;

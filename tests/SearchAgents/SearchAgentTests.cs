@@ -156,6 +156,10 @@ namespace Telvonex.Tests.SearchAgents
             var result = Assert.Single(Search(new ForensicSearchAgentPlugin()));
 
             Assert.Equal("Car (#42)", result.title);
+
+            // A car seen for twelve minutes, read newest first, is still one object.
+            new TestSite(Enumerable.Range(0, 13).SelectMany(m => MovingCar(m).Take(2)).ToArray());
+            Assert.Equal("Car (#42)", Assert.Single(Search(new ForensicSearchAgentPlugin())).title);
         }
 
         /// <summary>

@@ -87,14 +87,14 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 
         private void MetadataReader_OnMetadata(object sender, MetadataEventArgs e)
         {
-            MetadataContent metadataContent = metadataParser.Parse(e.Data, e.VmsUtcTime, e.Device, e.Cookie);
             DeviceId deviceId = new DeviceId(e.Device);
-            // The cleanup and data range steps run only for packets that carried analytics.
+            // Stale objects are closed before this packet's frames join the cache.
+            CleanUpOldObjects(deviceId, e.VmsUtcTime, e.Cookie);
+            MetadataContent metadataContent = metadataParser.Parse(e.Data, e.VmsUtcTime, e.Device, e.Cookie);
+            // The data range step runs only for packets that carried analytics.
             // Counters are still summed for every packet, including failed parses.
             if (metadataContent.AnalyticsCount > 0)
             {
-                // Stale objects are closed before this packet's time is added as covered data.
-                CleanUpOldObjects(deviceId, e.VmsUtcTime, e.Cookie);
                 // Each analytics packet is taken to cover 10 seconds in the reading direction. For
                 // example, a packet at 12:00:00 adds 12:00:00–12:00:10 when ascending and
                 // 11:59:50–12:00:00 when descending.
@@ -125,13 +125,13 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
         /// <summary>
         /// Closes the objects of this device whose nearest frame is more than 10 minutes away in
         /// the reading direction. Ascending reads compare against the last cached frame. Descending
-        /// reads compare against the first one, because the difference there is negative.
+        /// reads also compare against the last one, where the difference is negative.
         /// </summary>
         private void CleanUpOldObjects(DeviceId deviceId, DateTime vmsUtcTime, object cookie)
         {
             IEnumerable<SourceObjectId> sourceObjectIds = isAscendingOrder ?
                 frameCache.Where(f => f.Key.DeviceId == deviceId).Where(f => vmsUtcTime - f.Value.Last().VmsUtcTime > TimeSpan.FromMinutes(10.0)).Select(k => k.Key) :
-                frameCache.Where(f => f.Key.DeviceId == deviceId).Where(f => vmsUtcTime - f.Value.First().VmsUtcTime < TimeSpan.FromMinutes(-10.0)).Select(k => k.Key);
+                frameCache.Where(f => f.Key.DeviceId == deviceId).Where(f => vmsUtcTime - f.Value.Last().VmsUtcTime < TimeSpan.FromMinutes(-10.0)).Select(k => k.Key);
             // The query is materialised first because HandleCompleteObject removes entries from
             // the cache it enumerates.
             sourceObjectIds.ToList().ForEach(delegate (SourceObjectId id)

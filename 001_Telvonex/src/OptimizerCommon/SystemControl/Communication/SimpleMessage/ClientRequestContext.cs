@@ -25,7 +25,7 @@ namespace Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage
         {
             this.isBroadcast = isBroadcast;
             // Max count 1: a second release after completion throws SemaphoreFullException, which
-            // is not caught below.
+            // is ignored below.
             semaphore = new SemaphoreSlim(0, 1);
         }
 
@@ -105,6 +105,10 @@ namespace Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage
             catch (ObjectDisposedException)
             {
 
+            }
+            catch (SemaphoreFullException)
+            {
+                // Already signalled; the waiter will observe completion once.
             }
         }
     }

@@ -114,12 +114,12 @@ namespace Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage
         }
 
         /// <summary>
-        /// A null list sends one broadcast per communicator; otherwise each communicator sends a
-        /// copy to each listed server.
+        /// A null or empty list sends one broadcast per communicator; otherwise each communicator
+        /// sends a copy to each listed server.
         /// </summary>
         private void TransmitMessage(SimpleMessageHeader header, IEnumerable<FQID> serverList)
         {
-            if (serverList == null)
+            if (serverList == null || !serverList.Any())
             {
                 communicatorList.ForEach(c => c.TransmitMessage(new Message(messageId, header), null));
             }

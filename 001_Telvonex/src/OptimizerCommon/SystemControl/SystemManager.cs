@@ -145,6 +145,7 @@ namespace Telvonex.OptimizerCommon.SystemControl
             {
                 foreach (var communicator in communicatorList)
                 {
+                    communicator.OnConnectedStateChanged -= Communicator_OnConnectedStateChanged;
                     communicator.RemoveFilter(OptimizerMessages.HelloRequest, OnOptimizerHello);
                 }
             }

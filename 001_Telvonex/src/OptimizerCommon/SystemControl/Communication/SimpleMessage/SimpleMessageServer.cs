@@ -80,6 +80,7 @@ namespace Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage
         {
             if (disposing)
             {
+                communicatorList.ForEach(c => c.OnConnectedStateChanged -= Communicator_OnConnectedStateChanged);
                 communicatorList.ForEach(c => c.RemoveFilter(messageId, OnMessage));
                 requestContextMap.Values.ToList().ForEach(r => r.Dispose());
             }

@@ -82,9 +82,9 @@ namespace Telvonex.OptimizerCommon.Util
                 var registryKey = isUserSpecific ? Registry.CurrentUser.OpenSubKey(baseKeyPath) : Registry.LocalMachine.OpenSubKey(baseKeyPath);
                 if (registryKey != null)
                 {
-                    // Expects a DWORD; a missing value reads as 0 (false), not as defaultValue. A
+                    // Expects a DWORD; a missing value reads as defaultValue. A
                     // value of another type throws and falls back to defaultValue.
-                    var registryValue = (int)registryKey.GetValue(name, 0);
+                    var registryValue = (int)registryKey.GetValue(name, defaultValue ? 1 : 0);
                     value = registryValue != 0;
                 }
             }

@@ -44,6 +44,10 @@ namespace Telvonex.SearchAgents.Metadata
             {
                 // Hard cast, so a selection filter's value must be a SelectionFilterValue.
                 var selectionValue = (SelectionFilterValue)filterValue;
+                if (selectionValue == null)
+                {
+                    return new List<string>();
+                }
                 var selectedGuids = selectionValue.SelectedIds;
                 var selectionOptions = selectionFilter.GetSelectedOptions(selectedGuids);
                 // Gives one string per selected option, in the filter's option order rather than

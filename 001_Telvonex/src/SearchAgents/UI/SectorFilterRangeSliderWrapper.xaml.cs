@@ -25,7 +25,7 @@ namespace Telvonex.SearchAgents.UI
     public partial class SectorFilterRangeSliderWrapper : SearchFilterEditControl
     {
         /// <summary>
-        /// Pixel width of the full track, captured once on load; all bar and text positions scale
+        /// Pixel width of the full track, captured on load and on each resize; all bar and text positions scale
         /// slider values against it, so it stays zero until the control has loaded.
         /// </summary>
         private double fullSliderWidth;
@@ -138,6 +138,13 @@ namespace Telvonex.SearchAgents.UI
             this.HighSlider.ValueChanged += this.Slider_ValueChanged;
             this.TextBlockLeft.TextChanged += this.TextBlock_OnTextChanged;
             this.TextBlockRight.TextChanged += this.TextBlock_OnTextChanged;
+            this.CenterSliderBar.SizeChanged += this.CenterSliderBar_SizeChanged;
+            this.fullSliderWidth = this.CenterSliderBar.ActualWidth;
+            this.UpdateUI();
+        }
+
+        private void CenterSliderBar_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
             this.fullSliderWidth = this.CenterSliderBar.ActualWidth;
             this.UpdateUI();
         }
@@ -297,8 +304,8 @@ namespace Telvonex.SearchAgents.UI
         }
 
         /// <summary>
-        /// Nothing happens until both boxes parse, and the values are written to the filter as they
-        /// stand, so Low may be greater than High, which is an inverted range.
+        /// Nothing happens until both boxes parse, and the values are written to the filter in the
+        /// slider order the boxes show, so Low may be greater than High, which is an inverted range.
         /// </summary>
         private void TextBlock_OnTextChanged(object sender, TextChangedEventArgs e)
         {
@@ -312,7 +319,15 @@ namespace Telvonex.SearchAgents.UI
             {
                 // Keep isEditingTextbox true for a while, since the slider will update the textbox with a different presicion that the users value
                 this.isEditingTextbox = true;
-                this.UpdateFilterValue(lowValue, highValue);
+                if (this.HighSlider.Value < this.LowSlider.Value)
+                {
+                    this.UpdateFilterValue(highValue, lowValue);
+                }
+                else
+                {
+                    this.UpdateFilterValue(lowValue, highValue);
+                }
+
                 // The continuation runs on a pool thread, so the refresh is marshalled back to the
                 // UI thread through the Dispatcher.
                 Task.Delay(1000).ContinueWith(a =>

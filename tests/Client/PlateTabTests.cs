@@ -174,6 +174,14 @@ namespace Telvonex.Tests.Client
             list.ReplaceItem(first, Row("ABC128", gate));
 
             Assert.Equal(new[] { "XYZ987", "ABC128" }, list.Select(r => r.LicensePlate));
+
+            // A hidden row replaced by one that matches the filter is shown and stored once.
+            list = new DataGridViewBindingList<LPResult> { Filter = new LPResultFilter("abc", new[] { gate }, Direction.Any, new LicensePlateListType[0], new Guid[0], false) };
+            var hidden = Row("XYZ987", gate);
+            list.Add(hidden);
+            list.ReplaceItem(hidden, Row("ABC128", gate));
+            Assert.Equal(new[] { "ABC128" }, list.Select(r => r.LicensePlate));
+            Assert.Equal(new[] { "ABC128" }, list.RawItems.Select(r => r.LicensePlate));
         }
 
         [Fact]

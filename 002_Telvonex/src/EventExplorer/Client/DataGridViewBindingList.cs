@@ -63,6 +63,7 @@ namespace Telvonex.EventExplorer.Client
 
         public void ReplaceItem(T oldItem, T newItem)
         {
+            bool replaced = false;
             lock (unfilteredCollection)
             {
                 // While UpdateList is rebuilding, the unfiltered collection is the source being
@@ -73,6 +74,7 @@ namespace Telvonex.EventExplorer.Client
                     if (i >= 0)
                     {
                         unfilteredCollection[i] = newItem;
+                        replaced = true;
                     }
                 }
             }
@@ -93,7 +95,14 @@ namespace Telvonex.EventExplorer.Client
             }
             else if (!this.IsFull && (Filter.IsMatch(newItem)))
             {
-                this.Add(newItem);
+                if (replaced)
+                {
+                    base.InsertItem(this.Count, newItem);
+                }
+                else
+                {
+                    this.Add(newItem);
+                }
             }
         }
 

@@ -140,7 +140,8 @@ namespace Telvonex.EventExplorer.Client.Filters
                 // Coerce a left click to display the context menu to refresh the menu.
                 if ((e as MouseEventArgs) is MouseEventArgs ? ((MouseEventArgs)e).Button != MouseButtons.Right : false)
                 {
-                    this.ShowCustomTimeRangeSelection();
+                    this.ShowTimeRangeOptions();
+                    this.dateTimeRangeButton.ContextMenuStrip?.Show(this.dateTimeRangeButton, new Point(0, this.dateTimeRangeButton.Height), ToolStripDropDownDirection.BelowRight);
                 }
             }
             catch (Exception ex)

@@ -155,6 +155,10 @@ namespace Telvonex.EventExplorer.Client.SearchTime
         {
             try
             {
+                var customItem = timeRangeSelectionContextMenu.Items.OfType<ToolStripItem>().Select(i => i.Tag as TimeRangeItem).FirstOrDefault(i => i?.Type == SearchTimeRange.Custom) ?? LastSelected;
+                LastSelected = customItem;
+                searchTimeRange = customItem;
+                dateTimeRangeButton.Text = customItem.Label;
                 LastSelected.StartTime = timeRangePicker.Picker.StartDate.ToUniversalTime();
                 LastSelected.EndTime = timeRangePicker.Picker.EndDate.ToUniversalTime();
                 dateTimeRangeButton.ContextMenuStrip.Hide();

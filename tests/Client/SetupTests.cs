@@ -202,6 +202,13 @@ namespace Telvonex.Tests.Client
                 Assert.Equal(EventExplorer.Properties.Resources.DisplayTabInfo, notice);
                 var saved = SavedFlags();
                 Assert.Equal(new[] { false, false, true, true }, new[] { saved.EnableLprPlugin, saved.ShowWellcomeScreen, saved.ShowSpeedSearch, saved.IncludePluginsInExports });
+
+                // Changed back in the same dialog, the flags are saved again.
+                Dialogs.Field<CheckBox>(page, "lpTabCheckBox").Checked = true;
+                Dialogs.Field<CheckBox>(page, "speedSearchCheckBox").Checked = false;
+                Assert.True(plugin.SaveChanges());
+                saved = SavedFlags();
+                Assert.Equal(new[] { true, true, false }, new[] { saved.EnableLprPlugin, saved.ShowWellcomeScreen, saved.ShowSpeedSearch });
             });
         }
     }

@@ -8,8 +8,8 @@ namespace Telvonex.EventExplorer.Client {
     public partial class TelvonexOptionsDialogUserControl : OptionsDialogUserControl {
 
         /// <summary>
-        /// These fields hold the values loaded in Init. Save compares them with the check boxes to
-        /// detect a change.
+        /// These fields hold the values loaded in Init or last saved. Save compares them with the
+        /// check boxes to detect a change.
         /// </summary>
         private bool enableLprPlugin;
 
@@ -55,6 +55,8 @@ namespace Telvonex.EventExplorer.Client {
                 // welcome screen again.
                 TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen = lpTabCheckBox.Checked;
                 TelvonexEventExplorerDefinition.GlobalShowSpeedSearch = speedSearchCheckBox.Checked;
+                enableLprPlugin = lpTabCheckBox.Checked;
+                enableSpeedSearch = speedSearchCheckBox.Checked;
 
                 // The info dialog appears at most once per control instance, even across several
                 // saves.

@@ -57,7 +57,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Charts
         /// Relative change as a fraction, for example old 50 and new 60 gives 0.2. An old value of
         /// 0 yields infinity or NaN under double arithmetic.
         /// </summary>
-        public static TrendFunction Percentage => new TrendFunction((oldVal, newVal) => (newVal - oldVal) / oldVal);
+        public static TrendFunction Percentage { get; } = new TrendFunction((oldVal, newVal) => (newVal - oldVal) / oldVal);
 
         public TrendFunctionDelegate GetValue { get; }
 

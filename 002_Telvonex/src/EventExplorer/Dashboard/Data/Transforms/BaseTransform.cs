@@ -66,9 +66,9 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
                 else
                 {
                     var column = data.Columns[GroupColumn.Key];
-                    // Group keys are joined with no separator, so the value pairs ("ab","c") and
-                    // ("a","bc") fall into the same group.
-                    column.Expression = $"{column.Expression} + {groupExpr}";
+                    // The existing key is prefixed with its length and ':', so the value pairs
+                    // ("ab","c") and ("a","bc") give different group keys.
+                    column.Expression = $"Convert(Len({column.Expression}), '{typeof(string)}') + ':' + ({column.Expression}) + {groupExpr}";
                 }
             }
         }

@@ -133,15 +133,20 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
 		{
 			if(!input.Properties.IsNumeric)
 				throw new SchemaException($"{nameof(NumericBinTransform)} requires a numeric input column");
-			return base.Project(input);
+			// Bin centres such as 2.5 need a double column, also for an integer input column.
+			var projection = base.Project(input);
+			return new ColumnDefinition(projection.Key, typeof(double), projection.Name, projection.KnownValues.ToList(), projection.Properties);
 		}
 
 		// Ties into ColumnDefinition with fixed bin sizes, but could allow for more sophisticated binning
 		protected override object GetTransformedValue(object value)
 		{
-			// Only boxed doubles are accepted. Integer columns and DBNull throw.
-			if(value is not double number)
-				throw new ArgumentException($"Value must be of type double: {value}");
+			// Boxed numeric values are accepted; empty cells stay empty. Other types throw.
+			if(value is DBNull)
+				return DBNull.Value;
+			if(value is not (double or float or decimal or long or int or short or byte or sbyte or ulong or uint or ushort))
+				throw new ArgumentException($"Value must be of a numeric type: {value}");
+			var number = Convert.ToDouble(value);
 			// Returns the centre of the bin. With binSize 10, the value 23 gives (2 + 0.5) × 10 =
 			// 25, and -3 gives -5.
 			return (Math.Floor(number / binSize) + 0.5) * binSize;

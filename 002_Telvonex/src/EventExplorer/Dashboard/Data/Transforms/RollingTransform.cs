@@ -192,7 +192,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
         /// </summary>
         public static RollingFunction CumulativeSum =>
             new RollingFunction(Resources.DashboardTransformFunctionCumSumName, Resources.DashboardTransformFunctionCumSumDisplayName,
-                values => values.Cast<double>().Sum(),
+                values => values.Select(v => Convert.ToDouble(v)).Sum(),
                 p => p.IsNumeric,
                 p => p.With(requiresSortedData: true)
                 );

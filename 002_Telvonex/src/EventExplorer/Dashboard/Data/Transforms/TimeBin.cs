@@ -55,17 +55,17 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
         public TimeRangeKind PeriodKind { get; }
 
         /// <summary>
-        /// Throws when the left operand is null, because Equals is called on it.
+        /// Two null operands are equal; a null operand never equals a non-null one.
         /// </summary>
-        public static bool operator ==(TimeBin a, TimeBin b) => a.Equals(b);
+        public static bool operator ==(TimeBin a, TimeBin b) => ReferenceEquals(a, b) || (!(a is null) && a.Equals(b));
 
-        public static bool operator !=(TimeBin a, TimeBin b) => !a.Equals(b);
+        public static bool operator !=(TimeBin a, TimeBin b) => !(a == b);
 
         /// <summary>
         /// Equality rests on hash codes alone, and GetBin delegates compare by identity, so two
         /// separately built instances of the same bin may not be equal; GetOffset is ignored.
         /// </summary>
-        public override bool Equals(object obj) => obj.GetHashCode() == GetHashCode();
+        public override bool Equals(object obj) => !(obj is null) && obj.GetHashCode() == GetHashCode();
 
         public override int GetHashCode() =>
             (19 * Span.Ticks.GetHashCode()) + 

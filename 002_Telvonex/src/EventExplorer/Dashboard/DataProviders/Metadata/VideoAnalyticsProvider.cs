@@ -166,6 +166,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             SearchReport = new SearchReport();
             playbackSearchReport = new SearchReport();
             liveSearchReport = new SearchReport();
+            liveVideoObjectReader = null;
 
             // It is theoretically possible to have more than one data source per device (e.g. analytics source and camera event source). That's why we are using GroupBy() here. 
             MetadataToDataSourceMap = dataScope.Items.Where(d => CameraDataCache.Instance.GetMetadata(d.DataSource) != null)
@@ -317,7 +318,12 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
         /// </summary>
         private void UpdateSearchReport()
         {
-            var searchReport = playbackSearchReport;
+            var searchReport = new SearchReport();
+
+            foreach (var deviceReport in playbackSearchReport.DeviceReports)
+            {
+                searchReport.DeviceReports[deviceReport.Key] = deviceReport.Value;
+            }
 
             foreach (var deviceReport in liveSearchReport.DeviceReports)
             {

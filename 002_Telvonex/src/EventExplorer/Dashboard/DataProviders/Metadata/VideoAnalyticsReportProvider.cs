@@ -152,9 +152,9 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
                 for (var i = 0; i < numberOfSegments; i++)
                 {
-                    // The row timestamp is the segment midpoint, for example 12:00:30 for the
+                    // The row timestamp is the first second of the segment, for example 12:00:00 for the
                     // segment 12:00:00 to 12:00:59.
-                    var segmentTime = searchedTimeRange.AddTicks(segmentDuration.Ticks / 2);
+                    var segmentTime = searchedTimeRange;
                     var nextSegmentTime = searchedTimeRange + segmentDuration;
                     // The end is moved back one tick so adjacent segments do not share their
                     // boundary instant.

@@ -99,15 +99,16 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 
 			if (callInternalStart)
 			{
-				await StartReadAsync(sharedSearchParameters, ct);
+				return await StartReadAsync(sharedSearchParameters, ct);
 			}
 			else
 			{
 				// Earlier callers wait on the semaphore that the running search releases.
 				await WaitForFinalReadRequestToCompleteAsync(ct);
+				SearchedRangeCollection result = lastResult;
+				AddCompletedCount();
+				return result;
 			}
-
-			return lastResult;
 		}
 
 		#region Private Methods
@@ -125,7 +126,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 					sharedMetadataReader = new SharedMetadataReader(shareId, live);
 					dict.TryAdd(shareId, sharedMetadataReader);
 				}
-				else if (sharedMetadataReader.IsStarted())
+				else if (sharedMetadataReader.IsStarted() && !sharedMetadataReader.IsCompleted())
 				{
 					throw new InvalidOperationException("Shared reader already started. (ID:" + shareId + ")");
 				}
@@ -143,6 +144,10 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 			lastResult = null;
 			lastException = null;
 			lastCancellationToken = ct;
+			// Each round counts from zero, so a view that joined between rounds is part of the
+			// modulo in IsStarted.
+			startedRequestCount = 0;
+			completedRequestCount = 0;
 		}
 
 		private void MergeSearchParameters(SearchParameters newSearchParameters)
@@ -184,11 +189,11 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 			return new DeviceParameters(deviceParameters.First().Device, mergedTimeRanges);
 		}
 
-		private async Task StartReadAsync(SearchParameters searchParameters, CancellationToken ct)
+		private async Task<SearchedRangeCollection> StartReadAsync(SearchParameters searchParameters, CancellationToken ct)
 		{
 			try
 			{
-				lastResult = await internalMetadataReader.StartAsync(searchParameters, ct);
+				return lastResult = await internalMetadataReader.StartAsync(searchParameters, ct);
 			}
 			catch (Exception e)
 			{
@@ -197,20 +202,21 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 			}
 			finally
 			{
-				AddCompletedCount();
 				// The release runs even on failure, so waiters wake up and rethrow the stored
 				// exception.
 				semaphore.Release();
+				AddCompletedCount();
 			}
 		}
 
 		private async Task WaitForFinalReadRequestToCompleteAsync(CancellationToken ct)
 		{
+			SemaphoreSlim roundSemaphore = semaphore;
 			try
 			{
 				// Waits in 10-second slices and rechecks that the round has actually started, so a
 				// caller whose peers never call does not wait forever.
-				while (!await semaphore.WaitAsync(TimeSpan.FromSeconds(10), ct))
+				while (!await roundSemaphore.WaitAsync(TimeSpan.FromSeconds(10), ct))
 				{
 					if (!IsStarted())
 					{
@@ -219,16 +225,21 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 					}
 				}
 			}
-			finally
+			catch
 			{
 				AddCompletedCount();
+				throw;
 			}
 
 			// Release since this was the second request and is now completed.
-			semaphore.Release();
+			roundSemaphore.Release();
 
-			if (lastException != null)
-				throw lastException;  // It will only throw if no timeout occured.
+			Exception roundException = lastException;
+			if (roundException != null)
+			{
+				AddCompletedCount();
+				throw roundException;  // It will only throw if no timeout occured.
+			}
 		}
 
 
@@ -250,7 +261,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 		private bool IsStarted()
 		{
 			// Started means every connection has called in this round. With 2 connections, start
-			// counts 2, 4 and 6 count as started, while 1, 3 and 5 do not.
+			// count 2 counts as started, while 1 does not.
 			return startedRequestCount > 0 && startedRequestCount % connectionCount == 0;
 		}
 

@@ -254,9 +254,9 @@ internal abstract class VmsAlarmClientDataProvider: BaseDataProviderControl
             if (!hasMorePages || ct.IsCancellationRequested)
                 break;
 
-            // Progress estimate. Example: for a range of 100 s whose last page ended 30 s before
-            // To, progress is 30/100 = 0.3. It is clamped to 0..1.
-            var totalLength = (timeRange.To - lastPlaybackTimestamp).TotalSeconds;
+            // Progress estimate. Example: for a range of 100 s whose last page ended 30 s after
+            // From, progress is 30/100 = 0.3. It is clamped to 0..1.
+            var totalLength = (lastPlaybackTimestamp - timeRange.From).TotalSeconds;
             Progress = Math.Min(1, Math.Max(0, totalLength / timeRange.Duration.TotalSeconds));
             NotifyNewData(false);
             page++;

@@ -80,11 +80,10 @@ namespace Telvonex.EventExplorer.Dashboard.DataSources
             foreach (var child in GetItemChildren(configurationItem))
             {
                 ct.ThrowIfCancellationRequested();
-                // This checks the parent item, not the child, so a folder holding device items is
-                // itself added once per child.
-                if (IsDevice(configurationItem))
+                // Device children are added; other children are searched recursively.
+                if (IsDevice(child))
                 {
-                    if (TryGetItem(configurationItem, deviceKind, out var item))
+                    if (TryGetItem(child, deviceKind, out var item))
                     {
                         items.Add(item);
                     }

@@ -31,7 +31,11 @@ namespace Telvonex.EventExplorer.Dashboard.DataSources.Aoa.Api
 
                 // Scenarios with no devices are dropped, since Min would throw on an empty list. A
                 // scenario listing devices 2 and 1 gets device id 1.
-                return apiResponse.Data.Scenarios
+                var scenarios = apiResponse?.Data?.Scenarios;
+                if (scenarios == null) {
+                    throw new AoaApiException("Couldn't get scenarios from camera");
+                }
+                return scenarios
                     .Where(r => r.Devices.Count >= 1)
                     .Select(r => new AoaScenario(r.Name, r.Devices.Select(d => d.Id).Min(), r.Id, r.Type))
                     .ToList();

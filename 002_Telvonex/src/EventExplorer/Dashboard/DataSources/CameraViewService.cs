@@ -220,7 +220,8 @@ namespace Telvonex.EventExplorer.Dashboard.DataSources
                 return cameraDevice.InputEventFolder.InputEvents
                     .Select(i => Configuration.Instance.GetItem(Guid.Parse(i.Id), Kind.InputEvent))
                     .Where(d => d != null)
-                    .Where(d => d.Enabled);
+                    .Where(d => d.Enabled)
+                    .ToList();
             }
             catch (Exception ex)
             {

@@ -55,10 +55,10 @@ namespace Telvonex.EventExplorer.Dashboard.Services
         public void ExportAsCsv(IEnumerable<DataRow> dataRows, IEnumerable<TransformedColumn> columns, string chartName, TimeInfo timeInfo)
         {
             // Header names are wrapped in single quotes. Cell values are written with ToString and
-            // are not quoted.
+            // are quoted when they contain the separator, a double quote or a line break.
             var headers = string.Join(csvSeparator, columns.Select(c => $"'{c.DisplayName}'"));
             var content = headers + Environment.NewLine;
-            content += string.Join(Environment.NewLine, dataRows.Select(row => string.Join(csvSeparator, columns.Select(c => row[c.Key].ToString()))));
+            content += string.Join(Environment.NewLine, dataRows.Select(row => string.Join(csvSeparator, columns.Select(c => QuoteCsvValue(row[c.Key].ToString())))));
 
             ExportToFile(chartName, "CSV", Resources.CsvFilter, timeInfo, fileName => { File.WriteAllText(fileName, content); });
         }
@@ -134,6 +134,13 @@ namespace Telvonex.EventExplorer.Dashboard.Services
             }
 
             return fileName;
+        }
+
+        private string QuoteCsvValue(string value)
+        {
+            if (value.Contains(csvSeparator) || value.Contains("\"") || value.Contains("\n") || value.Contains("\r"))
+                return "\"" + value.Replace("\"", "\"\"") + "\"";
+            return value;
         }
 
         private byte[] GetPng(BitmapSource bitmapSource)

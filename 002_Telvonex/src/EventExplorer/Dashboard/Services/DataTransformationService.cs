@@ -298,11 +298,11 @@ namespace Telvonex.EventExplorer.Dashboard.Services
 
 			var combinations = GetAllGroupCombinations(querySchemaStateEpochs, nonTemporalGroupColumns);
 
-			// Time steps are ordered by their string form, which follows time order only if that
-			// text sorts in time order. Steps are also only those that appear in the data, so a
-			// fully empty step is never added.
+			// Time steps are ordered by their own values, so date values follow time order.
+			// Steps are also only those that appear in the data, so a fully empty step is never
+			// added.
 			var timeGroups = querySchemaStateEpochs
-				.GroupBy(r => r[temporalKey].ToString())
+				.GroupBy(r => r[temporalKey])
 				.OrderBy(g => g.Key);
 
 			IList<DataRow> precedingTimeStep = null;

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Media.Imaging;
 using System.Windows.Media;
 using System.Windows;
@@ -22,7 +23,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
             view.Arrange(new Rect(imageSize));
             // The cast to int drops fractional pixels, and 96 DPI maps one device-independent unit
             // to one pixel.
-            var rtb = new RenderTargetBitmap((int)imageSize.Width, (int)imageSize.Height, 96, 96, PixelFormats.Pbgra32);
+            var rtb = new RenderTargetBitmap(Math.Max(1, (int)imageSize.Width), Math.Max(1, (int)imageSize.Height), 96, 96, PixelFormats.Pbgra32);
             rtb.Render(view);
             return rtb;
         }

@@ -51,7 +51,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
                 // The order is: keep a colour already given to this value, then the hinted colour
                 // of a known value, then the first palette colour neither reserved nor used, then
                 // the least used colour. The least used step is reached only when every free
-                // palette colour is taken, so UsedColors is never empty there.
+                // palette colour is taken; with no colour used yet it gives the first palette colour.
                 result = GetUsedColor(columnPalette, value) ?? GetHintedColor(columnDefinition, value) ?? GetFirstAvailableColor(columnDefinition, columnPalette) ?? GetLeastUsedColor(columnPalette);
                 // Storing the result keeps the same value on the same colour on every later call.
                 columnPalette.UsedColors[value] = result;
@@ -82,6 +82,10 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
         private ThemedColor GetLeastUsedColor(ColumnPalette columnPalette)
         {
             var colorGroups = columnPalette.UsedColors.GroupBy(uc => uc.Value);
+            if (!colorGroups.Any())
+            {
+                return GetFirstColor();
+            }
             int minUsed = colorGroups.Min(g => g.Count());
             // On a tie in use count, the colour that appears first in the grouping wins.
             return colorGroups.FirstOrDefault(g => g.Count() == minUsed).Key;

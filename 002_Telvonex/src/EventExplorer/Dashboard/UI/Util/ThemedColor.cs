@@ -59,7 +59,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
 
         public override int GetHashCode()
         {
-            // Equality rests on this hash, so two colours count as equal when their sums collide,
+            // Equality compares the dark and light colours only,
             // and hint and palette flag play no part. For example, the same dark and light pair
             // with different hints compares equal.
             return colorDark.GetHashCode() + 17 * colorLight.GetHashCode();
@@ -67,8 +67,8 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
 
         public override bool Equals(object obj)
         {
-            // A null argument throws here rather than returning false.
-            return obj.GetHashCode() == GetHashCode();
+            // A null argument or a foreign object returns false.
+            return obj is ThemedColor other && other.colorDark == colorDark && other.colorLight == colorLight;
         }
     }
 }

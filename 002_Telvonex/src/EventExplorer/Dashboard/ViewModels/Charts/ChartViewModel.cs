@@ -145,7 +145,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
         /// </summary>
         public void UpdateGlobalDataSources(IList<IDataSource> globalDataSources)
         {
-            if (!Chart.DataSources?.Any() == true)
+            if (Chart.DataSources?.Any() != true)
             {
                 DataSources = globalDataSources ?? new List<IDataSource>();
             }

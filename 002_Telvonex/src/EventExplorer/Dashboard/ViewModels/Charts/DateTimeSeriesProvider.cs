@@ -98,7 +98,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 
             return new Telvonex
             {
-                MinLimit = origoZero ? 0 : values.Min(),
+                MinLimit = origoZero ? 0 : (values.Any() ? values.Min() : (double?)null),
                 ShowSeparatorLines = true
             };
         }

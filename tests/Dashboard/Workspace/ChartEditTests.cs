@@ -1,4 +1,5 @@
 using System.Linq;
+using Telvonex.EventExplorer.Dashboard.Data.Charts;
 using Telvonex.EventExplorer.Dashboard.Services;
 using Telvonex.EventExplorer.Dashboard.Templates;
 using Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts;
@@ -51,6 +52,21 @@ namespace Telvonex.Tests.Dashboard.Workspace
 
             var stored = Assert.Single(service.GetDashboardDescription(dashboard.Id).Charts);
             Assert.Equal((chart.Id, "Gate traffic", otherSize.Kind), (stored.Id, stored.Title, stored.Size.Kind));
+        }
+
+        [Fact]
+        public void AChartSavedInASizeItsTemplateDoesNotOfferIsSavedInTheTemplateSize()
+        {
+            var dashboard = NewDashboard();
+            var template = new TemplateLibrary().Templates.First(t => t.UserCanAddToDashboard
+                && !t.Components.First(c => c.Component.Placement.HasFlag(ChartPlacement.Primary)).Component.SupportedSizeKinds.HasFlag(ChartSizeKind.S));
+            var chart = new ChartDescription(templateId: template.Id, filterId: template.FilterOptions.FirstOrDefault()?.Id ?? default, size: new ChartSizeDescription(ChartSizeKind.S));
+            service.AddOrReplaceChart(dashboard.Id, chart);
+            var panel = new ChartEditSidePanelViewModel(dashboard.Id, chart.Id);
+            Assert.IsType<CustomizeTemplatePage1ViewModel>(panel.CurrentPageVM).NextPageCommand.Execute(null);
+
+            Assert.True(WorkspaceSite.Apply(panel)?.Applied);
+            Assert.Equal(ChartSizeKind.Undefined, Assert.Single(service.GetDashboardDescription(dashboard.Id).Charts).Size.Kind);
         }
 
         [Fact]

@@ -109,7 +109,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts
                     this.customizeTemplateVM.CustomizeTextsVM.Title,
                     this.customizeTemplateVM.CustomizeTextsVM.Subtitle,
                     this.customizeTemplateVM.CustomizeTextsVM.InfoText,
-                    this.customizeTemplateVM.CustomizeChartSizeVM.SelectedChartSizeVM.ChartSizeDescription,
+                    this.customizeTemplateVM.CustomizeChartSizeVM.SelectedChartSizeVM?.ChartSizeDescription ?? new ChartSizeDescription(),
                     timeRangeCollection,
                     this.customizeTemplateVM.CustomizeDataSourcesVM.DataSourceCollection);
 

@@ -89,9 +89,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Charts.DataSourc
 			{
 				// The current selections are captured before reloading, because the load clears
 				// the scenario list and re-applies these by scenario ID.
-				IEnumerable<Selection> selections = from vm in ScenarioVMs
+				IEnumerable<Selection> selections = (from vm in ScenarioVMs
 					where vm.IsSelected
-					select new Selection(vm.Scenario.ScenarioId, vm.IsSelectedNegative);
+					select new Selection(vm.Scenario.ScenarioId, vm.IsSelectedNegative)).ToList();
 				await LoadScenariosAsync(selections);
 			}
 			catch (Exception ex)

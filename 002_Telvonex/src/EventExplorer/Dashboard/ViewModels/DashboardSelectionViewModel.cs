@@ -131,17 +131,22 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels
 
         private void RefreshDashboardList()
         {
-            // This flag is not reset if the repository throws, so later selections would stay
+            // This flag is reset even if the repository throws, so later selections do not stay
             // silent.
             isRefreshingList = true;
 
-            Dashboards.Clear();
-            foreach (var dashboard in DashboardRepository.Instance.GetVisibleDashboards())
+            try
             {
-                Dashboards.Add(dashboard);
+                Dashboards.Clear();
+                foreach (var dashboard in DashboardRepository.Instance.GetVisibleDashboards())
+                {
+                    Dashboards.Add(dashboard);
+                }
             }
-
-            isRefreshingList = false;
+            finally
+            {
+                isRefreshingList = false;
+            }
             NoDashboards = Dashboards.Count == 0;
         }
 

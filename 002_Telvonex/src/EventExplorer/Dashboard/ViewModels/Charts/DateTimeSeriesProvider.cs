@@ -125,11 +125,11 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
             // The bin indices cover the whole range, with the last index rounded up. For example,
             // a 2 h range with 1 h bins starting on the hour gives indices k..k+2, so three
             // points.
-            var startIntervalIdx = (int)Math.Floor((double)StartTick / binTicks);
-            var endIntervalIdx = (int)Math.Ceiling((double)EndTick / binTicks);
+            var startIntervalIdx = (long)Math.Floor((double)StartTick / binTicks);
+            var endIntervalIdx = (long)Math.Ceiling((double)EndTick / binTicks);
 
             var ts = new List<DateTime>();
-            for (int i = startIntervalIdx; i <= endIntervalIdx; i++)
+            for (long i = startIntervalIdx; i <= endIntervalIdx; i++)
             {
                 // Each timestamp is the middle of its bin, so index i sits at (i + 0.5) × bin
                 // ticks.

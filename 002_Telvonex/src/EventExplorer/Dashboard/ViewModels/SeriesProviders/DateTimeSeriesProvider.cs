@@ -127,10 +127,10 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
         {
             var binsize = timeBinTransform.BinSize.Span.Ticks;
 
-            // The cast to int limits the bin index range; very small bins over tick-based dates
-            // can overflow it.
-            var first = (int)Math.Floor(telvonexInfo.StartTick / binsize);
-            var last = (int)Math.Ceiling(telvonexInfo.EndTick / binsize);
+            // Bin indices are kept as long so that very small bins over tick-based dates
+            // stay in range.
+            var first = (long)Math.Floor(telvonexInfo.StartTick / binsize);
+            var last = (long)Math.Ceiling(telvonexInfo.EndTick / binsize);
 
             var timestamps = new List<DateTime>();
             for (var i = first; i <= last; i++)

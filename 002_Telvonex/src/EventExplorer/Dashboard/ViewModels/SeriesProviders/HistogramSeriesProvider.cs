@@ -105,7 +105,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
                 int labelIndex = (int)Math.Floor(row.Field<double>(x.Key) / this.binSize);
                 double metric = row.Field<double>(y.Key);
 
-                if (this.labels.Count <= labelIndex) // test die and the series nulls can cause labels to be out of bound, just return default
+                if (labelIndex < 0 || this.labels.Count <= labelIndex) // test die and the series nulls can cause labels to be out of bound, just return default
                 {
                     return new LabeledPoint();
                 }

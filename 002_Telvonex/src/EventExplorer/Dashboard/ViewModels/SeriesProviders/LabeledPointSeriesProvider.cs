@@ -65,7 +65,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)
         {
-            rows = rows.OrderBy(row => row[x.Key]);
+            rows = rows.OrderBy(row => row[x.Key].ToString());
 
             ISeries result = seriesType.GetConstructor(Type.EmptyTypes).Invoke(null) as ISeries;
             result.Values = rows.Select(row =>

@@ -7,11 +7,11 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels
     internal class TimeRangeViewModel
     {
         /// <summary>
-        /// Static fields are evaluated once, so Today and Yesterday stay fixed to the date the type
-        /// was first used, in local time. Today ends one tick before the next midnight.
+        /// Static properties are evaluated on every access, so Today and Yesterday follow the current
+        /// date, in local time. Today ends one tick before the next midnight.
         /// </summary>
-        private static TimeRange todayRange = new TimeRange(DateTime.Today, DateTime.Today + TimeSpan.FromDays(1) - TimeSpan.FromTicks(1));
-        private static TimeRange yesterdayRange = new TimeRange(DateTime.Today - TimeSpan.FromDays(1), DateTime.Today - TimeSpan.FromTicks(1));
+        private static TimeRange todayRange => new TimeRange(DateTime.Today, DateTime.Today + TimeSpan.FromDays(1) - TimeSpan.FromTicks(1));
+        private static TimeRange yesterdayRange => new TimeRange(DateTime.Today - TimeSpan.FromDays(1), DateTime.Today - TimeSpan.FromTicks(1));
 
         private TimeRange? timeRange;
         private TimeSpan? duration;

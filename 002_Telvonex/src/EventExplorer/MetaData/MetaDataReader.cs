@@ -188,6 +188,7 @@ namespace Telvonex.EventExplorer.MetaData
             lock (ThisLock)
             {
                 MetaDataReader.breakLoop = false;
+                List<MetadataPlaybackSource> openedSources = new List<MetadataPlaybackSource>();
                 try
                 {
                     // OnClear and OnNewMetadata are invoked without a null check, so both must be
@@ -204,6 +205,7 @@ namespace Telvonex.EventExplorer.MetaData
                         {
                             MetadataPlaybackSource source = null;
                             source = new MetadataPlaybackSource(item);
+                            openedSources.Add(source);
                             try
                             {
                                 source.Init();
@@ -303,6 +305,20 @@ namespace Telvonex.EventExplorer.MetaData
                 {
                     Tracker.Instance.TrackError("Exception at MetadataFetchThread", exception);
                 }
+                finally
+                {
+                    foreach (MetadataPlaybackSource openedSource in openedSources)
+                    {
+                        try
+                        {
+                            openedSource.Close();
+                        }
+                        catch (Exception exception)
+                        {
+                            Tracker.Instance.TrackError("Exception at MetadataFetchThread", exception);
+                        }
+                    }
+                }
 
             }
 
@@ -395,7 +411,7 @@ namespace Telvonex.EventExplorer.MetaData
                 return false;
             }
 
-            if (range == SearchTimeRange.Month && timeDiff > 217 * 24 * 60)
+            if (range == SearchTimeRange.Month && timeDiff > 30 * 24 * 60)
             {
                 return false;
             }

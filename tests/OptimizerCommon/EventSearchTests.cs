@@ -71,6 +71,7 @@ namespace Telvonex.Tests.OptimizerCommon
             var matches = Search(searcher, site, T0.AddSeconds(-1), T0.AddHours(1));
 
             Assert.Equal(new[] { "ABC123", "XYZ987" }, matches.Select(m => m.SimpleItems.Single(i => i.Name == "text").Value).OrderBy(p => p));
+            Assert.Equal(T0, matches.Single(m => m.SimpleItems.Single(i => i.Name == "text").Value == "ABC123").Timestamp);
             Assert.Equal(AcapType.FfGroup, Assert.Single(searcher.AcapsFound));
         }
     }

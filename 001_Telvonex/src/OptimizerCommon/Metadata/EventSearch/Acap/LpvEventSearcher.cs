@@ -148,6 +148,8 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch.Acap
             }
             else
             {
+                if (bestGuesses[fqid].ContainsKey(carId))
+                    simpleEvent.DeviceUtcTime = bestGuesses[fqid][carId].SimpleEvent.DeviceUtcTime;
                 bestGuesses[fqid][carId] = queueItem;
             }
         }

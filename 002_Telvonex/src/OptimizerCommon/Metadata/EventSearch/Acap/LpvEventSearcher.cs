@@ -145,7 +145,11 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch.Acap
                 bestGuesses[fqid][carId].SimpleEvent.DeviceUtcTime > simpleEvent.DeviceUtcTime)
                 bestGuesses[fqid][carId].SimpleEvent.DeviceUtcTime = simpleEvent.DeviceUtcTime;
             else
+            {
+                if (bestGuesses[fqid].ContainsKey(carId))
+                    simpleEvent.DeviceUtcTime = bestGuesses[fqid][carId].SimpleEvent.DeviceUtcTime;
                 bestGuesses[fqid][carId] = queueItem;
+            }
 
         }
 

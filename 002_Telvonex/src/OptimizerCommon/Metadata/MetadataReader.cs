@@ -22,7 +22,7 @@ namespace Telvonex.OptimizerCommon.Metadata
             lastTimestampList = new Dictionary<Item, DateTime>();
             List<Task> taskList = new List<Task>();
             // Devices with an empty range or no device start no task, yet CalculateDataRanges
-            // still gives each listed device an entry.
+            // still gives each listed non-null device an entry.
             foreach (DeviceParameters dp in searchParameters.DeviceParameters.Where(d => !d.TimeRange.IsEmpty))
             {
                 if (dp.Device != null)
@@ -109,6 +109,10 @@ namespace Telvonex.OptimizerCommon.Metadata
             foreach (DeviceParameters deviceParameter in searchParameters.DeviceParameters)
             {
                 TimeRange value;
+                if (deviceParameter.Device == null)
+                {
+                    continue;
+                }
                 if (lastTimestampList.ContainsKey(deviceParameter.Device))
                 {
                     DateTime dateTime = lastTimestampList[deviceParameter.Device];

@@ -29,7 +29,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                     {
                         // Before any data arrives, the searched range collapses to the start
                         // point: From when ascending, To when descending.
-                        var latestPosition = ascendingOrder ? timeRange.From : timeRange.To;
+                        var latestPosition = ascendingOrder ? timeRange.From.ToUniversalTime() : timeRange.To.ToUniversalTime();
                         // A fresh source is opened for every time range and the previous one
                         // closed first.
                         metadataPlaybackSource?.Close();
@@ -55,7 +55,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                             }
                             // If cancelled midway, the recorded range stops at the last delivered
                             // metadata, not at the requested end.
-                            searchedRangeCollection.Add(new TimeRange(timeRange.From, latestPosition));
+                            searchedRangeCollection.Add(new TimeRange(timeRange.From.ToUniversalTime(), latestPosition));
                         }
                         else
                         {
@@ -72,7 +72,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                                 latestPosition = metadataTime;
                                 metadata = metadataPlaybackSource.GetPrevious();
                             }
-                            searchedRangeCollection.Add(new TimeRange(latestPosition, timeRange.To));
+                            searchedRangeCollection.Add(new TimeRange(latestPosition, timeRange.To.ToUniversalTime()));
                         }
                     }
                 }

@@ -49,7 +49,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                     {
                         // Starts at the near edge of the range, so a range with no content records
                         // an empty or one-point examined span.
-                        DateTime lastKnownTimestamp = ascendingOrder ? timeRange.From : timeRange.To;
+                        DateTime lastKnownTimestamp = ascendingOrder ? timeRange.From.ToUniversalTime() : timeRange.To.ToUniversalTime();
 
                         // A new source for each range; the previous one is closed first.
                         source?.Close();
@@ -67,8 +67,8 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                             while (!ct.IsCancellationRequested && e != null)
                             {
                                 var currentTime = e.DateTime.ToUniversalTime();
-                                // The first jump is measured from timeRange.From in its original
-                                // Kind, while currentTime is UTC.
+                                // The first jump is measured from timeRange.From in UTC, like
+                                // currentTime.
                                 var currentTimeJump = currentTime - lastKnownTimestamp;
                                 if (currentTime > to)
                                 {
@@ -96,7 +96,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                             // Records only the part reached: from the start to the last content
                             // time handed on, so a stop for cancel, end of data or a backwards
                             // jump shortens it.
-                            actualTimeRanges.Add(new TimeRange(timeRange.From, lastKnownTimestamp));
+                            actualTimeRanges.Add(new TimeRange(from, lastKnownTimestamp));
                         }
                         else // Descending order
                         {
@@ -128,7 +128,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                             }
                             // Records from the earliest content time handed on up to the range
                             // end.
-                            actualTimeRanges.Add(new TimeRange(lastKnownTimestamp, timeRange.To));
+                            actualTimeRanges.Add(new TimeRange(lastKnownTimestamp, to));
                         }
 
                     }

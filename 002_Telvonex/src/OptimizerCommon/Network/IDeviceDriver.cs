@@ -14,10 +14,9 @@ namespace Telvonex.OptimizerCommon.Network
         ContentType = (1 << 0),
         BinaryPost = (1 << 1),
         /// <summary>
-        /// The value 3 is ContentType | BinaryPost, so a flag test for CustomMethod passes only
-        /// when both of those bits are set.
+        /// Has its own bit, so a flag test for CustomMethod is independent of the other flags.
         /// </summary>
-        CustomMethod = 3
+        CustomMethod = (1 << 2)
     }
 
     internal interface IDeviceDriver

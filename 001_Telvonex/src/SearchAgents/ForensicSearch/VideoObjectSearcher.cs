@@ -361,8 +361,8 @@ namespace Telvonex.SearchAgents.ForensicSearch
             Point endPoint = lastRect.CenterOfGravity;
 
             // Travel is measured between the centres of the first and last boxes only. A movement
-            // of at most TravelDirectionTreshold on an telvonex yields no direction on that
-            // telvonex, so a still object matches no selected direction.
+            // of at most TravelDirectionTreshold on an axis yields no direction on that
+            // axis, so a still object matches no selected direction.
             double travelX = endPoint.X - startPoint.X;
             double travelY = endPoint.Y - startPoint.Y;
 

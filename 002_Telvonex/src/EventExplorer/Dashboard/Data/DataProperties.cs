@@ -19,7 +19,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data
 		/// <param name="isPositive">Does the scale go negative?</param>
 		/// <param name="hasTrueZero">Is a label for zero possible, or does the scale begin at some positive value?</param>
 		/// <param name="isBinned">Is the scale finite with buckets or pseudo-infinite with gradient data?</param>
-		/// <param name="isPeriodic">Is this scale a circular telvonex? (i.e, positional angle data) </param>
+		/// <param name="isPeriodic">Is this scale a circular axis? (i.e, positional angle data) </param>
 		/// <param name="isPrimaryKey">In some databases, is this scale a primary key?</param>
 		/// <param name="requiresTemporalSorting">If TRUE, it is expected that the data source provides a temporal timestamp in a column of type System.DateTime</param>
 		/// <param name="isState">Used to differentiate Stats (no temporal column) from State (with temporal columns)</param>

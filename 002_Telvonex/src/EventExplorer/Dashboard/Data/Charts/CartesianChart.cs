@@ -15,8 +15,8 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Charts
         public bool LineSmoothing { get; } = true;
 
         public CartesianChart(TransformedColumn x, TransformedColumn metric,
-            VisualizationType vizType, string xTelvonexLabel = null, string metricTelvonexLabel = null, 
-            bool autoXTelvonexLabel = false, bool autoMetricTelvonexLabel = false,
+            VisualizationType vizType, string xAxisLabel = null, string metricAxisLabel = null, 
+            bool autoXAxisLabel = false, bool autoMetricAxisLabel = false,
             ChartPlacement placement = ChartPlacement.Primary,
             bool? showTooltips = null,
             bool lineSmoothing = true,
@@ -26,8 +26,8 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Charts
             X = x;
             Metric = metric;
             // The automatic label takes precedence over an explicit one when both are set.
-            XTelvonexLabel = autoXTelvonexLabel ? x.DisplayName : xTelvonexLabel;
-            MetricTelvonexLabel = autoMetricTelvonexLabel ? metric.DisplayName : metricTelvonexLabel;
+            XAxisLabel = autoXAxisLabel ? x.DisplayName : xAxisLabel;
+            MetricAxisLabel = autoMetricAxisLabel ? metric.DisplayName : metricAxisLabel;
             this.VisualizationType = vizType;
             
             if (showTooltips != null)
@@ -62,8 +62,8 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Charts
             }
         }
 
-        public string MetricTelvonexLabel { get; }
+        public string MetricAxisLabel { get; }
 
-        public string XTelvonexLabel { get; }
+        public string XAxisLabel { get; }
     }
 }

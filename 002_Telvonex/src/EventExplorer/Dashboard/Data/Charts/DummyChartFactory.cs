@@ -66,7 +66,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Charts
 
         private IEnumerable<Chart> CreateAlarmCharts()
         {
-            // Hourly time bins on the timestamp give the X telvonex of the stacked alarm chart.
+            // Hourly time bins on the timestamp give the X axis of the stacked alarm chart.
             var alarmsPerHour = new TransformedColumn(
                 BaseDataProvider.TimestampColumn,
                 new List<ITransform>()

@@ -10,13 +10,13 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Charts
         /// groups.
         /// </summary>
         public StackedCartesianChart(TransformedColumn x, TransformedColumn metric,
-            TransformedColumn group,VisualizationType vizType, string xTelvonexLabel = null, string metricTelvonexLabel = null, 
-            bool autoXTelvonexLabel = false, bool autoMetricTelvonexLabel = false,
+            TransformedColumn group,VisualizationType vizType, string xAxisLabel = null, string metricAxisLabel = null, 
+            bool autoXAxisLabel = false, bool autoMetricAxisLabel = false,
             ChartPlacement placement = ChartPlacement.Primary,
             bool? showTooltips = null,
             bool lineSmoothing = true,
             List<TransformPass> transformPasses = null)
-                : base(x, metric, vizType, xTelvonexLabel, metricTelvonexLabel, autoXTelvonexLabel, autoMetricTelvonexLabel, placement, showTooltips, lineSmoothing, transformPasses)
+                : base(x, metric, vizType, xAxisLabel, metricAxisLabel, autoXAxisLabel, autoMetricAxisLabel, placement, showTooltips, lineSmoothing, transformPasses)
         {
             this.Group = group;
         }

@@ -22,10 +22,10 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
       TitleColor = TelvonexColors.Grey2,
       SubTitleColor = TelvonexColors.Grey5,
       GridLineColor = TelvonexColors.Grey9,
-      TelvonexTickColor = TelvonexColors.Grey7,
-      TelvonexSubTickColor = TelvonexColors.Grey8,
-      TelvonexTickLabelColor = TelvonexColors.Grey7,
-      TelvonexLabelColor = TelvonexColors.Grey7,
+      AxisTickColor = TelvonexColors.Grey7,
+      AxisSubTickColor = TelvonexColors.Grey8,
+      AxisTickLabelColor = TelvonexColors.Grey7,
+      AxisLabelColor = TelvonexColors.Grey7,
       LegendColor = TelvonexColors.Grey5,
       DataPalette = ColorPalettes.DarkPalette,
       TooltipBackground = TelvonexColors.Grey9,
@@ -41,10 +41,10 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
       TitleColor = TelvonexColors.Grey9,
       SubTitleColor = TelvonexColors.Grey7,
       GridLineColor = TelvonexColors.Grey3,
-      TelvonexTickColor = TelvonexColors.Grey4,
-      TelvonexSubTickColor = TelvonexColors.Grey3,
-      TelvonexTickLabelColor = TelvonexColors.Grey5,
-      TelvonexLabelColor = TelvonexColors.Grey5,
+      AxisTickColor = TelvonexColors.Grey4,
+      AxisSubTickColor = TelvonexColors.Grey3,
+      AxisTickLabelColor = TelvonexColors.Grey5,
+      AxisLabelColor = TelvonexColors.Grey5,
       LegendColor = TelvonexColors.Grey7,
       DataPalette = ColorPalettes.LightPalette,
       TooltipBackground = Color.White,
@@ -61,15 +61,15 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
     public Color TitleColor { get; set; } 
     public Color SubTitleColor { get; set; } 
     public Color GridLineColor { get; set; } 
-    public Color TelvonexSubTickColor { get; set; }
-    public Color TelvonexTickColor { get; set; }
-    public Color TelvonexTickLabelColor { get; set; }
-    public Color TelvonexLabelColor { get; set; }
+    public Color AxisSubTickColor { get; set; }
+    public Color AxisTickColor { get; set; }
+    public Color AxisTickLabelColor { get; set; }
+    public Color AxisLabelColor { get; set; }
     public Color LegendColor { get; set; }
 
     public double LegendFontSize => 12;
-    public double TelvonexTickLabelFontSize => 10;
-    public double TelvonexLabelFontSize => 12;
+    public double AxisTickLabelFontSize => 10;
+    public double AxisLabelFontSize => 12;
     public float StrokeThickness => 2.0f;
     public double PointGeometrySize => 5.0;
 

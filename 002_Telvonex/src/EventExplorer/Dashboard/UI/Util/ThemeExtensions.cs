@@ -26,7 +26,7 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
             // After locking the theme, it can't be changed anymore unless "LiveCharts.HasTheme" is set to false. Once the theme is configured, we prevent saving any additional changes
             LiveCharts.HasTheme = true;
 
-            // The rules run as LiveCharts styles each telvonex and series, reading the current chart
+            // The rules run as LiveCharts styles each axis and series, reading the current chart
             // theme each time a rule runs, not once at setup.
             return settings.HasTheme(theme => {
                 // Configure Animations
@@ -40,34 +40,34 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util
                 // Series without a set colour take theirs from the theme's data palette in order.
                 theme.Colors = currentTheme.DataPalette;
 
-                theme.HasRuleForAxes(telvonex =>
+                theme.HasRuleForAxes(axis =>
                 {
-                    telvonex.TextSize = currentTheme.TelvonexTickLabelFontSize;
-                    telvonex.ShowSeparatorLines = true;
+                    axis.TextSize = currentTheme.AxisTickLabelFontSize;
+                    axis.ShowSeparatorLines = true;
 
-                    var telvonexNameColor = currentTheme.TelvonexLabelColor.ToSolidPaint();
-                    telvonexNameColor.FontFamily = "Segoe UI";
+                    var axisNameColor = currentTheme.AxisLabelColor.ToSolidPaint();
+                    axisNameColor.FontFamily = "Segoe UI";
 
-                    telvonex.NamePaint = telvonexNameColor;
-                    telvonex.NameTextSize = 13;
-                    telvonex.NamePadding = new Padding(0);
+                    axis.NamePaint = axisNameColor;
+                    axis.NameTextSize = 13;
+                    axis.NamePadding = new Padding(0);
 
                     // This replaces the tick font size set from the theme above, so the theme's
                     // tick size has no effect.
-                    telvonex.TextSize = 11;
-                    telvonex.LabelsPaint = currentTheme.TelvonexTickLabelColor.ToSolidPaint();
-                    telvonex.LabelsPaint.FontFamily = "Segoe UI";
+                    axis.TextSize = 11;
+                    axis.LabelsPaint = currentTheme.AxisTickLabelColor.ToSolidPaint();
+                    axis.LabelsPaint.FontFamily = "Segoe UI";
 
                     // Both branches use the grid colour, and only cartesian axes get the extra
                     // padding.
-                    if (telvonex is ICartesianAxis cartesianTelvonex)
+                    if (axis is ICartesianAxis cartesianAxis)
                     {
-                        telvonex.SeparatorsPaint = currentTheme.GridLineColor.ToSolidPaint();
-                        cartesianTelvonex.Padding = new Padding(5);
+                        axis.SeparatorsPaint = currentTheme.GridLineColor.ToSolidPaint();
+                        cartesianAxis.Padding = new Padding(5);
                     }
                     else
                     {
-                        telvonex.SeparatorsPaint = currentTheme.GridLineColor.ToSolidPaint();
+                        axis.SeparatorsPaint = currentTheme.GridLineColor.ToSolidPaint();
                     }
                 })
                 .HasRuleForAnySeries(series =>

@@ -40,12 +40,12 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
     protected static double DefaultLineSmoothingFactor => 0.5;
     protected CartesianChart CartesianChart => Component as CartesianChart;
     /// <summary>
-    /// Bar charts are horizontal, so the category telvonex sits on Y. Zoom, limits and telvonex placement
+    /// Bar charts are horizontal, so the category axis sits on Y. Zoom, limits and axis placement
     /// all swap accordingly.
     /// </summary>
     protected bool FlipAxes => VisualizationType == VisualizationType.Bar;
-    protected Axis PrimaryTelvonex => FlipAxes ? YAxes.FirstOrDefault() : XAxes.FirstOrDefault();
-    protected Axis SecondaryTelvonex => FlipAxes ? XAxes.FirstOrDefault() : YAxes.FirstOrDefault();
+    protected Axis PrimaryAxis => FlipAxes ? YAxes.FirstOrDefault() : XAxes.FirstOrDefault();
+    protected Axis SecondaryAxis => FlipAxes ? XAxes.FirstOrDefault() : YAxes.FirstOrDefault();
     protected double? MinLimit { get; set; }
     protected double? MaxLimit { get; set; }
     protected TransformedColumn X => CartesianChart.X;
@@ -76,23 +76,23 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
     }
 
     /// <summary>
-    /// The button is hidden while the primary telvonex still has the limits captured after the last
+    /// The button is hidden while the primary axis still has the limits captured after the last
     /// data load, that is, when the chart is not zoomed.
     /// </summary>
-    public Visibility ClearZoomVisibility => MinLimit == PrimaryTelvonex?.MinLimit && MaxLimit == PrimaryTelvonex?.MaxLimit
+    public Visibility ClearZoomVisibility => MinLimit == PrimaryAxis?.MinLimit && MaxLimit == PrimaryAxis?.MaxLimit
         ? Visibility.Collapsed
         : Visibility.Visible;
 
     /// <summary>
     /// Restores the limits captured after the last load, which undoes any zoom or pan on the
-    /// primary telvonex.
+    /// primary axis.
     /// </summary>
     public ICommand ClearZoomCommand => new RelayCommand(() =>
     {
-      if (PrimaryTelvonex is not null)
+      if (PrimaryAxis is not null)
       {
-        PrimaryTelvonex.MinLimit = MinLimit;
-        PrimaryTelvonex.MaxLimit = MaxLimit;
+        PrimaryAxis.MinLimit = MinLimit;
+        PrimaryAxis.MaxLimit = MaxLimit;
       }
     });
 
@@ -136,37 +136,37 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 
       Series.Add(series);
 
-      var xTelvonex = seriesProvider.GetXTelvonex();
-      var yTelvonex = seriesProvider.GetYTelvonex();
-      // Names are assigned before any swap, so the category label stays with the category telvonex and
-      // the metric label with the value telvonex.
-      xTelvonex.Name = CartesianChart.XTelvonexLabel;
-      yTelvonex.Name = CartesianChart.MetricTelvonexLabel;
+      var xAxis = seriesProvider.GetXAxis();
+      var yAxis = seriesProvider.GetYAxis();
+      // Names are assigned before any swap, so the category label stays with the category axis and
+      // the metric label with the value axis.
+      xAxis.Name = CartesianChart.XAxisLabel;
+      yAxis.Name = CartesianChart.MetricAxisLabel;
 
       if (FlipAxes)
       {
-        XAxes.Add(yTelvonex);
-        YAxes.Add(xTelvonex);
+        XAxes.Add(yAxis);
+        YAxes.Add(xAxis);
       }
       else
       {
-        XAxes.Add(xTelvonex);
-        YAxes.Add(yTelvonex);
+        XAxes.Add(xAxis);
+        YAxes.Add(yAxis);
       }
 
-      // The limits are captured after the axes are added, so PrimaryTelvonex is not null here because
+      // The limits are captured after the axes are added, so PrimaryAxis is not null here because
       // rows were non-empty. These captured limits are the baseline for ClearZoom.
-      MinLimit = PrimaryTelvonex!.MinLimit;
-      MaxLimit = PrimaryTelvonex.MaxLimit;
-      // Each load subscribes the handler to a fresh telvonex object. The old axes are cleared from the
+      MinLimit = PrimaryAxis!.MinLimit;
+      MaxLimit = PrimaryAxis.MaxLimit;
+      // Each load subscribes the handler to a fresh axis object. The old axes are cleared from the
       // collections but are not unsubscribed.
-      PrimaryTelvonex.PropertyChanged += PrimaryTelvonex_PropertyChanged;
+      PrimaryAxis.PropertyChanged += PrimaryAxis_PropertyChanged;
     }
 
-    protected void PrimaryTelvonex_PropertyChanged(object sender, PropertyChangedEventArgs e)
+    protected void PrimaryAxis_PropertyChanged(object sender, PropertyChangedEventArgs e)
     {
-      if (e.PropertyName == nameof(PrimaryTelvonex.MinLimit) ||
-          e.PropertyName == nameof(PrimaryTelvonex.MaxLimit))
+      if (e.PropertyName == nameof(PrimaryAxis.MinLimit) ||
+          e.PropertyName == nameof(PrimaryAxis.MaxLimit))
       {
         // This is a property changed event to do with binding changes in the user interface only.
         OnPropertyChanged(nameof(ClearZoomVisibility));

@@ -12,12 +12,12 @@ using System.Linq;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 {
-    using Telvonex = LiveChartsCore.SkiaSharpView.Telvonex;
+    using Axis = LiveChartsCore.SkiaSharpView.Axis;
 
     internal class DateTimeSeriesProvider : ISeriesProvider
     {
         private string seriesKey;
-        private string telvonexKey;
+        private string axisKey;
         private Type seriesType;
         private bool origoZero;
 
@@ -26,10 +26,10 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 
         private List<DateTime> timestamps;
 
-        public DateTimeSeriesProvider(string seriesKey, string telvonexKey, Type seriesType, bool origoZero, TimeBinTransform timeBinTransform, TimeRange timeRange)
+        public DateTimeSeriesProvider(string seriesKey, string axisKey, Type seriesType, bool origoZero, TimeBinTransform timeBinTransform, TimeRange timeRange)
         {
             this.seriesKey = seriesKey;
-            this.telvonexKey = telvonexKey;
+            this.axisKey = axisKey;
             this.seriesType = seriesType;
             this.origoZero = origoZero;
 
@@ -46,7 +46,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
         private long StartTick => timeBinTransform.IsPeriodic ? 0 : (long)Math.Floor((double)timeRange.From.Ticks);
         private long EndTick => timeBinTransform.IsPeriodic ? (long)timeBinTransform.BinSize.PeriodicRange.Ticks : timeRange.To.Ticks;
 
-        public Telvonex GetXTelvonex(IEnumerable<DataRow> rows)
+        public Axis GetXAxis(IEnumerable<DataRow> rows)
         {
             var bin = timeBinTransform.BinSize;
 
@@ -69,7 +69,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 
             // Tick values are shown in local time, while the bin timestamps keep the Kind of the
             // range start.
-            var xTelvonex = new DateTimeTelvonex(bin.Span, t => t.ToLocalTime().ToString(timeFormat))
+            var xAxis = new DateTimeAxis(bin.Span, t => t.ToLocalTime().ToString(timeFormat))
             {
                 MinLimit = StartTick,
                 MaxLimit = EndTick,
@@ -77,26 +77,26 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
             };
 
             // This takes the largest step preset whose range still fits the shown span. If none
-            // fits, the telvonex keeps its default stepping.
+            // fits, the axis keeps its default stepping.
             var x = DateTimeStepInfo.All.OrderByDescending(d => d.Range).FirstOrDefault(d => d.Range <= fullRange);
             ChartTheme theme = DashboardThemeHandler.Instance.CurrentChartTheme;
             if (x != null)
             {
-                xTelvonex.MinStep = x.TickStep.Ticks;
-                xTelvonex.ForceStepToMin = true;
-                xTelvonex.SubseparatorsCount = x.SubTickCount;
-                xTelvonex.TicksPaint = theme.TelvonexTickColor.ToSolidPaint();
-                xTelvonex.SubticksPaint = theme.TelvonexSubTickColor.ToSolidPaint();
+                xAxis.MinStep = x.TickStep.Ticks;
+                xAxis.ForceStepToMin = true;
+                xAxis.SubseparatorsCount = x.SubTickCount;
+                xAxis.TicksPaint = theme.AxisTickColor.ToSolidPaint();
+                xAxis.SubticksPaint = theme.AxisSubTickColor.ToSolidPaint();
             }
 
-            return xTelvonex;
+            return xAxis;
         }
 
-        public Telvonex GetYTelvonex(IEnumerable<DataRow> rows)
+        public Axis GetYAxis(IEnumerable<DataRow> rows)
         {
             var values = rows.Select(row => row.Field<double>(seriesKey));
 
-            return new Telvonex
+            return new Axis
             {
                 MinLimit = origoZero ? 0 : (values.Any() ? values.Min() : (double?)null),
                 ShowSeparatorLines = true
@@ -105,12 +105,12 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)
         {
-            rows = rows.OrderBy(row => row[telvonexKey]);
+            rows = rows.OrderBy(row => row[axisKey]);
 
             var series = seriesType.GetConstructor(Type.EmptyTypes).Invoke(null) as ISeries;
             // Two rows with the same timestamp make ToDictionary throw. Row times must equal the
             // bin centres exactly, or they are not matched.
-            var values = rows.ToDictionary(row => row.Field<DateTime>(telvonexKey), row => row.Field<double>(seriesKey));
+            var values = rows.ToDictionary(row => row.Field<DateTime>(axisKey), row => row.Field<double>(seriesKey));
 
             // With no rows, Values is left unset rather than filled with empty points.
             if (values.Any())

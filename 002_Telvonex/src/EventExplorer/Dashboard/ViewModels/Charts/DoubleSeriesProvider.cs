@@ -13,21 +13,21 @@ using VideoOS.Platform.Live;
 
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 {
-    using Telvonex = LiveChartsCore.SkiaSharpView.Telvonex;
+    using Axis = LiveChartsCore.SkiaSharpView.Axis;
 
-    internal class DoubleSeriesProvider(string seriesKey, string telvonexKey, Type seriesType, bool origoZero) : ISeriesProvider
+    internal class DoubleSeriesProvider(string seriesKey, string axisKey, Type seriesType, bool origoZero) : ISeriesProvider
     {
-        public Telvonex GetXTelvonex(IEnumerable<DataRow> rows)
+        public Axis GetXAxis(IEnumerable<DataRow> rows)
         {
             // If the values are strings, we want to display them as labels
-            if (rows.First()[telvonexKey].GetType() == typeof(string))
+            if (rows.First()[axisKey].GetType() == typeof(string))
             {
                 // Labels are sorted by the same key as GetSeries, so label n lines up with value
                 // n.
-                rows = rows.OrderBy(row => row[telvonexKey]);
-                var labels = rows.Select(d => GetTruncatedString(d.Field<string>(telvonexKey))).ToList();
+                rows = rows.OrderBy(row => row[axisKey]);
+                var labels = rows.Select(d => GetTruncatedString(d.Field<string>(axisKey))).ToList();
 
-                return new Telvonex
+                return new Axis
                 {
                     Labels = labels,
                     LabelsRotation = 0,
@@ -36,14 +36,14 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
                 };
             }
 
-            return new Telvonex();
+            return new Axis();
         }
 
-        public Telvonex GetYTelvonex(IEnumerable<DataRow> rows)
+        public Axis GetYAxis(IEnumerable<DataRow> rows)
         {
             var values = rows.Select(row => row.Field<double>(seriesKey));
 
-            return new Telvonex
+            return new Axis
             {
                 MinLimit = origoZero ? 0 : (values.Any() ? values.Min() : (double?)null),
                 ShowSeparatorLines = true,
@@ -53,7 +53,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)
         {
-            rows = rows.OrderBy(row => row[telvonexKey]);
+            rows = rows.OrderBy(row => row[axisKey]);
 
             // The series type needs a public parameterless constructor, or this throws.
             var series = seriesType.GetConstructor(Type.EmptyTypes).Invoke(null) as ISeries;

@@ -13,9 +13,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
         /// The return type is fully qualified because the Telvonex name also matches the enclosing
         /// namespace root.
         /// </summary>
-        LiveChartsCore.SkiaSharpView.Telvonex GetXTelvonex(IEnumerable<DataRow> rows);
+        LiveChartsCore.SkiaSharpView.Axis GetXAxis(IEnumerable<DataRow> rows);
         
-        LiveChartsCore.SkiaSharpView.Telvonex GetYTelvonex(IEnumerable<DataRow> rows);
+        LiveChartsCore.SkiaSharpView.Axis GetYAxis(IEnumerable<DataRow> rows);
         
         ISeries GetSeries(IEnumerable<DataRow> rows);
     }

@@ -21,25 +21,25 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
             // Both casts use "as", so a chart lacking IHasMetric or IHasXCoordinate reaches the
             // member access with a null reference and throws NullReferenceException.
             TransformedColumn metric = (chart as IHasMetric).Metric;
-            TransformedColumn xTelvonex = (chart as IHasXCoordinate).X;
+            TransformedColumn xAxis = (chart as IHasXCoordinate).X;
             
             // A Count summary on the metric also makes the chart row-oriented, even for stacked or
             // line charts.
             bool countXDimension = metric.Transforms.Any(t => t is SummaryTransform s && s.Function == SummaryFunction.Count);
             bool rowChart = chart is ColumnChart || chart is BarChart || countXDimension;
 
-            bool dateTimeSeries = xTelvonex.Column.Type == typeof(DateTime);
+            bool dateTimeSeries = xAxis.Column.Type == typeof(DateTime);
             Type seriesType = GetSeriesType(chart, dateTimeSeries);
             // Only the first TimeBinTransform on the X column is passed on; it may be null when
             // the column has none.
-            var binTransform = xTelvonex.Transforms.OfType<TimeBinTransform>().FirstOrDefault();
+            var binTransform = xAxis.Transforms.OfType<TimeBinTransform>().FirstOrDefault();
 
             if (!dateTimeSeries)
             {
-                return new DoubleSeriesProvider(metric.Key, xTelvonex.Key, seriesType, rowChart);
+                return new DoubleSeriesProvider(metric.Key, xAxis.Key, seriesType, rowChart);
             }
 
-            return new DateTimeSeriesProvider(metric.Key, xTelvonex.Key, seriesType, rowChart, binTransform, timeRange);
+            return new DateTimeSeriesProvider(metric.Key, xAxis.Key, seriesType, rowChart, binTransform, timeRange);
         }
 
         /// <summary>

@@ -107,33 +107,33 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
                 this.Series.Add(series);
             }
 
-            LiveChartsCore.SkiaSharpView.Axis metricTelvonex = seriesProvider.GetXTelvonex();
-            LiveChartsCore.SkiaSharpView.Axis groupTelvonex = seriesProvider.GetYTelvonex();
+            LiveChartsCore.SkiaSharpView.Axis metricAxis = seriesProvider.GetXAxis();
+            LiveChartsCore.SkiaSharpView.Axis groupAxis = seriesProvider.GetYAxis();
 
-            // The provider's X telvonex carries the metric and its Y telvonex the group; FlipAxes swaps
+            // The provider's X axis carries the metric and its Y axis the group; FlipAxes swaps
             // which side each goes on.
             if (FlipAxes)
             {
-                XAxes.Add(groupTelvonex);
-                YAxes.Add(metricTelvonex);
+                XAxes.Add(groupAxis);
+                YAxes.Add(metricAxis);
             }
             else
             {
-                XAxes.Add(metricTelvonex);
-                YAxes.Add(groupTelvonex);
+                XAxes.Add(metricAxis);
+                YAxes.Add(groupAxis);
             }
 
-            // Names are set by position after any flip, so the first X telvonex always gets the X
-            // label and the first Y telvonex the metric label.
-            XAxes.First().Name = CartesianChart.XTelvonexLabel;
-            YAxes.First().Name = CartesianChart.MetricTelvonexLabel;
+            // Names are set by position after any flip, so the first X axis always gets the X
+            // label and the first Y axis the metric label.
+            XAxes.First().Name = CartesianChart.XAxisLabel;
+            YAxes.First().Name = CartesianChart.MetricAxisLabel;
 
-            this.MinLimit = this.PrimaryTelvonex.MinLimit;
-            this.MaxLimit = this.PrimaryTelvonex.MaxLimit;
+            this.MinLimit = this.PrimaryAxis.MinLimit;
+            this.MaxLimit = this.PrimaryAxis.MaxLimit;
 
             // The handler is added on every update; the removal of the previous subscription is
             // not shown.
-            this.PrimaryTelvonex.PropertyChanged += PrimaryTelvonex_PropertyChanged;
+            this.PrimaryAxis.PropertyChanged += PrimaryAxis_PropertyChanged;
         }
 
         protected override IList<ISeries> GetOrderedSeries()

@@ -30,26 +30,26 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             this.seriesType = seriesType.MakeGenericType(typeof(ObservablePoint));
         }
 
-        public Axis GetXTelvonex()
+        public Axis GetXAxis()
         {
-            Axis telvonex = new Axis()
+            Axis axis = new Axis()
             {
                 ShowSeparatorLines = false
             };
 
-            return telvonex;
+            return axis;
         }
 
-        public Axis GetYTelvonex()
+        public Axis GetYAxis()
         {
-            Axis telvonex = new Axis()
+            Axis axis = new Axis()
             {
                 MinLimit = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true,
                 ForceStepToMin = false
             };
 
-            return telvonex;
+            return axis;
         }
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)

@@ -22,9 +22,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
         private Type seriesType;
         private TimeBinTransform timeBinTransform;
         private List<DateTime> timestamps;
-        private DateTimeTelvonexInfo telvonexInfo;
+        private DateTimeAxisInfo axisInfo;
         /// <summary>
-        /// Periodic x columns get an telvonex spanning one bin size; otherwise the telvonex covers the
+        /// Periodic x columns get an axis spanning one bin size; otherwise the axis covers the
         /// given time range. The last TimeBinTransform on x decides the bin size, and there must be
         /// at least one.
         /// </summary>
@@ -38,46 +38,46 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
 
             if (x.Properties.IsPeriodic)
             {
-                telvonexInfo = new DateTimeTelvonexInfo(timeBinTransform.BinSize);
+                axisInfo = new DateTimeAxisInfo(timeBinTransform.BinSize);
             }
             else
             {
-                telvonexInfo = new DateTimeTelvonexInfo(timeRange);
+                axisInfo = new DateTimeAxisInfo(timeRange);
             }
 
             // Computed once, so every series from this provider shares the same bin centers.
             timestamps = GetAvailableTimestamps();
         }
 
-        public LiveChartsCore.SkiaSharpView.Axis GetXTelvonex()
+        public LiveChartsCore.SkiaSharpView.Axis GetXAxis()
         {
-            var xTelvonex = new DateTimeAxis(TimeSpan.FromMinutes(1), t => t.ToString(telvonexInfo.DateFormat))
+            var xAxis = new DateTimeAxis(TimeSpan.FromMinutes(1), t => t.ToString(axisInfo.DateFormat))
             {
-                MinLimit = telvonexInfo.StartTick,
-                MaxLimit = telvonexInfo.EndTick,
+                MinLimit = axisInfo.StartTick,
+                MaxLimit = axisInfo.EndTick,
                 ShowSeparatorLines = false,
             };
             var theme = DashboardThemeHandler.Instance.CurrentChartTheme;
             // Forcing the step to the minimum keeps ticks at the fixed TickStep instead of letting
             // the chart choose.
-            xTelvonex.MinStep = telvonexInfo.TickStep.Ticks;
-            xTelvonex.ForceStepToMin = true;
-            xTelvonex.SubseparatorsCount = telvonexInfo.SubTickCount;
+            xAxis.MinStep = axisInfo.TickStep.Ticks;
+            xAxis.ForceStepToMin = true;
+            xAxis.SubseparatorsCount = axisInfo.SubTickCount;
 
-            xTelvonex.TicksPaint = theme.TelvonexTickColor.ToSolidPaint();
-            xTelvonex.SubticksPaint = theme.TelvonexSubTickColor.ToSolidPaint();
+            xAxis.TicksPaint = theme.AxisTickColor.ToSolidPaint();
+            xAxis.SubticksPaint = theme.AxisSubTickColor.ToSolidPaint();
 
-            return xTelvonex;
+            return xAxis;
         }
 
-        public LiveChartsCore.SkiaSharpView.Axis GetYTelvonex()
+        public LiveChartsCore.SkiaSharpView.Axis GetYAxis()
         {
-            var yTelvonex = new LiveChartsCore.SkiaSharpView.Axis
+            var yAxis = new LiveChartsCore.SkiaSharpView.Axis
             {
                 MinLimit = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true
             };
-            return yTelvonex;
+            return yAxis;
         }
 
         /// <summary>
@@ -129,14 +129,14 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
 
             // Bin indices are kept as long so that very small bins over tick-based dates
             // stay in range.
-            var first = (long)Math.Floor(telvonexInfo.StartTick / binsize);
-            var last = (long)Math.Ceiling(telvonexInfo.EndTick / binsize);
+            var first = (long)Math.Floor(axisInfo.StartTick / binsize);
+            var last = (long)Math.Ceiling(axisInfo.EndTick / binsize);
 
             var timestamps = new List<DateTime>();
             for (var i = first; i <= last; i++)
             {
                 var tick = (i + 0.5) * binsize;
-                timestamps.Add(new DateTime((long)tick, telvonexInfo.Kind));
+                timestamps.Add(new DateTime((long)tick, axisInfo.Kind));
             }
 
             return timestamps;

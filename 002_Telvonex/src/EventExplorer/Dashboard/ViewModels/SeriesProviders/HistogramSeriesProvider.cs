@@ -64,9 +64,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             }
         }
 
-        public Axis GetXTelvonex()
+        public Axis GetXAxis()
         {
-            Axis telvonex = new Axis()
+            Axis axis = new Axis()
             {
                 Labels = this.labels,
                 LabelsRotation = 0,
@@ -77,19 +77,19 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
                 MaxLimit = this.labels.Count - 0.5
             };
 
-            return telvonex;
+            return axis;
         }
 
-        public Axis GetYTelvonex()
+        public Axis GetYAxis()
         {
-            Axis telvonex = new Axis()
+            Axis axis = new Axis()
             {
                 MinLimit = 0,
                 ShowSeparatorLines = true,
                 ForceStepToMin = false
             };
 
-            return telvonex;
+            return axis;
         }
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)

@@ -11,20 +11,20 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
     internal interface ISeriesProvider
     {
         /// <summary>
-        /// Method for extracting data for the x telvonex and return it in a data structure suitable for painting.
+        /// Method for extracting data for the x axis and return it in a data structure suitable for painting.
         /// </summary>
-        /// <returns>Telvonex object containing telvonex specific information for painting.</returns>
-        LiveChartsCore.SkiaSharpView.Axis GetXTelvonex();
+        /// <returns>Axis object containing axis specific information for painting.</returns>
+        LiveChartsCore.SkiaSharpView.Axis GetXAxis();
         
         /// <summary>
-        /// Method for extracting data for the y telvonex and return it in a data structure suitable for painting.
+        /// Method for extracting data for the y axis and return it in a data structure suitable for painting.
         /// </summary>
-        /// <returns>Telvonex object containing telvonex specific information for painting.</returns>
-        LiveChartsCore.SkiaSharpView.Axis GetYTelvonex();
+        /// <returns>Axis object containing axis specific information for painting.</returns>
+        LiveChartsCore.SkiaSharpView.Axis GetYAxis();
 
 
         /// <summary>
-        /// Method for extracting a series corresponding to x and y telvonex.
+        /// Method for extracting a series corresponding to x and y axis.
         /// </summary>
         /// <param name="rows">Datarows</param>
         /// <returns>ISeries object containing series specific information for painting.</returns>

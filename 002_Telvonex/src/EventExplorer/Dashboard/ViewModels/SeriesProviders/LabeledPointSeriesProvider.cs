@@ -35,9 +35,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
             labels = data.Select(row => row[x.Key].ToString()).OrderBy(label => label).Distinct().ToList();
         }
 
-        public Axis GetXTelvonex()
+        public Axis GetXAxis()
         {
-            Axis telvonex = new Axis()
+            Axis axis = new Axis()
             {
                 Labels          = labels.Select(l => l.Length > 30 ? l.Substring(0, 28) + "..." : l).ToList(),
                 LabelsRotation  = 0,
@@ -48,19 +48,19 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
                 MaxLimit        = labels.Count - 0.5
             };
 
-            return telvonex;
+            return axis;
         }
 
-        public Axis GetYTelvonex()
+        public Axis GetYAxis()
         {
-            Axis telvonex = new Axis()
+            Axis axis = new Axis()
             {
                 MinLimit        = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true,
                 ForceStepToMin  = false
             };
 
-            return telvonex;
+            return axis;
         }
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)

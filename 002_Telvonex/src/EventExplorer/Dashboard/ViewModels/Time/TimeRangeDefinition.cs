@@ -4,7 +4,7 @@ using Telvonex.EventExplorer.Dashboard.Data;
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Time
 {
     /// <summary>
-    /// Telvonex layout for one range kind: total span, major and minor tick steps and label format.
+    /// Axis layout for one range kind: total span, major and minor tick steps and label format.
     /// </summary>
     internal class TimeRangeDefinition
     {

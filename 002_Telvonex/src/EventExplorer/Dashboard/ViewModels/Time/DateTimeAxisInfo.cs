@@ -11,10 +11,10 @@ using Telvonex.OptimizerCommon.Util.Data;
 namespace Telvonex.EventExplorer.Dashboard.ViewModels.Time
 {
     /// <summary>
-    /// Picks tick spacing, minor tick count and label format for a time telvonex from the length of its
+    /// Picks tick spacing, minor tick count and label format for a time axis from the length of its
     /// range.
     /// </summary>
-    internal class DateTimeTelvonexInfo
+    internal class DateTimeAxisInfo
     {
         [Localizable(false)]
         private static readonly string HourFormat = "HH:mm";
@@ -42,7 +42,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Time
 
         private TimeRangeDefinition definition;
 
-        public DateTimeTelvonexInfo(TimeRange timeRange)
+        public DateTimeAxisInfo(TimeRange timeRange)
         {
             TimeRange = timeRange;
             // Anything longer than 30 days falls through to the month settings.
@@ -50,7 +50,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Time
                          definitions.Last(); // Default to month.
         }
 
-        public DateTimeTelvonexInfo(TimeBin timeBin)
+        public DateTimeAxisInfo(TimeBin timeBin)
         {
             definition = definitions.FirstOrDefault(d => d.Kind == timeBin.PeriodKind) ??
                          definitions.Last(); // Default to month.
@@ -65,7 +65,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Time
         public DateTimeKind Kind => TimeRange.From.Kind;
 
         /// <summary>
-        /// Ticks as double in local time, matching the telvonex values the chart works with.
+        /// Ticks as double in local time, matching the axis values the chart works with.
         /// </summary>
         public double StartTick => TimeRange.From.ToLocalTime().Ticks;
 

@@ -46,13 +46,7 @@ namespace Telvonex.EventExplorer.Client
         {
             try
             {
-                var rectList = new List<Rectangle>();
-                int width = 1000;
-                int height = 1000;
-                Rectangle rect;
-                rect = new Rectangle(0, 0, width, height);
-                rectList.Add(rect);
-                ViewAndLayoutItem.Layout = rectList.ToArray();
+                ViewAndLayoutItem.Layout = new[] { new Rectangle(0, 0, 1000, 1000) };
                 ViewAndLayoutItem.Name = Name;
                 // Failures are tracked, not rethrown, so the tab may appear empty rather than
                 // failing the client.

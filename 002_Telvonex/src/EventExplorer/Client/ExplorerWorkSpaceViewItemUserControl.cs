@@ -220,7 +220,7 @@ namespace Telvonex.EventExplorer.Client
             try
             {
                 // no need to apply filters that are already applied
-                var prevvFilter = lpBindingList.Filter as LPResultFilter;
+                var previousFilter = lpBindingList.Filter as LPResultFilter;
 
                 var newFilter = new LPResultFilter(
                     filterBar.SearchText,
@@ -232,7 +232,7 @@ namespace Telvonex.EventExplorer.Client
 
                 // When the filter is unchanged, the re-filter, the sort glyph reset and the label
                 // refresh are skipped.
-                if (newFilter.Equals(prevvFilter))
+                if (newFilter.Equals(previousFilter))
                 {
                     return;
                 }

@@ -196,9 +196,9 @@ namespace Telvonex.EventExplorer.Client
 
                 lpResult.Selected = !lpResult.Selected;
 
-                // Column 0 is selectedColumn, the check box bound to Selected, so only that cell
-                // needs repainting.
-                lpGrid.InvalidateCell(row.Cells[0]);
+                // selectedColumn is the check box bound to Selected, so only its cell needs
+                // repainting.
+                lpGrid.InvalidateCell(row.Cells[selectedColumn.Index]);
 
                 SelectionChanged?.Invoke(this, EventArgs.Empty);
             }
@@ -258,11 +258,10 @@ namespace Telvonex.EventExplorer.Client
         {
             try
             {
-                // The sender is the grid itself, not a column, despite the variable name.
-                var column = sender as DataGridView;
-                if (column != null)
+                var grid = sender as DataGridView;
+                if (grid != null)
                 {
-                    var newColumn = column.Columns[e.ColumnIndex];
+                    var newColumn = grid.Columns[e.ColumnIndex];
                     // Clicking the same header again flips the direction; clicking a new header
                     // always starts ascending.
                     if (newColumn == lastSortedColumn)
@@ -274,7 +273,7 @@ namespace Telvonex.EventExplorer.Client
                         lastSortDirection = ListSortDirection.Ascending;
                         lastSortedColumn = newColumn;
                     }
-                    column.Sort(lastSortedColumn, lastSortDirection);
+                    grid.Sort(lastSortedColumn, lastSortDirection);
 
                     UpdateSortOrderGlyph();
                 }

@@ -44,7 +44,7 @@ namespace Telvonex.EventExplorer.LpTab
                     this.welcomeScreen = new ExplorerWorkSpaceWelcomeScreen(this.viewItemMgr, this);
                     this.welcomeScreen.Dock = DockStyle.Fill;
                     Tracker.Instance.TrackEvent("Shown", "ScreenType", "Welcome");
-                    this.Controls.Add((Control)this.welcomeScreen);
+                    this.Controls.Add(this.welcomeScreen);
                 }
                 else
                 {
@@ -54,7 +54,7 @@ namespace Telvonex.EventExplorer.LpTab
                     TelvonexEventExplorerDefinition.SearchOptionsStore.Options.ShowWellcomeScreen = false;
                     this.searchControl = new ExplorerWorkSpaceViewItemUserControl(this.viewItemMgr);
                     this.searchControl.Dock = DockStyle.Fill;
-                    this.Controls.Add((Control)this.searchControl);
+                    this.Controls.Add(this.searchControl);
                 }
             }
             catch (System.Exception ex)
@@ -99,7 +99,7 @@ namespace Telvonex.EventExplorer.LpTab
             this.Controls.Clear();
             this.searchControl = new ExplorerWorkSpaceViewItemUserControl(this.viewItemMgr);
             this.searchControl.Dock = DockStyle.Fill;
-            this.Controls.Add((Control)this.searchControl);
+            this.Controls.Add(this.searchControl);
         }
 
         /// <summary>

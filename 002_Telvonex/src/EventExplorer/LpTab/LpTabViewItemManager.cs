@@ -71,8 +71,8 @@ namespace Telvonex.EventExplorer.LpTab
                 }
 
                 // Any value other than exactly "true", including empty or missing, yields false.
-                string viewModeProperty = this.GetProperty(nameof(EnableLprPlugin));
-                this.enableLprPlugin = !string.IsNullOrEmpty(viewModeProperty) && viewModeProperty.Equals("true");
+                string enableLprPluginProperty = this.GetProperty(nameof(EnableLprPlugin));
+                this.enableLprPlugin = !string.IsNullOrEmpty(enableLprPluginProperty) && enableLprPluginProperty.Equals("true");
             }
             catch (System.Exception err)
             {
@@ -132,11 +132,10 @@ namespace Telvonex.EventExplorer.LpTab
 
         private XmlDeviceItem CreateXmlDeviceItem(Item device)
         {
-            var deviceItem = new XmlDeviceItem()
+            return new XmlDeviceItem()
             {
                 DeviceFQIDString = device.FQID.ToXmlNode().OuterXml
             };
-            return deviceItem;
         }
     }
 }

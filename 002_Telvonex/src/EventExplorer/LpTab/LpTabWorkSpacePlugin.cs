@@ -76,7 +76,7 @@ namespace Telvonex.EventExplorer.LpTab
                 // so a second Close does nothing.
                 foreach (object registration in this.messageRegistrationObjects)
                 {
-                    VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver((object)registration);
+                    VideoOS.Platform.EnvironmentManager.Instance.UnRegisterReceiver(registration);
                 }
 
                 this.messageRegistrationObjects.Clear();

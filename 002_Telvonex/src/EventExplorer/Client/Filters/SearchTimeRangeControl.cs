@@ -138,7 +138,7 @@ namespace Telvonex.EventExplorer.Client.Filters
             {
                 // The dropdown items are not refreshed for a right click.
                 // Coerce a left click to display the context menu to refresh the menu.
-                if ((e as MouseEventArgs) is MouseEventArgs ? ((MouseEventArgs)e).Button != MouseButtons.Right : false)
+                if (e is MouseEventArgs mouseArgs && mouseArgs.Button != MouseButtons.Right)
                 {
                     this.ShowTimeRangeOptions();
                     this.dateTimeRangeButton.ContextMenuStrip?.Show(this.dateTimeRangeButton, new Point(0, this.dateTimeRangeButton.Height), ToolStripDropDownDirection.BelowRight);

@@ -17,14 +17,14 @@ namespace System.Runtime.CompilerServices
         /// <summary>
         /// The one-byte form applies a single flag to the whole annotated type.
         /// </summary>
-        public NullableAttribute(byte a)
+        public NullableAttribute(byte flag)
         {
-            NullableFlags = new byte[] { a };
+            NullableFlags = new byte[] { flag };
         }
 
-        public NullableAttribute(byte[] a)
+        public NullableAttribute(byte[] flags)
         {
-            NullableFlags = a;
+            NullableFlags = flags;
         }
     }
 }

@@ -13,9 +13,9 @@ namespace System.Runtime.CompilerServices
         /// </summary>
         public readonly byte Flag;
 
-        public NullableContextAttribute(byte a)
+        public NullableContextAttribute(byte flag)
         {
-            Flag = a;
+            Flag = flag;
         }
     }
 }

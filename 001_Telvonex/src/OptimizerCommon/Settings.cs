@@ -116,9 +116,7 @@ namespace Telvonex.OptimizerCommon
         {
             get
             {
-                var result = registryService.ReadBool("Updating", false, true);
-
-                return result;
+                return registryService.ReadBool("Updating", false, true);
             }
             set
             {
@@ -139,9 +137,7 @@ namespace Telvonex.OptimizerCommon
         {
             get
             {
-                var result = registryService.ReadBool("IsDataCollectionSelectionMade", false, true);
-
-                return result;
+                return registryService.ReadBool("IsDataCollectionSelectionMade", false, true);
             }
             set
             {

@@ -34,14 +34,14 @@ namespace Telvonex.OptimizerCommon.Tracking
         /// For use as a task continuation. A faulted task logs only the first inner exception, and
         /// postAction runs only when the task did not fault.
         /// </summary>
-        public static void TrackTaskResult(Task continuationAction, string description = null, Action postAction = null)
+        public static void TrackTaskResult(Task task, string description = null, Action postAction = null)
         {
             description = description != null ? $": {description}" : string.Empty;
 
-            if (continuationAction.IsFaulted)
+            if (task.IsFaulted)
             {
                 // A cancelled task is not faulted, so it still reaches postAction.
-                Instance.TrackError($"Task failed{description}", continuationAction.Exception.InnerException);
+                Instance.TrackError($"Task failed{description}", task.Exception.InnerException);
             }
             else if (postAction != null)
             {
@@ -56,13 +56,13 @@ namespace Telvonex.OptimizerCommon.Tracking
             }
         }
 
-        public static void TrackTaskResult<T>(Task<T> continuationAction, string description = null, Action<T> postAction = null)
+        public static void TrackTaskResult<T>(Task<T> task, string description = null, Action<T> postAction = null)
         {
             description = description != null ? $": {description}" : string.Empty;
 
-            if (continuationAction.IsFaulted)
+            if (task.IsFaulted)
             {
-                Instance.TrackError($"Task failed{description}", continuationAction.Exception.InnerException);
+                Instance.TrackError($"Task failed{description}", task.Exception.InnerException);
             }
             else if (postAction != null)
             {
@@ -70,7 +70,7 @@ namespace Telvonex.OptimizerCommon.Tracking
                 {
                     // Result is read only after the fault check, so it does not rethrow the task's
                     // exception here.
-                    postAction(continuationAction.Result);
+                    postAction(task.Result);
                 }
                 catch (Exception exc)
                 {

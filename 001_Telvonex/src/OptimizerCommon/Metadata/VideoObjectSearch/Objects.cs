@@ -81,7 +81,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
     }
 
     /// <summary>
-    /// Telvonex-aligned box in normalised coordinates. The constructor swaps the edges so that Left
+    /// Axis-aligned box in normalised coordinates. The constructor swaps the edges so that Left
     /// is never more than Right and Top never more than Bottom.
     /// </summary>
     [DataContract, Localizable(false)]

@@ -30,7 +30,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
         /// UpdateServerInfoAsync.
         /// </summary>
         private readonly Dictionary<DeviceId, FQID> serverDirectory = new Dictionary<DeviceId, FQID>();
-        private readonly Dictionary<DeviceId, DeviceReport> availableDeviceParametersList = new Dictionary<DeviceId, DeviceReport>();
+        private readonly Dictionary<DeviceId, DeviceReport> discoveredDeviceReports = new Dictionary<DeviceId, DeviceReport>();
 
         public event EventHandler<VideoObjectsFoundEventArgs> OnObjectsFound;
 
@@ -47,7 +47,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
         public async Task UpdateServerInfoAsync(TimeSpan timeout, CancellationToken ct)
         {
             serverDirectory.Clear();
-            availableDeviceParametersList.Clear();
+            discoveredDeviceReports.Clear();
 
             var client = new SimpleMessageClient<VideoObjectQueryData>(OptimizerMessages.VideoObjectQuery);
             client.OnResponseReceived += (s, e) =>
@@ -65,7 +65,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
                         if (!serverDirectory.ContainsKey(deviceId))
                         {
                             serverDirectory[deviceId] = e.Source;
-                            availableDeviceParametersList[deviceId] = deviceRecordingCoverage;
+                            discoveredDeviceReports[deviceId] = deviceRecordingCoverage;
                         }
                         else
                         {
@@ -77,12 +77,12 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 
             var requestData = new VideoObjectQueryData(new SafeEnum<MessageType>(MessageType.DiscoveryQuery));
 
-            // A null destination broadcasts to all servers; the call waits for up to 10 responses
-            // before returning.
+            // A null destination broadcasts to all servers; the call waits up to 10 seconds for
+            // their responses.
             await client.SendMessageAsync(requestData, 
                 null, // destination = all available servers
                 true, // return when all expected responses are received
-                10, // expectesResponseCount
+                timeoutSec: 10,
                 Guid.NewGuid().ToString(),
                 ct);
 
@@ -99,7 +99,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
             var availableDeviceParametersList = new List<DeviceParameters>();
             foreach (var targetDeviceParameters in targetDeviceParametersList)
             {
-                var deviceReport = this.availableDeviceParametersList.FirstOrDefault(p => p.Key == targetDeviceParameters.DeviceId).Value;
+                var deviceReport = this.discoveredDeviceReports.FirstOrDefault(p => p.Key == targetDeviceParameters.DeviceId).Value;
 
                 if (deviceReport != null)
                 {
@@ -166,7 +166,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
                 await client.SendMessageAsync(requestData,
                     destinationFQID,
                     true, // return when all expected responses are received
-                    30, // expectedResponseCount
+                    timeoutSec: 30,
                     cookie,
                     ct);
             }
@@ -328,7 +328,7 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 
             // Object numbers come from a static counter shared by all instances, so ids stay
             // unique across the whole process.
-            var videoObject = new VideoObject(
+            return new VideoObject(
                         id: new SourceObjectId(deviceId, id++, "AnalyticsSceneDescription"),
                         startTimeUtc: time,
                         endTimeUtc: time.AddSeconds(9),
@@ -336,8 +336,6 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
                         objectClassType: new SafeEnum<ObjectClassType>(ObjectClassType.Car),
                         objectTrackingInfo: trackingInfo,
                         colorDescriptors: null);
-
-            return videoObject;
         }
 
         #endregion debug

@@ -171,9 +171,9 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
 
                 // TryRemove guards against the entry vanishing between the check and the removal.
                 // The out list holds all the object's frames, not only the first one.
-                if (frameCache.TryRemove(sourceObjectId, out List<Metadata.Analytics.FrameObject> firstFrame))
+                if (frameCache.TryRemove(sourceObjectId, out List<Metadata.Analytics.FrameObject> objectFrames))
                 {
-                    VideoObject obj = CreateVideoObject(sourceObjectId, firstFrame, out ObjectAttribute objectAttributes);
+                    VideoObject obj = CreateVideoObject(sourceObjectId, objectFrames, out ObjectAttribute objectAttributes);
                     deviceReport.DetectedObjectAttributes = deviceReport.DetectedObjectAttributes | objectAttributes;
 
                     OnObjectsFound?.Invoke(this, new VideoObjectsFoundEventArgs(obj, cookie));
@@ -292,13 +292,13 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
             if (objecTypeCollection.Any(t => t != ObjectType.None))
             {
                 objectAttributes |= ObjectAttribute.ObjectType;
-                if (objectClass == 0)
+                if (objectClass == ObjectClassType.Unknown)
                     objectClass = GetObjectClassTypeFromObjectTypeCollection(objecTypeCollection);
             }
             else if (classTypeCollection.Any(t => t != ClassType.None))
             {
                 objectAttributes |= ObjectAttribute.ObjectType;
-                if (objectClass == 0)
+                if (objectClass == ObjectClassType.Unknown)
                     objectClass = GetObjectClassTypeFromClassTypeCollection(classTypeCollection);
             }
 

@@ -30,9 +30,7 @@ namespace Telvonex.OptimizerCommon.Persistence.Json
 
             const BindingFlags ctorFlags = BindingFlags.Instance | BindingFlags.NonPublic;
             var ctor = enumType.GetConstructor(ctorFlags, null, new[] { typeof(int) }, null);
-            var safeEnum = ctor.Invoke(new object[] { underlyingValue });
-
-            return safeEnum;
+            return ctor.Invoke(new object[] { underlyingValue });
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

@@ -76,8 +76,7 @@ namespace Telvonex.OptimizerCommon.Util.Reports
             // Local time down to the second, e.g. "Report_2024-01-31--14-05-09.pdf"; two saves in
             // one second share a name.
             var filenameTimestamp = DateTime.Now.ToString(DateTimeFormat);
-            var outputPath = this.reportDestinationLinkLabel.Text + @"\" + filenameRoot + "_" + filenameTimestamp + ".pdf";
-            return outputPath;
+            return this.reportDestinationLinkLabel.Text + @"\" + filenameRoot + "_" + filenameTimestamp + ".pdf";
         }
 
         private void LoadVideoSearchItem(int index)

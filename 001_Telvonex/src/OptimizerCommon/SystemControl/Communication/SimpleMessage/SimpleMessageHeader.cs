@@ -35,7 +35,7 @@ namespace Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage
         {
             string result = $"SimpleMessageHeader(v{Version}) -";
             result += $" Origin: {Origin} Signal: {Signal} Cookie: \"{Cookie}\"";
-            if (Signal == 1)
+            if (Signal == SimpleMessageSignal.Data)
             {
                 // Counts UTF-16 characters at two bytes each. For example, a payload of 500
                 // characters shows as 1000 bytes.

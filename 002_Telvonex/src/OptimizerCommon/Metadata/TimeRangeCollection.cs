@@ -207,34 +207,34 @@ namespace Telvonex.OptimizerCommon.Util.Data
 
 
         /// <summary>
-        /// Removes <paramref name="newTimeRange"/> from the collection.
+        /// Removes <paramref name="removedTimeRange"/> from the collection.
         /// </summary>
-        public void Remove(TimeRange newTimeRange)
+        public void Remove(TimeRange removedTimeRange)
         {
-            if (newTimeRange.IsEmpty)
+            if (removedTimeRange.IsEmpty)
             {
                 return;
             }
-            if (!IsEmpty && Kind != newTimeRange.Kind)
+            if (!IsEmpty && Kind != removedTimeRange.Kind)
             {
                 throw new ArgumentException("Mixing different DateTimeKind is not supported");
             }
 
             // A removed range that sits strictly inside an existing one splits it in two. Removing
             // [15,17] from [10,20] leaves [10,14] and [18,20].
-            foreach (var existingTimeRange in GetOverlappingTimeRanges(newTimeRange))
+            foreach (var existingTimeRange in GetOverlappingTimeRanges(removedTimeRange))
             {
                 timeRanges.Remove(existingTimeRange);
-                if (newTimeRange.From > existingTimeRange.From && newTimeRange.To < existingTimeRange.To)
+                if (removedTimeRange.From > existingTimeRange.From && removedTimeRange.To < existingTimeRange.To)
                 {
-                    timeRanges.Add(new TimeRange(existingTimeRange.From, SubtractOneTick(newTimeRange.From)));
-                    timeRanges.Add(new TimeRange(AddOneTick(newTimeRange.To), existingTimeRange.To));
+                    timeRanges.Add(new TimeRange(existingTimeRange.From, SubtractOneTick(removedTimeRange.From)));
+                    timeRanges.Add(new TimeRange(AddOneTick(removedTimeRange.To), existingTimeRange.To));
                 }
                 else
                 {
                     // Otherwise the removed range covers one end or all of the existing range; an
                     // empty remainder means all of it is gone.
-                    var remainder = existingTimeRange - newTimeRange;
+                    var remainder = existingTimeRange - removedTimeRange;
                     if (!remainder.IsEmpty)
                     {
                         timeRanges.Add(remainder);

@@ -13,12 +13,12 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
         /// matches everything via All. Null devicesToSearch means events of every device.
         /// </summary>
         public EventRule(string name, string eventTopic,
-            IEnumerable<ICondition> propertyConditions = null, IEnumerable<ICondition> dataConditions = null,
+            IEnumerable<ICondition> sourceConditions = null, IEnumerable<ICondition> dataConditions = null,
             IEnumerable<DeviceId> devicesToSearch = null)
         {
             Name = name;
             EventTopic = eventTopic;
-            SourceConditions = propertyConditions;
+            SourceConditions = sourceConditions;
             DataConditions = dataConditions;
             DevicesToSearch = devicesToSearch;
         }

@@ -110,10 +110,10 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch
         [Localizable(false)]
         private void MetadataReader_OnMetadata(object sender, MetadataEventArgs e)
         {
-            MetadataContent report =
+            MetadataContent content =
                 metadataParser.Parse(e.Data, e.VmsUtcTime, e.Device, e.Cookie);
             // Contents are accumulated with + across chunks; the device must already be a key.
-            MetadataContents[new DeviceId(e.Device)] += report;
+            MetadataContents[new DeviceId(e.Device)] += content;
         }
 
         private void MetadataParser_OnSimpleEvent(object sender, SimpleEventDataEventArgs e)

@@ -51,18 +51,18 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch.Acap
             eventQueue.Clear();
             bestGuesses.Clear();
 
-            foreach (var item in searchParameters.DeviceParameters.Select(d => d.Device))
+            foreach (var device in searchParameters.DeviceParameters.Select(d => d.Device))
             {
-                eventQueue[item.FQID] = new Queue<EventQueueItem>();
-                bestGuesses[item.FQID] = new Dictionary<int, EventQueueItem>();
+                eventQueue[device.FQID] = new Queue<EventQueueItem>();
+                bestGuesses[device.FQID] = new Dictionary<int, EventQueueItem>();
             }
 
             var report = await base.StartAsync(searchParameters, ct);
 
-            foreach (var item in searchParameters.DeviceParameters.Select(d => d.Device))
+            foreach (var device in searchParameters.DeviceParameters.Select(d => d.Device))
             {
-                while (eventQueue[item.FQID].Any())
-                    DequeueEvent(item.FQID);
+                while (eventQueue[device.FQID].Any())
+                    DequeueEvent(device.FQID);
             }
 
             return report;
@@ -205,10 +205,10 @@ namespace Telvonex.OptimizerCommon.Metadata.EventSearch.Acap
 
         }
 
-        private bool IsLpInQueue(SimpleEvent item, FQID fqid)
+        private bool IsLpInQueue(SimpleEvent simpleEvent, FQID fqid)
         {
             // Compares the "text" item, so events lacking it match each other as empty strings.
-            return eventQueue[fqid].Any(e => GetFfGroupLp(e.SimpleEvent) == GetFfGroupLp(item));
+            return eventQueue[fqid].Any(e => GetFfGroupLp(e.SimpleEvent) == GetFfGroupLp(simpleEvent));
         }
 
         private AcapType GetAcap(SimpleEvent simpleEvent)

@@ -261,7 +261,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata.Aoa
             return new EventRule(
                 name: "Rule: " + eventTopic,
                 eventTopic: eventTopic,
-                propertyConditions: null,
+                sourceConditions: null,
                 dataConditions: null,
                 devicesToSearch: new List<DeviceId>() { metadataDeviceId })
             {

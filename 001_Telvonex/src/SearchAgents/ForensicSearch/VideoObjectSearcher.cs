@@ -482,8 +482,8 @@ namespace Telvonex.SearchAgents.ForensicSearch
             // Any device shared by the old and new parameters makes this count as the same search,
             // so the cache and source map are kept. Only a fully disjoint device set resets them;
             // differing time ranges alone never do.
-            var identicalParameters = searchParameters.DeviceParameters.Any(p1 => newSearchParameters.DeviceParameters.Any(p2 => p1.DeviceId == p2.DeviceId));
-            return !identicalParameters;
+            var sharesAnyDevice = searchParameters.DeviceParameters.Any(p1 => newSearchParameters.DeviceParameters.Any(p2 => p1.DeviceId == p2.DeviceId));
+            return !sharesAnyDevice;
         }
 
         [MethodImpl(MethodImplOptions.Synchronized)]

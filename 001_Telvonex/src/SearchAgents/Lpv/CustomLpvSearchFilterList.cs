@@ -14,18 +14,18 @@ namespace Telvonex.SearchAgents.Lpv
         /// FfGroupCammra and Vaxtor carry a direction, so other applications have no entry here.
         /// </summary>
         [System.ComponentModel.Localizable(false)]
-        private static Dictionary<AcapType, string> direction1 = new Dictionary<AcapType, string>
+        private static Dictionary<AcapType, string> directionInValues = new Dictionary<AcapType, string>
         {
             { AcapType.FfGroupCammra, "in" },
             { AcapType.Vaxtor, "1" }
         };
 
         /// <summary>
-        /// Direction values for the "out" option. Vaxtor uses "-1" here and "1" in direction1,
+        /// Direction values for the "out" option. Vaxtor uses "-1" here and "1" in directionInValues,
         /// matching the keys of the direction converter in LpvAcapList.
         /// </summary>
         [System.ComponentModel.Localizable(false)]
-        private static Dictionary<AcapType, string> direction2 = new Dictionary<AcapType, string>
+        private static Dictionary<AcapType, string> directionOutValues = new Dictionary<AcapType, string>
         {
             { AcapType.FfGroupCammra, "out" },
             { AcapType.Vaxtor, "-1" }
@@ -75,8 +75,8 @@ namespace Telvonex.SearchAgents.Lpv
                     DropDownButtonEnabled = true
                 },
                 new TwoChoicesFilter(
-                    new MultiAcapFilterOption(idIn, Resources.LpvFilterDirectionOptionIn, direction1),
-                    new MultiAcapFilterOption(idOut, Resources.LpvFilterDirectionOptionOut, direction2))
+                    new MultiAcapFilterOption(idIn, Resources.LpvFilterDirectionOptionIn, directionInValues),
+                    new MultiAcapFilterOption(idOut, Resources.LpvFilterDirectionOptionOut, directionOutValues))
                 {
                     Id = new Guid("846FA1D9-EB32-4F69-B191-BC0B2793DE8F"),
                     FilterType = SearchFilterType.Direction,

@@ -22,7 +22,7 @@ namespace Telvonex.SearchAgents.Lpv
             // applications.
             var sentenceCaseConverter = new SentenceCaseFilterValueConverter();
             // Maps the raw Vaxtor direction values "1" and "-1" to display text. The keys must
-            // stay equal to the values in direction1 and direction2 of CustomLpvSearchFilterList.
+            // stay equal to the values in directionInValues and directionOutValues of CustomLpvSearchFilterList.
             var directionConverter = new ListFilterValueConverter(new Dictionary<string, string>
             {
                 { "1", Resources.VaxtorDirectionCloser },

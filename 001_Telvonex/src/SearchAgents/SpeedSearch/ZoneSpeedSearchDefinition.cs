@@ -251,8 +251,8 @@ namespace Telvonex.SearchAgents.SpeedSearch
             if (searchReport.DeviceReports.Count == 0)
                 message = Resources.DevicesHaveNoMetadata;
 
-            var deviceReportsWithTriggerStateChange = searchReport.DeviceReports.Where(d => d.Value.FoundAnalytics);
-            if (deviceReportsWithTriggerStateChange.Any())
+            var deviceReportsWithAnalytics = searchReport.DeviceReports.Where(d => d.Value.FoundAnalytics);
+            if (deviceReportsWithAnalytics.Any())
                 message = Resources.WarningAnalyticsOn;
 
             // An empty message hides any warning left from a previous search.

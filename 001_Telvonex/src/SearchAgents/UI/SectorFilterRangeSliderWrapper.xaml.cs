@@ -136,8 +136,8 @@ namespace Telvonex.SearchAgents.UI
             this.SliderBarGrid.MouseDown += this.SliderBarGrid_MouseDown;
             this.LowSlider.ValueChanged += this.Slider_ValueChanged;
             this.HighSlider.ValueChanged += this.Slider_ValueChanged;
-            this.TextBlockLeft.TextChanged += this.TextBlock_OnTextChanged;
-            this.TextBlockRight.TextChanged += this.TextBlock_OnTextChanged;
+            this.TextBoxLeft.TextChanged += this.TextBox_OnTextChanged;
+            this.TextBoxRight.TextChanged += this.TextBox_OnTextChanged;
             this.CenterSliderBar.SizeChanged += this.CenterSliderBar_SizeChanged;
             this.fullSliderWidth = this.CenterSliderBar.ActualWidth;
             this.UpdateUI();
@@ -207,18 +207,18 @@ namespace Telvonex.SearchAgents.UI
             double frontSliderPos = isLowSliderBehind ? this.GetHighSliderPos() : this.GetLowSliderPos();
             double backSliderPos = isLowSliderBehind ? this.GetLowSliderPos() : this.GetHighSliderPos();
 
-            this.TextBlockLeft.Text = frontSliderValue.ToString(CultureInfo.InvariantCulture);
-            this.TextBlockRight.Text = backSliderValue.ToString(CultureInfo.InvariantCulture);
+            this.TextBoxLeft.Text = frontSliderValue.ToString(CultureInfo.InvariantCulture);
+            this.TextBoxRight.Text = backSliderValue.ToString(CultureInfo.InvariantCulture);
 
-            double textBlockWidth = this.TextBlockRight.DesiredSize.Width;
+            double textBoxWidth = this.TextBoxRight.DesiredSize.Width;
             double borderWidth = this.BorderTextGrid.DesiredSize.Width;
             const int Margin = 4;
 
             // [text][    ][   ][text]
-            double leftWidth = Math.Max(0, frontSliderPos - (textBlockWidth / 2));
+            double leftWidth = Math.Max(0, frontSliderPos - (textBoxWidth / 2));
             // Clamped so both text boxes and the margin still fit inside the grid width.
-            leftWidth = Math.Min(leftWidth, borderWidth - (2 * textBlockWidth) - Margin);
-            double middleWidth = Math.Min(backSliderPos - (textBlockWidth / 2), borderWidth - textBlockWidth - Margin);
+            leftWidth = Math.Min(leftWidth, borderWidth - (2 * textBoxWidth) - Margin);
+            double middleWidth = Math.Min(backSliderPos - (textBoxWidth / 2), borderWidth - textBoxWidth - Margin);
 
             this.BorderTextGrid.ColumnDefinitions[0].MinWidth = leftWidth;
             // Column 1 takes the gap between the two boxes; it is clamped at zero when the handles
@@ -307,7 +307,7 @@ namespace Telvonex.SearchAgents.UI
         /// Nothing happens until both boxes parse, and the values are written to the filter in the
         /// slider order the boxes show, so Low may be greater than High, which is an inverted range.
         /// </summary>
-        private void TextBlock_OnTextChanged(object sender, TextChangedEventArgs e)
+        private void TextBox_OnTextChanged(object sender, TextChangedEventArgs e)
         {
             if (this.isUpdatingUI)
             {
@@ -315,7 +315,7 @@ namespace Telvonex.SearchAgents.UI
             }
             
             double lowValue, highValue;
-            if (double.TryParse(this.TextBlockLeft.Text, out lowValue) && double.TryParse(this.TextBlockRight.Text, out highValue))
+            if (double.TryParse(this.TextBoxLeft.Text, out lowValue) && double.TryParse(this.TextBoxRight.Text, out highValue))
             {
                 // Keep isEditingTextbox true for a while, since the slider will update the textbox with a different presicion that the users value
                 this.isEditingTextbox = true;

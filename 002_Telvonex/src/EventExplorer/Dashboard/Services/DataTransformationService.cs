@@ -290,18 +290,18 @@ namespace Telvonex.EventExplorer.Dashboard.Services
 
 			var temporalKey = temporalColumn.Key;
 			
-			var querySchemaStateEpochs = data.AsEnumerable();
+			var rows = data.AsEnumerable();
 			var nonTemporalGroupColumns = pass.GroupColumns
 				.Select(c => c.Key)
 				.Where(key => key != temporalKey)
 				.ToList();
 
-			var combinations = GetAllGroupCombinations(querySchemaStateEpochs, nonTemporalGroupColumns);
+			var combinations = GetAllGroupCombinations(rows, nonTemporalGroupColumns);
 
 			// Time steps are ordered by their own values, so date values follow time order.
 			// Steps are also only those that appear in the data, so a fully empty step is never
 			// added.
-			var timeGroups = querySchemaStateEpochs
+			var timeGroups = rows
 				.GroupBy(r => r[temporalKey])
 				.OrderBy(g => g.Key);
 
@@ -393,8 +393,7 @@ namespace Telvonex.EventExplorer.Dashboard.Services
 
 			// Materialised here because the deferred query would otherwise be rebuilt on each pass
 			// over the combinations.
-			var cols = combinations.ToList();
-			return cols;
+			return combinations.ToList();
 		}
 
 

@@ -26,7 +26,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Charts
             charts.AddRange(CreateCameraStatusCharts());
             charts.AddRange(CreateEventCharts());
 
-            charts.Add(CreateJalrivoChart());
+            charts.Add(CreateObjectCountPerDayChart());
             charts.AddRange(CreateAnalyticsChart());
             charts.Add(CreateRealDataVehicleChart());
             
@@ -242,7 +242,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Charts
             return chart;
         }
 
-        private Chart CreateJalrivoChart()
+        private Chart CreateObjectCountPerDayChart()
         {
             // Day binning with the second argument set to true, unlike the false used by the other
             // time bins here.

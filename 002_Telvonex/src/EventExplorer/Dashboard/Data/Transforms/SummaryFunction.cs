@@ -97,7 +97,7 @@ namespace Telvonex.EventExplorer.Dashboard.Data.Transforms
         /// </summary>
         public static SummaryFunction LastValue => new SummaryFunction(
             Resources.DashboardSummaryFunctionLastValue, //name
-            (values) => (double)values.Cast<double>().Last(), //aggregate
+            (values) => values.Cast<double>().Last(), //aggregate
             (props) => props.IsNumeric, //validateProperties
             (props) => props.With(null, null, null, null, null, null, true, null), //modifyDataProperties
             true);//isSelector

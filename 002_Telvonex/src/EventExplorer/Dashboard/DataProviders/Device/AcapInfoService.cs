@@ -92,9 +92,9 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Device
 			var acapInfos = new List<AcapInfo>();
 
 			try {
-				var require = await new ApplicationManagementService(new DriverCommandSender(camera.FQID)).ListAsync(ct);
+				var applications = await new ApplicationManagementService(new DriverCommandSender(camera.FQID)).ListAsync(ct);
 				// Only Running counts as running; any other status is inactive.
-				acapInfos = require.Select(a => new AcapInfo(a.ApplicationID, a.Name, a.Status == Status.Running)).ToList();
+				acapInfos = applications.Select(a => new AcapInfo(a.ApplicationID, a.Name, a.Status == Status.Running)).ToList();
 				acapInfoCache.SetData(camera.FQID, acapInfos.ToArray());
 			} catch (DeviceDriverException e) {
 				Log.Error($"Failed to request ACAP list from {camera}. {e.Message}");

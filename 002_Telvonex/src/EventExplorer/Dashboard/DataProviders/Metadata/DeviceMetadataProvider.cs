@@ -63,7 +63,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
 			var metadataDevicesScopeItem = scope.Where(d => d.DataSource.Type == DataSourceTypeIds.MetadataDevice);
 
-			var searchParameters = new SearchParameters(
+			return new SearchParameters(
 				camerasScopeItem.Concat(metadataDevicesScopeItem).Select(c =>
 
 				{
@@ -74,8 +74,6 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 				).Where(p => p != null).ToList(),
 				isLive,
 				null);
-
-			return searchParameters;
 		}
 
 		private DeviceParameters CreateDeviceParameter(IDataScopeItem dataScopeItem, bool isLive)

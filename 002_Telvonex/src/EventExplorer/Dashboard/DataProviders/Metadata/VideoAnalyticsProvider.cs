@@ -491,9 +491,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
                 radiansAngle = Math.Atan(dY / dX) + Math.PI / 2 + Math.PI;
             }
 
-            var degreesAngle = radiansAngle * 180 / Math.PI;
-
-            return degreesAngle;
+            return radiansAngle * 180 / Math.PI;
         }
     }
 }

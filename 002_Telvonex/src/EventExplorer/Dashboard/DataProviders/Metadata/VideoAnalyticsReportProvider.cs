@@ -145,25 +145,24 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
 
             foreach (var searchedRange in deviceReport.SearchedRanges.Items)
             {
-                var searchedTimeRange = searchedRange.From;
+                var segmentStart = searchedRange.From;
                 // Integer division drops the trailing partial segment: a 150 second searched range
                 // with one-minute segments yields two rows and the last 30 seconds get no row.
                 var numberOfSegments = (int)(searchedRange.Duration.Ticks / segmentDuration.Ticks);
 
                 for (var i = 0; i < numberOfSegments; i++)
                 {
-                    // The row timestamp is the first second of the segment, for example 12:00:00 for the
-                    // segment 12:00:00 to 12:00:59.
-                    var segmentTime = searchedTimeRange;
-                    var nextSegmentTime = searchedTimeRange + segmentDuration;
+                    var nextSegmentTime = segmentStart + segmentDuration;
                     // The end is moved back one tick so adjacent segments do not share their
                     // boundary instant.
-                    var segmentRange = new TimeRangeCollection(searchedTimeRange, nextSegmentTime.AddTicks(-1));
+                    var segmentRange = new TimeRangeCollection(segmentStart, nextSegmentTime.AddTicks(-1));
                     var segmentDataRange = deviceReport.DataRanges.Intersection(segmentRange);
                     var coverage = CalculateCoverage(segmentRange, segmentDataRange);
 
-                    result.Add((segmentTime, coverage));
-                    searchedTimeRange = nextSegmentTime;
+                    // The row timestamp is the first second of the segment, for example 12:00:00 for the
+                    // segment 12:00:00 to 12:00:59.
+                    result.Add((segmentStart, coverage));
+                    segmentStart = nextSegmentTime;
                 }
             }
 

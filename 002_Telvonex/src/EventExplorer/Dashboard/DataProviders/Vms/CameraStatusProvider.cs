@@ -211,8 +211,7 @@ internal class CameraStatusProvider : BaseDataProviderControl
     {
         List<FQID> allCameras = cameraItems.Select(c => c.FQID).ToList();
 
-        IList<FqidState> states = await DeviceStateService.Instance.GetStatesForFqidsAsync(allCameras, ct);
-        return states;
+        return await DeviceStateService.Instance.GetStatesForFqidsAsync(allCameras, ct);
     }
 
     private string CreateStatusText(DeviceStatus status, bool isDisabled)

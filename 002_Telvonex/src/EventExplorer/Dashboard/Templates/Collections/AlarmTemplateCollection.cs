@@ -92,23 +92,21 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
 		{
 			// My Alarm-specific
 
-			var myAlarmiListsFilter = new List<IFilter>
+			var myAlarmsFilters = new List<IFilter>
 			{
 				new EqualsFilter(VmsAlarmDataProvider.AssignedToColumn, user),
 				new EqualsFilter(VmsAlarmDataProvider.StateColumn, StateValueClosed, true)
 			};
 
-			var userAlarmData = new[]{
+			return new[]{
 				new ChartTemplate(Resources.DashboardChartTitleMyAlarms, KnownChartTemplateIds.AlarmsMyAlarmsBarChartId,
 					DataProviderId, new List<FilteredChartComponent>
 					{
-						new FilteredChartComponent(new StackedCartesianChart(StateColumn, CountColumn, AlarmNamesColumn, VisualizationType.Bar), myAlarmiListsFilter)
+						new FilteredChartComponent(new StackedCartesianChart(StateColumn, CountColumn, AlarmNamesColumn, VisualizationType.Bar), myAlarmsFilters)
 					},
 					null, null, Resources.DashboardChartDescriptionMyAlarms, null, null, null, null,
 					new[] { TemplateTag.Vms, TemplateTag.UserSpecific}, ChartSizeKind.M)
 			};
-
-			return userAlarmData;
 		}
 	}
 }

@@ -107,14 +107,12 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
 		{
 			// Replacement filters keep Telvonex cards only, unlike the population chart, which also
 			// counts other cards.
-			var filters = new List<IFilter>
+			return new List<IFilter>
 			{
 				new InListFilter(CardTypeColumn, new[] { Resources.SdCardTypeTelvonex }, FilterType.Pre),
 				new NumericFilter(DaysRemainingColumn, NumericOperations.GreaterThan, from, FilterType.Pre),
 				new NumericFilter(DaysRemainingColumn, NumericOperations.LessThanOrEqual, to, FilterType.Pre)
 			};
-
-			return filters;
 		}
 
 		/// <summary>
@@ -122,13 +120,11 @@ namespace Telvonex.EventExplorer.Dashboard.Templates.Collections
 		/// </summary>
 		private IList<IFilter> GetRemainingDaysFilters(int equals)
 		{
-			var filters = new List<IFilter>
+			return new List<IFilter>
 			{
 				new InListFilter(CardTypeColumn, new[] { Resources.SdCardTypeTelvonex }, FilterType.Pre),
 				new NumericFilter(DaysRemainingColumn, NumericOperations.Equal, equals, FilterType.Pre)
 			};
-
-			return filters;
 		}
 	}
 }

@@ -18,36 +18,36 @@ namespace Telvonex.EventExplorer.Dashboard.UI.Util {
 
     #region Methods : public
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
-      string value_IndicateChartType = null;
+      string thumbnailName = null;
       ChartThumbnails thumbnails = new ChartThumbnails();
       thumbnails.InitializeComponent();
-      Chart value_Chart = value as Chart;
-      if(value_Chart != null) {
+      Chart chartValue = value as Chart;
+      if(chartValue != null) {
         // Only the first filtered component placed as Primary decides the thumbnail; with none,
         // primaryComponent is null and no type matches.
-        ChartComponent primaryComponent = value_Chart.FilteredComponents.FirstOrDefault(fc => fc.Component.Placement == ChartPlacement.Primary)?.Component;
+        ChartComponent primaryComponent = chartValue.FilteredComponents.FirstOrDefault(fc => fc.Component.Placement == ChartPlacement.Primary)?.Component;
         if(primaryComponent is PieChart) {
-          value_IndicateChartType = "Pie";
+          thumbnailName = "Pie";
         }
         else if(primaryComponent is CartesianChart chart) {
           // Line and Area share the "Area" thumbnail, while Bar and Column share "BarChart"; these
           // differ from the icon converter's names.
           if(chart.VisualizationType == VisualizationType.Bar || chart.VisualizationType == VisualizationType.Column)
-            value_IndicateChartType = "BarChart";
+            thumbnailName = "BarChart";
           else if(chart.VisualizationType == VisualizationType.Line || chart.VisualizationType == VisualizationType.Area)
-            value_IndicateChartType = "Area";
+            thumbnailName = "Area";
           else if(chart.VisualizationType == VisualizationType.Histogram)
-            value_IndicateChartType = "Histogram";
+            thumbnailName = "Histogram";
         }
         else if(primaryComponent is TableChart || primaryComponent is ListChart) {
-          value_IndicateChartType = "Table";
+          thumbnailName = "Table";
         }
         else if(primaryComponent is BigNumber) {
-          value_IndicateChartType = "Number";
+          thumbnailName = "Number";
         }
         // Without the null check below, an unmatched chart would look up the bare key "Thumbnail".
-        string resourceKey = "Thumbnail" + value_IndicateChartType;
-        if(value_IndicateChartType != null && thumbnails.Contains(resourceKey))
+        string resourceKey = "Thumbnail" + thumbnailName;
+        if(thumbnailName != null && thumbnails.Contains(resourceKey))
           return thumbnails[resourceKey];
       }
       // Reached for non-Chart values, unmatched types and missing resources alike.

@@ -32,24 +32,20 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
 
         public Axis GetXAxis()
         {
-            Axis axis = new Axis()
+            return new Axis()
             {
                 ShowSeparatorLines = false
             };
-
-            return axis;
         }
 
         public Axis GetYAxis()
         {
-            Axis axis = new Axis()
+            return new Axis()
             {
                 MinLimit = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true,
                 ForceStepToMin = false
             };
-
-            return axis;
         }
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)

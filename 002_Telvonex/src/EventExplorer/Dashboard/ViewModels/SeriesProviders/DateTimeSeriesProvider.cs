@@ -72,12 +72,11 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
 
         public LiveChartsCore.SkiaSharpView.Axis GetYAxis()
         {
-            var yAxis = new LiveChartsCore.SkiaSharpView.Axis
+            return new LiveChartsCore.SkiaSharpView.Axis
             {
                 MinLimit = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true
             };
-            return yAxis;
         }
 
         /// <summary>

@@ -66,7 +66,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
 
         public Axis GetXAxis()
         {
-            Axis axis = new Axis()
+            return new Axis()
             {
                 Labels = this.labels,
                 LabelsRotation = 0,
@@ -76,20 +76,16 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
                 MinLimit = -0.5,
                 MaxLimit = this.labels.Count - 0.5
             };
-
-            return axis;
         }
 
         public Axis GetYAxis()
         {
-            Axis axis = new Axis()
+            return new Axis()
             {
                 MinLimit = 0,
                 ShowSeparatorLines = true,
                 ForceStepToMin = false
             };
-
-            return axis;
         }
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)

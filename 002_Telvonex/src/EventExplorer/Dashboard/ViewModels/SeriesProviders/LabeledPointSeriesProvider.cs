@@ -37,7 +37,7 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
 
         public Axis GetXAxis()
         {
-            Axis axis = new Axis()
+            return new Axis()
             {
                 Labels          = labels.Select(l => l.Length > 30 ? l.Substring(0, 28) + "..." : l).ToList(),
                 LabelsRotation  = 0,
@@ -47,20 +47,16 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.SeriesProviders
                 MinLimit        = -0.5,
                 MaxLimit        = labels.Count - 0.5
             };
-
-            return axis;
         }
 
         public Axis GetYAxis()
         {
-            Axis axis = new Axis()
+            return new Axis()
             {
                 MinLimit        = y.Properties.IsPositive ? 0 : (double?)null,
                 ShowSeparatorLines = true,
                 ForceStepToMin  = false
             };
-
-            return axis;
         }
 
         public ISeries GetSeries(IEnumerable<DataRow> rows)

@@ -184,10 +184,10 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Customize.Dashboards
             this.editDashboardPage.Init(dashboardDescription, dashboardExists: false);
         }
 
-        private void InitEditPageWithCloneDashboard(Guid templateId)
+        private void InitEditPageWithCloneDashboard(Guid sourceDashboardId)
         {
-            var dashboardDescription = this.customizationService.GetDashboardDescription(templateId)
-                                       ?? new DefaultDashboards().GetDefaultDashboards(true).FirstOrDefault(d => d.Id == templateId);
+            var dashboardDescription = this.customizationService.GetDashboardDescription(sourceDashboardId)
+                                       ?? new DefaultDashboards().GetDefaultDashboards(true).FirstOrDefault(d => d.Id == sourceDashboardId);
 
             this.editDashboardPage.Init(new DashboardDescription(dashboardDescription), dashboardExists: false);
         }

@@ -22,7 +22,7 @@ namespace Telvonex.Tests.Client
 {
     public class PlateTabTests
     {
-        private const string E4Topic = "tnsaxis:CameraApplicationPlatform/Analysis/ALPRv2";
+        private const string AlprV2Topic = "tnsaxis:CameraApplicationPlatform/Analysis/ALPRv2";
 
         /// <summary>
         /// The camera answers the plate-list request with an allow list holding ABC123.
@@ -54,7 +54,7 @@ namespace Telvonex.Tests.Client
             var site = new TestSite();
             var manager = Manager(site);
             TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen = true;
-            var selector = (ViewItemUserControlOf(manager));
+            var selector = ViewItemUserControlOf(manager);
             Assert.IsType<ExplorerWorkSpaceViewItemUserControl>(selector.Controls[0]);
             Assert.False(TelvonexEventExplorerDefinition.GlobaShowWellcomeScreen);
             selector.Close();
@@ -130,8 +130,8 @@ namespace Telvonex.Tests.Client
         public void AnEventWithoutDataDoesNotEndTheSearch()
         {
             var t0 = new DateTime(2026, 1, 5, 8, 0, 0, DateTimeKind.Utc);
-            var noData = TestSite.Event(E4Topic, t0.AddMinutes(1), new Dictionary<string, string>()).Replace("<tt:Data></tt:Data>", "");
-            var site = new TestSite(TestSite.Plate(t0, "ABC123"), (t0.AddMinutes(1), noData), (t0.AddMinutes(2), TestSite.Event(E4Topic, t0.AddMinutes(2), new Dictionary<string, string> { { "plate", "XYZ987" } })));
+            var noData = TestSite.Event(AlprV2Topic, t0.AddMinutes(1), new Dictionary<string, string>()).Replace("<tt:Data></tt:Data>", "");
+            var site = new TestSite(TestSite.Plate(t0, "ABC123"), (t0.AddMinutes(1), noData), (t0.AddMinutes(2), TestSite.Event(AlprV2Topic, t0.AddMinutes(2), new Dictionary<string, string> { { "plate", "XYZ987" } })));
             var searcher = new LpvEventSearcher(new MetadataPlaybackReader(), LpvAcapList.GetList());
             searcher.EventRules = LpvAcapList.GetList().Select(a => new EventRule("LPR", a.EventTopic, null, null)).ToList();
             var matches = new List<MatchEventArgs>();

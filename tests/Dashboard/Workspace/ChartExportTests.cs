@@ -35,7 +35,7 @@ namespace Telvonex.Tests.Dashboard.Workspace
             Assert.Null(await FetchAsync(provider, SampleHours, sources));
 
             var csv = chart.FilteredComponents.First(c => c.Component.Placement.HasFlag(ChartPlacement.CsvExport));
-            var rows = new DataTransformationService((IFilteredDataProvider)provider).GetTransformedData(csv, SampleHours, sources);
+            var rows = new DataTransformationService(provider).GetTransformedData(csv, SampleHours, sources);
 
             var columns = csv.Component.DisplayColumns;
             Assert.Equal(new[] { Resources.DataProviderVmsAlarmColumnName, Resources.DashboardSummaryFunctionCount }, columns.Select(c => c.DisplayName));

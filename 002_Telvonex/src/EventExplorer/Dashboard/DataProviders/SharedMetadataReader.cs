@@ -104,10 +104,7 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 			else
 			{
 				// Earlier callers wait on the semaphore that the running search releases.
-				await WaitForFinalReadRequestToCompleteAsync(ct);
-				SearchedRangeCollection result = lastResult;
-				AddCompletedCount();
-				return result;
+				return await WaitForFinalReadRequestToCompleteAsync(ct);
 			}
 		}
 
@@ -209,14 +206,13 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 			}
 		}
 
-		private async Task WaitForFinalReadRequestToCompleteAsync(CancellationToken ct)
+		private async Task<SearchedRangeCollection> WaitForFinalReadRequestToCompleteAsync(CancellationToken ct)
 		{
-			SemaphoreSlim roundSemaphore = semaphore;
 			try
 			{
 				// Waits in 10-second slices and rechecks that the round has actually started, so a
 				// caller whose peers never call does not wait forever.
-				while (!await roundSemaphore.WaitAsync(TimeSpan.FromSeconds(10), ct))
+				while (!await semaphore.WaitAsync(TimeSpan.FromSeconds(10), ct))
 				{
 					if (!IsStarted())
 					{
@@ -224,21 +220,19 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders
 						throw new TimeoutException("Timeout while waiting for search to start. Too few calls? (ID:" + shareId + ")");
 					}
 				}
+
+				// Release since this was the second request and is now completed.
+				semaphore.Release();
+
+				// The round's result and exception are read before the count below lets the next
+				// round reset them.
+				if (lastException != null)
+					throw lastException;  // It will only throw if no timeout occured.
+				return lastResult;
 			}
-			catch
+			finally
 			{
 				AddCompletedCount();
-				throw;
-			}
-
-			// Release since this was the second request and is now completed.
-			roundSemaphore.Release();
-
-			Exception roundException = lastException;
-			if (roundException != null)
-			{
-				AddCompletedCount();
-				throw roundException;  // It will only throw if no timeout occured.
 			}
 		}
 

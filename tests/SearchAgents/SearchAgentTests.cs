@@ -135,7 +135,7 @@ namespace Telvonex.Tests.SearchAgents
         /// <summary>
         /// Three frames of car #42 moving from left to right, the given minutes after T0.
         /// </summary>
-        private static (DateTime, string)[] MovingCar(int minute = 0)
+        internal static (DateTime, string)[] MovingCar(int minute = 0)
         {
             var start = T0.AddMinutes(minute);
             string Frame(int second, double left, bool last) =>

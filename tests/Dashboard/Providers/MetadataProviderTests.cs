@@ -70,6 +70,12 @@ namespace Telvonex.Tests.Dashboard.Providers
             Assert.Equal(new[] { ("Front gate", 1.0), ("Loading dock", 2.0) }, Pairs(Compute(provider, 6, SampleHours, sources)[0], "source").OrderBy(p => p.Item1));
             Assert.Equal(("Blue", 1.0), Pairs(Compute(provider, 7, SampleHours, sources)[0], "upperbodycolor").Single());
             Assert.Equal(2, Number(Compute(report, 0, SampleHours, sources)[0]));
+
+            // A car seen in one frame has not moved; its travel direction is still an angle.
+            new TestSite(SearchAgents.SearchAgentTests.MovingCar().Take(1).ToArray());
+            provider = (VideoAnalyticsProvider)new VideoAnalyticsDataProviderSource().DataProviderControl;
+            Assert.Null(await FetchAsync(provider, SampleHours, Camera(TestSite.CameraId)));
+            Assert.Equal("0", Rows(provider, "traveldir").Single().Item2);
         }
 
         [Fact]

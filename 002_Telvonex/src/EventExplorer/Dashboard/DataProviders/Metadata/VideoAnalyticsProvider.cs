@@ -469,7 +469,8 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
         /// <summary>
         /// Direction is the angle of the line from the first to the last bounding-box centre.
         /// Moving toward negative X gives 90° and toward positive X gives 270°. A negative dX lands
-        /// in the 0–180° half and any other dX in the 180–360° half.
+        /// in the 0–180° half and any other dX in the 180–360° half. An object that ends where it
+        /// started gets 0.
         /// </summary>
         private double CalculateTravelDirectionDegrees(ObjectTrackingInfo trackingInfo)
         {
@@ -477,6 +478,10 @@ namespace Telvonex.EventExplorer.Dashboard.DataProviders.Metadata
             var last = trackingInfo.BoundingBoxSequence.GetEnumerable().Last().CenterOfGravity;
             var dX = last.X - first.X;
             var dY = last.Y - first.Y;
+            if (dX == 0 && dY == 0)
+            {
+                return 0;
+            }
 
             double radiansAngle;
 

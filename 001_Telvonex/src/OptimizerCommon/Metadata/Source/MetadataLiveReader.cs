@@ -1,5 +1,6 @@
 using Telvonex.OptimizerCommon.Tracking;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -11,7 +12,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
 {
     internal class MetadataLiveReader : MetadataReader
     {
-        private readonly Dictionary<MetadataLiveSource, LiveStreamContext> streamMap = new Dictionary<MetadataLiveSource, LiveStreamContext>();
+        private readonly ConcurrentDictionary<MetadataLiveSource, LiveStreamContext> streamMap = new ConcurrentDictionary<MetadataLiveSource, LiveStreamContext>();
 
         /// <summary>
         /// Clears contexts left by a previous search so each run starts with only the streams it
@@ -68,7 +69,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                 metadataLiveSource = new MetadataLiveSource(deviceParameters.Device);
                 // The context is added before the event is subscribed and Init is called, so the
                 // handler always finds its sender in the map.
-                streamMap.Add(metadataLiveSource, new LiveStreamContext(cookie , deviceParameters));
+                streamMap.TryAdd(metadataLiveSource, new LiveStreamContext(cookie , deviceParameters));
                 metadataLiveSource.LiveModeStart = true;
                 metadataLiveSource.LiveContentEvent += MetadataLiveSource_LiveContentEvent;
                 metadataLiveSource.Init();
@@ -102,7 +103,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                 {
                     metadataLiveSource.LiveContentEvent -= MetadataLiveSource_LiveContentEvent;
                     metadataLiveSource.Close();
-                    streamMap.Remove(metadataLiveSource);
+                    streamMap.TryRemove(metadataLiveSource, out _);
                 }
             }
         }

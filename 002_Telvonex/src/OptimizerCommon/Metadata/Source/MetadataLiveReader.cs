@@ -1,6 +1,7 @@
 using Telvonex.LoggerRegistryConfig;
 using Telvonex.OptimizerCommon.Tracking;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -39,9 +40,9 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
 
         /// <summary>
         /// Keyed by source. It is read and written from both ReadDeviceMetadataAsync and the
-        /// content event handler.
+        /// content event handlers of all devices at once.
         /// </summary>
-        private readonly Dictionary<MetadataLiveSource, LiveStreamContext> streamMap = new Dictionary<MetadataLiveSource, LiveStreamContext>();
+        private readonly ConcurrentDictionary<MetadataLiveSource, LiveStreamContext> streamMap = new ConcurrentDictionary<MetadataLiveSource, LiveStreamContext>();
 
         /// <summary>
         /// Holds the search ranges per device while the metadata stream is examined.
@@ -82,8 +83,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
             try
             {
                 source = new MetadataLiveSource(deviceParameters.Device);
-                // Add throws if this source is already a key.
-                streamMap.Add(source, new LiveStreamContext(cookie, deviceParameters));
+                streamMap.TryAdd(source, new LiveStreamContext(cookie, deviceParameters));
 
                 // The entry is added and the handler attached before Init, so content arriving at
                 // start-up finds its stream context.
@@ -120,7 +120,7 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
                     {
                         source.LiveContentEvent -= MetadataLiveSource_LiveContentEvent;
                         source.Close();
-                        streamMap.Remove(source);
+                        streamMap.TryRemove(source, out _);
                     }
                 }
             }
@@ -137,6 +137,11 @@ namespace Telvonex.OptimizerCommon.Metadata.Source
         {
             lock (sender)
             {
+                // A handler that waited for the lock while the stream was closed finds no entry.
+                if (!streamMap.ContainsKey(sender))
+                {
+                    return;
+                }
                 try
                 {
                     if (e.Content != null)

@@ -12,8 +12,8 @@ using System.Security.Permissions;
 namespace Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage
 {
     /// <summary>
-    /// Collects replies from each source for one request. Direct requests finish when all known
-    /// sources are complete or one fails; broadcasts always wait the full timeout.
+    /// Collects replies from each source for one request. Direct requests finish when all listed
+    /// servers are complete or one fails; broadcasts always wait the full timeout.
     /// </summary>
     class ClientRequestContext : IDisposable
     {
@@ -21,12 +21,17 @@ namespace Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage
         private readonly bool isBroadcast;
         private readonly ConcurrentDictionary<FQID, SourceInfo> sourceMap = new ConcurrentDictionary<FQID, SourceInfo>();
 
-        public ClientRequestContext(bool isBroadcast)
+        public ClientRequestContext(bool isBroadcast, IEnumerable<FQID> serverList = null)
         {
             this.isBroadcast = isBroadcast;
             // Max count 1: a second release after completion throws SemaphoreFullException, which
             // is ignored below.
             semaphore = new SemaphoreSlim(0, 1);
+            // Servers that have not answered yet are waited for as well.
+            foreach (var server in serverList ?? Enumerable.Empty<FQID>())
+            {
+                GetSourceInfo(server);
+            }
         }
 
         public void Dispose()

@@ -76,7 +76,7 @@ namespace Telvonex.OptimizerCommon.SystemControl.Communication.SimpleMessage
                     // A null or empty list marks the request as sent to all servers.
                     var sendToAll = serverList == null || serverList.Count() == 0;
 
-                    requestContextMap[cookie] = new ClientRequestContext(sendToAll);
+                    requestContextMap[cookie] = new ClientRequestContext(sendToAll, serverList);
                 }
 
                 TransmitMessage(CreateDataHeader(data, cookie), serverList);

@@ -68,8 +68,9 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
             }
 
             // Tick values are shown in local time, while the bin timestamps keep the Kind of the
-            // range start.
-            var xAxis = new DateTimeAxis(bin.Span, t => t.ToLocalTime().ToString(timeFormat))
+            // range start. Periodic ticks count from the period's start, so they are shown as they
+            // are.
+            var xAxis = new DateTimeAxis(bin.Span, t => (timeBinTransform.IsPeriodic ? t : t.ToLocalTime()).ToString(timeFormat))
             {
                 MinLimit = StartTick,
                 MaxLimit = EndTick,

@@ -91,8 +91,8 @@ namespace Telvonex.OptimizerCommon.Metadata.VideoObjectSearch
         }
 
         /// <summary>
-        /// Keeps only requested cameras that some server reported, pairing each with the union of
-        /// requested ranges and ranges the server holds.
+        /// Keeps only requested cameras that some server reported, pairing each with the intersection
+        /// of requested ranges and ranges the server holds.
         /// </summary>
         public List<DeviceParameters> GetAvailableDeviceParameters(List<DeviceParameters> targetDeviceParametersList)
         {

@@ -80,8 +80,8 @@ namespace Telvonex.EventExplorer.Dashboard.ViewModels.Charts
 
         private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            // Only the current value's change is relayed, so a late update of the previous value
-            // alone does not refresh Slope.
+            // Both values raise "Number", so a late update of the previous value refreshes Slope
+            // as well.
             if (e.PropertyName == nameof(currentValueVM.Number))
             {
                 OnPropertyChanged(nameof(BigNumber));
